@@ -1,0 +1,28 @@
+using Game.Util;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+public class Agreement : MonoBehaviour
+{
+    public string URL;
+    // Start is called before the first frame update
+    void Start()
+    {
+        transform.GetComponent<Button>().onClick.AddListener(ButDown);
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+
+
+    public void ButDown()
+    {
+        if (URL != "")
+        {
+            Application.OpenURL(URL);
+        }
+    }
+}

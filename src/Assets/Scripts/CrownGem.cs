@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class CrownGem : MonoBehaviour
+{
+    public string GemID;
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,46 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GarlaDex
+{
+    public class UiCanvas_Banner : MonoBehaviour, IClientEventListener
+    {
+        Button BtnClose;
+        private void Awake()
+        {
+            GlobalObject<EventManager>.Instance.RegisterClientEventListener(ClientEventType.OpenBanner, this);
+            GlobalObject<EventManager>.Instance.RegisterClientEventListener(ClientEventType.HiddenBanner, this);
+            BtnClose = this.transform.Find("Panel/AD/Close").GetComponent<Button>();
+            this.GetComponent<CanvasGroup>().alpha = 1;
+            BtnClose.onClick.AddListener(() => { OnClickClose(); });
+
+            gameObject.SetActive(false);
+        }
+
+        private void OnDestroy()
+        {
+            GlobalObject<EventManager>.Instance.UnRegisterClientEventListener(ClientEventType.OpenBanner, this);
+            GlobalObject<EventManager>.Instance.UnRegisterClientEventListener(ClientEventType.HiddenBanner, this);
+        }
+
+        void OnClickClose()
+        {
+            this.gameObject.SetActive(false);
+        }
+
+
+        public void OnClientEventHandler(ClientEventType type, params object[] param)
+        {
+            if (type == ClientEventType.OpenBanner)
+            {
+                this.gameObject.SetActive(true);
+            }
+            else if (type == ClientEventType.HiddenBanner)
+            {
+                OnClickClose();
+            }
+
+        }
+
+    }
+}
