@@ -1,0 +1,17 @@
+// Test helper: every test starts on a fresh stand-in engine, one test at a time (the engine is static).
+using StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    public abstract class HostTest
+    {
+        protected HostTest()
+        {
+            Engine.Reset();
+            Engine.Echo = false;
+        }
+    }
+}
