@@ -515,7 +515,7 @@ public class PlayerManager : MonoBehaviour
         }
     }
 
-    public void playerStopCtl(bool canBe)
+    public void playerStopCtl(bool canBe = true)
     {
         if (!canBe)
         {

@@ -480,7 +480,7 @@ public class AdvertisingManager : MonoBehaviour
     {
         if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer)
         {
-            if (DataManager.Instance.save.difficulty == Game.Util.ConstPara.difficultyMode.juqing)
+            if (DataManager.Instance.save.difficulty == ConstPara.difficultyMode.juqing)
             {
                 InitHint(BookpageName);
             }

@@ -18,6 +18,7 @@ public enum Direction
   Horizontal,
   Vertical,
   Bothway,
+  None,
 }
 
 internal enum EClientGameState
@@ -37,6 +38,7 @@ public enum PlayerType
 {
   npc,
   player,
+  ordinaryNPC = npc,
 }
 
 public enum TalkingDataGender

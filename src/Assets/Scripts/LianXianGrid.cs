@@ -36,7 +36,7 @@ public class LianXianGrid : MonoBehaviour
     public Type type;
 
     [EnumFlags]
-    public PassDir passDir;
+    public ConstPara.mazeGrid passDir;
     // Start is called before the first frame update
     void Awake()
     {

@@ -1875,7 +1875,7 @@ public class MainManager : MonoBehaviour
         return false;
     }
 
-    public float FloatOfIndex(float value, int index)
+    public float FloatOfIndex(float value, int index = 1)
     {
         string format = "f" + index;
         return float.Parse(value.ToString(format));

@@ -417,7 +417,7 @@ public class AudioManager : MonoBehaviour
 
     //播放音效类型：2d，3d，配音默认为背景音效（如果该音效文件夹不存在，则默认播放通用音效）
     //配音的情况下非循环播放，背景音如果不在的情况下，则对背景音进行操作
-    public void PlayAudio(ConstPara.AudioType type, Transform item, string audioname, bool isloop, float pitch = 1.0f)
+    public void PlayAudio(ConstPara.AudioType type, Transform item, string audioname, bool isloop = false, float pitch = 1.0f)
     {
         PlaySound(type, item, audioname, isloop, pitch);
     }
@@ -486,7 +486,7 @@ public class AudioManager : MonoBehaviour
             StartCoroutine(AudioPlayFinished(soundTip.clip.length, item, audioname));
         }
     }
-    public void PlayDubbing(ConstPara.AudioType type, Transform item, string audioname, bool isloop, float pitch= 1.0f)
+    public void PlayDubbing(ConstPara.AudioType type, Transform item, string audioname, bool isloop = false, float pitch= 1.0f)
     {
         AudioClip sound = GetDubbing(audioname);
         if (sound != null)

@@ -56,7 +56,7 @@ public class Acquire : MonoBehaviour
     }
     public void UseChange(ToolModle tool)
     {
-        switch (tool.type)
+        switch ((ConstPara.saveToolType)tool.type)
         {
             case ConstPara.saveToolType.normal:
                 Etool = tool;

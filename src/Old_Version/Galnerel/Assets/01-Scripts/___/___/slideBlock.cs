@@ -48,7 +48,7 @@ public class slideBlock:MonoBehaviour{
     }
 	void Start () {
 
-		if (Game.Util.Singleton<Resource.DataManager>.Instance.player.finishedSmallGame.Contains(((int)HuarongRoadManager.instance().firstPersonScene.sgid).ToString()))
+		if (Game.Util.Singleton<DataManager>.Instance.player.finishedSmallGame.Contains(((int)HuarongRoadManager.instance().firstPersonScene.sgid).ToString()))
 		{ 
 			this.gameObject.GetComponent<BoxCollider2D>().enabled = false;
             sliderRange.x = PlayerPrefs.GetFloat(this.transform.GetSiblingIndex().ToString() + "sliderRangeX");
