@@ -21,5 +21,18 @@ namespace Game.Tests
             Assert.Same(movie, start.Video.GetComponent<RawImage>().texture);
             Assert.Empty(Engine.Exceptions);
         }
+
+        [Fact]
+        public void LoginEnd_ShowsTheStartScreenAndHidesTheLogin()
+        {
+            var login = Engine.Load<LoginStart>(l => { l.StartGame = new GameObject("StartGame", typeof(Animator)); l.StartGame.SetActive(false); });
+            Engine.Tick();
+
+            login.LoginEnd();
+
+            Assert.True(login.StartGame.activeSelf);
+            Assert.True(login.StartGame.GetComponent<Animator>().GetBool("show"));
+            Assert.False(login.gameObject.activeSelf);
+        }
     }
 }
