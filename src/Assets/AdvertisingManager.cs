@@ -59,11 +59,13 @@ public class AdvertisingManager : MonoBehaviour
         });
         LeftWarningBut.gameObject.SetActive(false);
         RightWarningBut.gameObject.SetActive(false);
+        InitSDK();
 
     }
     public void InitSDK()
     {
         RuntimePlatform platform = Application.platform;
+        if (platform == RuntimePlatform.Android) adUnionClass = new AndroidJavaClass("com.mob4399.adunion.AdUnionSDK");
     }
     public void InitSuccess_4399()
     {

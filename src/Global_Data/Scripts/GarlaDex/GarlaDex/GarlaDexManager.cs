@@ -31,6 +31,8 @@ namespace GarlaDex
         {
             get
             {
+                _interface ??= Application.platform == RuntimePlatform.Android ? (SingletonMonoBehaviour<GameSetting>.Instance.IsNoAd() ? new GarlaDexInterfaceNoAd() : new GarlaDexInterfaceAndroid())
+                    : Application.platform == RuntimePlatform.IPhonePlayer ? new GarlaDexInterfaceIOS() : new GarlaDexInterfaceDefault();
                 var ev = _interface;
 
                 Debug.Log("GarlaDexInterface:" + _instance);
