@@ -1,13 +1,185 @@
-// The host's part (a stand-in for the Unity player): starts the stand-in engine and ticks frames.
-// The typed commands and the first scene's objects come with the start issue.
+// The host's part (what the Unity player does): starts the stand-in engine, creates the objects of the game's
+// first scene (blank placeholders in their inspector fields), lets the game's own start-up run, then reads
+// typed commands from standard input:
+//   tick [n]                    run n frames (default 1)
+//   key K                       press and release key K (a KeyCode name) over two frames
+//   mouse X Y [down|up]         move the mouse (and press or release the left button), one frame
+//   click PATH                  click the UI object at PATH (Button, Toggle ...)
+//   open TYPE [f=v ...]         create a component as its prefab would (e.g. a mini-game's manager), with
+//                               inspector values set before its Awake (f#=N gives an array or list N placeholders)
+//   set PATH.member VALUE       set a field or property of a component of the object at PATH
+//   call PATH.Method [args]     call a method of a component of the object at PATH
+//   show PATH                   print the object's state and its components' public fields
+//   log                         print the Debug lines written since the last `log`
+//   quit
+// PATH is an object's name path from a root ("Canvas_Main/Hint"), inactive objects included.
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using StandIn;
+using UnityEngine;
 
 static class Program
 {
-    static void Main()
+    // The managers the game's first scene holds.
+    static readonly string[] FirstScene = { "SDKManager", "Loading", "MainManager", "PlayerManager", "Canvas_Main", "GameManager",
+        "AudioManager", "AdvertisingManager", "WeatherManager", "TutorialsManager", "DialogueManager" };
+    static readonly Assembly GameCode = typeof(ConstPara).Assembly;
+    static int logShown;
+
+    static void Main(string[] args)
     {
+        for (int i = 0; i + 1 < args.Length; i++)
+        {
+            if (args[i] == "--platform") HostSettings.Platform = Enum.Parse<RuntimePlatform>(args[++i]);
+            else if (args[i] == "--data") HostSettings.PersistentDataPath = args[++i];
+        }
+        var camera = new GameObject("MainCamera", typeof(Camera)) { tag = "MainCamera" };
+        camera.GetComponent<Camera>().orthographic = true;
+        camera.transform.position = new Vector3(0, 0, -10);
+        new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+        var types = FirstScene.Select(n => GameCode.GetType(n)).Where(t => t != null).ToArray();
+        Engine.Load(null, types);
         Engine.Tick();
-        Console.WriteLine("engine started: frame " + UnityEngine.Time.frameCount);
+        Console.WriteLine("started: " + string.Join(", ", types.Select(t => t.Name)));
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) continue;
+            if (words[0] == "quit") break;
+            try { Run(words); }
+            catch (Exception ex) { Console.WriteLine("error: " + (ex is TargetInvocationException t ? t.InnerException : ex).Message); }
+        }
+    }
+
+    static void Run(string[] w)
+    {
+        switch (w[0])
+        {
+            case "tick": Engine.Tick(w.Length > 1 ? int.Parse(w[1]) : 1); break;
+            case "key":
+                var key = Enum.Parse<KeyCode>(w[1], true);
+                HostInput.Key(key, true); Engine.Tick();
+                HostInput.Key(key, false); Engine.Tick();
+                break;
+            case "mouse":
+                HostInput.Mouse(Num(w[1]), Num(w[2]));
+                if (w.Length > 3) HostInput.MouseButton(0, w[3] == "down");
+                Engine.Tick();
+                break;
+            case "click": HostInput.Click(Find(w[1])); Engine.Tick(); break;
+            case "open":
+                var type = GameCode.GetType(w[1]) ?? throw new Exception("no type " + w[1]);
+                var made = Engine.Load(c => { foreach (var a in w.Skip(2)) { var kv = a.Split('=', 2); Assign(c[0], kv[0], kv[1]); } }, type);
+                Console.WriteLine("opened " + made[0].gameObject.name);
+                break;
+            case "set":
+                var (target, member) = Member(w[1]);
+                Assign(target, member, string.Join(" ", w.Skip(2)));
+                break;
+            case "call":
+                var (owner, name) = Member(w[1]);
+                var method = owner.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                    .First(m => m.Name == name && m.GetParameters().Length == w.Length - 2);
+                var result = method.Invoke(owner, method.GetParameters().Select((p, i) => Parse(w[i + 2], p.ParameterType, owner)).ToArray());
+                if (method.ReturnType != typeof(void)) Console.WriteLine(Show(result));
+                break;
+            case "show": Print(Find(w[1])); break;
+            case "log":
+                foreach (var l in Engine.Log.Skip(logShown)) Console.WriteLine(l);
+                logShown = Engine.Log.Count;
+                break;
+            default: Console.WriteLine("unknown command " + w[0]); break;
+        }
+    }
+
+    static GameObject Find(string path)
+    {
+        var parts = path.Split('/', 2);
+        foreach (var root in Engine.Roots().Where(r => r.name == parts[0]))
+        {
+            var t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+            if (t != null) return t.gameObject;
+        }
+        throw new Exception("no object " + path);
+    }
+
+    // "PATH.member": the first component of the object at PATH that has that member.
+    static (Component, string) Member(string text)
+    {
+        int dot = text.LastIndexOf('.');
+        var go = Find(text.Substring(0, dot));
+        var name = text.Substring(dot + 1);
+        var c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetMember(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length > 0)
+                ?? throw new Exception(go.name + " has no member " + name);
+        return (c, name);
+    }
+
+    static void Assign(Component c, string member, string value)
+    {
+        const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        bool count = member.EndsWith("#");
+        member = member.TrimEnd('#');
+        var f = c.GetType().GetField(member, all);
+        var p = f == null ? c.GetType().GetProperty(member, all) : null;
+        var type = f?.FieldType ?? p?.PropertyType ?? throw new Exception(c.GetType().Name + " has no member " + member);
+        object v = count ? Placeholders(c, member, type, int.Parse(value)) : Parse(value, type, c);
+        if (f != null) f.SetValue(c, v); else p.SetValue(c, v);
+    }
+
+    // An array or list of n blank placeholders (or default values) named after the field.
+    static object Placeholders(Component owner, string name, Type type, int n)
+    {
+        var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+        var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+        for (int i = 0; i < n; i++)
+            list.Add(typeof(UnityEngine.Object).IsAssignableFrom(element) ? Engine.Placeholder(owner.transform, name + i, element) : element.IsValueType ? Activator.CreateInstance(element) : null);
+        if (!type.IsArray) return list;
+        var array = Array.CreateInstance(element, n);
+        list.CopyTo(array, 0);
+        return array;
+    }
+
+    static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+    static object Parse(string s, Type type, Component context)
+    {
+        if (s == "null") return null;
+        if (type == typeof(string)) return s;
+        if (type.IsEnum) return Enum.Parse(type, s, true);
+        if (type == typeof(Vector3) || type == typeof(Vector2))
+        {
+            var n = s.Split(',').Select(Num).ToArray();
+            var v = new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
+            return type == typeof(Vector2) ? (object)(Vector2)v : v;
+        }
+        if (type == typeof(GameObject)) return Find(s);
+        if (typeof(Component).IsAssignableFrom(type)) return Find(s).GetComponent(type);
+        return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
+    }
+
+    static string Show(object v) => v switch
+    {
+        null => "null",
+        string s => "\"" + s + "\"",
+        UnityEngine.Object o => o ? o.name : "null",
+        IEnumerable e => "[" + string.Join(", ", e.Cast<object>().Select(Show)) + "]",
+        _ => Convert.ToString(v, CultureInfo.InvariantCulture)
+    };
+
+    static void Print(GameObject go)
+    {
+        Console.WriteLine($"{go.name} active={go.activeSelf} inHierarchy={go.activeInHierarchy} position={go.transform.position} children=[{string.Join(", ", go.transform.Cast<Transform>().Select(t => t.name))}]");
+        foreach (var c in go.GetComponents<Component>())
+        {
+            Console.WriteLine("  " + c.GetType().Name);
+            foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+                Console.WriteLine($"    {f.Name} = {Show(f.GetValue(c))}");
+        }
     }
 }
