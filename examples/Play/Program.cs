@@ -26,7 +26,7 @@ static class Program
 {
     // The managers the game's first scene holds.
     static readonly string[] FirstScene = { "SDKManager", "Loading", "MainManager", "PlayerManager", "Canvas_Main", "GameManager",
-        "AudioManager", "AdvertisingManager", "WeatherManager", "TutorialsManager", "DialogueManager" };
+        "AudioManager", "AdvertisingManager", "WeatherManager", "TutorialsManager", "DialogueManager", "StageManager" };
     static readonly Assembly GameCode = typeof(ConstPara).Assembly;
     static int logShown;
 

@@ -279,11 +279,11 @@ public class HuarongRoadManager : MonoBehaviour {
                                 }
                                 if (Mathf.Abs(Input.mousePosition.y - InputStartPOS.y) > 25.0f && Mathf.Abs(Input.mousePosition.x - InputStartPOS.x) < 25.0f)
                                 {
-                                    Vector2 targetPosY = new Vector2(hitObj.transform.position.x, InputWorldPos.y);
-                                    bool _IsChangePosY = hitObj.GetComponent<slideBlock>().ChessBoard((hitObj.transform.parent.InverseTransformPoint(targetPosY)));
+                                    Vector2 targetPosYB = new Vector2(hitObj.transform.position.x, InputWorldPos.y);
+                                    bool _IsChangePosY = hitObj.GetComponent<slideBlock>().ChessBoard((hitObj.transform.parent.InverseTransformPoint(targetPosYB)));
                                     if (_IsChangePosY)
                                     {
-                                        hitObj.transform.position = targetPosY;
+                                        hitObj.transform.position = targetPosYB;
                                     }
                                 }
                                 break;
@@ -358,11 +358,11 @@ public class HuarongRoadManager : MonoBehaviour {
                             }
                             if (Mathf.Abs(Input.mousePosition.y - InputStartPOS.y) > 25.0f && Mathf.Abs(Input.mousePosition.x - InputStartPOS.x) < 25.0f)
                             {
-                                Vector2 targetPosY = new Vector2(hitObj.transform.position.x, InputWorldPos.y);
-                                bool _IsChangePosY = hitObj.GetComponent<slideBlock>().ChessBoard((hitObj.transform.parent.InverseTransformPoint(targetPosY)));
+                                Vector2 targetPosYB = new Vector2(hitObj.transform.position.x, InputWorldPos.y);
+                                bool _IsChangePosY = hitObj.GetComponent<slideBlock>().ChessBoard((hitObj.transform.parent.InverseTransformPoint(targetPosYB)));
                                 if (_IsChangePosY)
                                 {
-                                    hitObj.transform.position = targetPosY;
+                                    hitObj.transform.position = targetPosYB;
                                 }
                             }
                             break;

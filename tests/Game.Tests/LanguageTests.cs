@@ -1,0 +1,31 @@
+using Game.Util;
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // C10 Languages: switching the language changes the text a ShowTextContent shows.
+    public class LanguageTests : HostTest
+    {
+        [Fact]
+        public void ExchangeLanguage_UpdatesShowTextContent()
+        {
+            var dm = Singleton<DataManager>.Instance;
+            dm.InitGameData();
+            dm.exchangeLanguage((int)ConstPara.Language.SimplifiedChinese);
+            var label = Engine.Load<ShowTextContent>(s => { s.lid = "998"; s.gameObject.AddComponent<Text>(); });
+            Engine.Tick();
+            Assert.Equal("英文", label.GetComponent<Text>().text);
+
+            dm.exchangeLanguage((int)ConstPara.Language.English);
+
+            Assert.Equal("English", label.GetComponent<Text>().text);
+            Assert.Equal("Lighter", dm.tools["1"].name);
+            Assert.Equal(1, PlayerPrefs.GetInt("language", 0));
+            Object.Destroy(label.gameObject);
+            Engine.Tick();
+        }
+    }
+}
