@@ -22,15 +22,39 @@ using System.Reflection;
 using StandIn;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
-    // The managers the game's first scene holds.
-    static readonly string[] FirstScene = { "SDKManager", "Loading", "MainManager", "PlayerManager", "Canvas_Main", "GameManager",
-        "AudioManager", "AdvertisingManager", "WeatherManager", "TutorialsManager", "DialogueManager", "StageManager" };
+    // The managers the game's first scene holds (the player and the boss come from MainManager's prefabs).
+    static readonly string[] FirstScene = { "SDKManager", "Loading", "MainManager", "Canvas_Main", "GameManager", "AudioManager",
+        "AdvertisingManager", "WeatherManager", "TutorialsManager", "DialogueManager", "StageManager", "ADWaitPanel",
+        "DifficultyManager", "CartoonsManager", "GameOverManager", "CameraEffectsManager", "ToolUIManager",
+        "MoneyShopManager", "YYSMapManager", "GameMarkManager", "WindowGrilleManager" };
+    // The sound clips the AudioManager prefab holds: blank placeholders named after the sounds the game plays.
+    static readonly string[] Sounds = ("Ambient_8 BalanceMove Dart DartThud DownDesk DownMirBtn DownTray DropWater DrumDown Emitted FireUp " +
+        "GainTool MuYuYin OpenCap OpenChair OpenStoneBoard OpenStoneDoor PokerChip PokerFlip PokerPlaced SendPai TrapAtk TrapTrigger " +
+        "airAttack bossFind bossKill bossSkill chouZhi click_addtive click_passive coliderTruck dropBall dropFen dropQi dropStone " +
+        "dropYaoCai gaizhang gemCharge heartbeat heartbeatRapid jiaoShui lightShadowFinish lightUp lightUpTower moveBall " +
+        "moveSmallStoneBoard musicbox1 musicbox2 musicbox3 openLock pressPhone rotateStoenBoard shLightOff shLightUp shuzi_dropDown " +
+        "slideBlock sliderIce talkingPanle_0 talkingPanle_1 talkingPanle_2 trunButton turnAroundLine turnMuOu turnOnLock yaoFangKill").Split(' ');
     static readonly Assembly GameCode = typeof(ConstPara).Assembly;
     static int logShown;
 
     static void Main(string[] args)
+    {
+        Boot(args);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) continue;
+            if (words[0] == "quit") break;
+            try { Run(words); }
+            catch (Exception ex) { Console.WriteLine("error: " + (ex is TargetInvocationException t ? t.InnerException : ex).Message); }
+        }
+    }
+
+    /// <summary>The host's start: settings from the options, the first scene's objects, its first frame.</summary>
+    public static Component[] Boot(string[] args)
     {
         for (int i = 0; i + 1 < args.Length; i++)
         {
@@ -41,20 +65,19 @@ static class Program
         camera.GetComponent<Camera>().orthographic = true;
         camera.transform.position = new Vector3(0, 0, -10);
         new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
-        var types = FirstScene.Select(n => GameCode.GetType(n)).Where(t => t != null).ToArray();
-        Engine.Load(null, types);
-        Engine.Tick();
-        Console.WriteLine("started: " + string.Join(", ", types.Select(t => t.Name)));
-
-        string line;
-        while ((line = Console.ReadLine()) != null)
+        var scene = Engine.Load(made =>
         {
-            var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0) continue;
-            if (words[0] == "quit") break;
-            try { Run(words); }
-            catch (Exception ex) { Console.WriteLine("error: " + (ex is TargetInvocationException t ? t.InnerException : ex).Message); }
-        }
+            var main = made.OfType<MainManager>().First();
+            main.PlayerPrefab = Resources.Load<PlayerManager>("Player").gameObject;
+            main.BossPrefab = Resources.Load<BossManager>("Boss").gameObject;
+            var audio = made.OfType<AudioManager>().First();
+            audio.sounds = Sounds.Select(n => (AudioClip)Engine.Placeholder(audio.transform, n, typeof(AudioClip))).ToArray();
+            var canvas = made.OfType<Canvas_Main>().First();   // the start screen is the login panel's sibling
+            canvas.loginPanle.StartGame = (GameObject)Engine.Placeholder(canvas.transform, "StartGame", typeof(GameObject));
+        }, FirstScene.Select(n => GameCode.GetType(n)).ToArray());
+        Engine.Tick();
+        Console.WriteLine("started: " + string.Join(", ", FirstScene));
+        return scene;
     }
 
     static void Run(string[] w)

@@ -3,7 +3,9 @@
 // No ad is ever served unless a test's own call sets one (StandIn.HostAds): a banner loads with "no fill", and a
 // rewarded video reports "no fill" through the game's handlers. The plugin the game was built with reports the
 // rewarded video to the game's AdvertisingManager (its onRewardVided* handlers); the stand-in sends those
-// messages to the active AdvertisingManager, as UnitySendMessage would, on the next frame.
+// messages to the active AdvertisingManager, as UnitySendMessage would, on the next frame. The SDK's Java class
+// (com.mob4399.adunion.AdUnionSDK) answers isValidPositionID: the game registers no position ids with the SDK
+// (they live in the publisher's backend config), so any non-empty id is valid.
 using System.Collections.Generic;
 using System.Linq;
 using StandIn;
@@ -142,6 +144,10 @@ namespace StandIn
         }
 
         [System.Runtime.CompilerServices.ModuleInitializer]
-        internal static void Init() => Engine.ResetHooks += () => { NextRewardResult = null; BannerFill = false; Events.Clear(); banners.Clear(); };
+        internal static void Init()
+        {
+            HostAndroid.Classes["com.mob4399.adunion.AdUnionSDK"] = c => c.Member == "isValidPositionID" ? !string.IsNullOrEmpty(c.Args.FirstOrDefault() as string) : null;
+            Engine.ResetHooks += () => { NextRewardResult = null; BannerFill = false; Events.Clear(); banners.Clear(); };
+        }
     }
 }

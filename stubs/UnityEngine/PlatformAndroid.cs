@@ -1,7 +1,8 @@
 // Stand-in for Unity's Android bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaRunnable) and
 // UnityEngine.Android.Permission: not Unity's code, a stand-in written from the game's calls. There is no Java
 // VM: every call is recorded in StandIn.HostAndroid.Calls and answers default(T) (or what the host's Responder
-// gives); a Java object asked for (currentActivity, getWindow ...) is another recording stand-in object.
+// gives, else the stand-in of the SDK the Java class belongs to); a Java object asked for (currentActivity,
+// getWindow ...) is another recording stand-in object.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -70,6 +71,8 @@ namespace StandIn
         public static readonly List<Call> Calls = new List<Call>();
         /// <summary>Answers a call (null: the default of the type asked for).</summary>
         public static Func<Call, object> Responder;
+        /// <summary>SDK stand-ins' answers for their Java classes, by class name (asked when the Responder gives null).</summary>
+        internal static readonly Dictionary<string, Func<Call, object>> Classes = new Dictionary<string, Func<Call, object>>();
         /// <summary>Permissions the user has granted.</summary>
         public static readonly HashSet<string> Granted = new HashSet<string>();
         /// <summary>Whether the user allows a permission when asked (default true).</summary>
@@ -81,7 +84,7 @@ namespace StandIn
             Calls.Add(call);
             // Android runs the runnable on its UI thread; here on the next frame.
             if (member == "runOnUiThread" && call.Args.FirstOrDefault() is UnityEngine.AndroidJavaRunnable run) PlatformLoop.NextFrame(() => run());
-            var answer = Responder?.Invoke(call);
+            var answer = Responder?.Invoke(call) ?? (Classes.TryGetValue(call.Target, out var sdk) ? sdk(call) : null);
             if (answer is T t) return t;
             if (answer == null && typeof(T) == typeof(UnityEngine.AndroidJavaObject)) return (T)(object)new UnityEngine.AndroidJavaObject(call.Target + "." + member);
             if (answer != null && typeof(T) != typeof(object)) return (T)Convert.ChangeType(answer, typeof(T));

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using StandIn;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
@@ -45,25 +44,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MainStartAndStartGame_NewGameBeginsThroughDataManagerAndMainManager()
+        public void NewGame_FromTheStartScreen_BeginsThroughDataManagerAndMainManager()
         {
-            var title = new GameObject("StartGame", typeof(Animator));
-            title.SetActive(false);
-            var made = Engine.Load(c =>
-            {
-                ((Canvas_Main)c[0]).loginPanle.StartGame = title;
-                ((AudioManager)c[4]).sounds = new[] { Clip("click_addtive") };
-            }, typeof(Canvas_Main), typeof(MainManager), typeof(Loading), typeof(DifficultyManager), typeof(AudioManager), typeof(EventSystem));
-            var canvas = (Canvas_Main)made[0];
-            var difficulty = (DifficultyManager)made[3];
+            Program.Boot(new string[0]);
             Engine.Tick(2);
-            PlayerPrefs.DeleteAll();
-            DataManager.Instance.InitGameData();
-
-            canvas.MainStart();
-            Assert.True(canvas.isHome);
-            canvas.StartGame(true);
-            Assert.True(title.activeSelf);
+            var canvas = Canvas_Main.instance();
+            Assert.True(canvas.loginPanle.StartGame.activeInHierarchy);
             Assert.False(canvas.ContinueBut.gameObject.activeSelf);
 
             HostInput.Click(canvas.NewGameBut.gameObject);
@@ -74,6 +60,7 @@ namespace Game.Tests
             Assert.Equal("chacpter_1", MainManager.instance().lastLoadedAbName);
             Assert.False(canvas.isHome);
             Assert.True(canvas.playPanle.gameObject.activeSelf);
+            var difficulty = DifficultyManager.instance();
             Assert.True(difficulty.TypePanle.activeSelf);
             HostInput.Click(difficulty.JuQingBut.gameObject);
             Assert.Equal(ConstPara.difficultyMode.juqing, DataManager.Instance.save.difficulty);

@@ -1,4 +1,6 @@
 // Test helper: every test starts on a fresh stand-in engine, one test at a time (the engine is static).
+using System;
+using System.IO;
 using StandIn;
 using Xunit;
 
@@ -12,6 +14,7 @@ namespace Game.Tests
         {
             Engine.Reset();
             Engine.Echo = false;
+            HostSettings.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         }
     }
 }

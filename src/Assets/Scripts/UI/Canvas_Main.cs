@@ -119,6 +119,8 @@ public class Canvas_Main : MonoBehaviour
         GameUIUpdate(true);
         loginPanle.StartGame.SetActive(false);
         loginPanle.gameObject.SetActive(true);
+        // 登录面板出现后初始化SDK，初始化完成时SDKManager调用StartGame
+        SDKManager.instance().firstInit();
     }
 
     /// <summary>
