@@ -483,8 +483,8 @@ namespace GarlaDex
 
             if (IsVideoFlag())
             {
-                _garlaDexInterface.ShowReward();
                 Time.timeScale = 0;
+                _garlaDexInterface.ShowReward();
             }
             else
             {
