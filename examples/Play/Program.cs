@@ -7,12 +7,15 @@
 //   click PATH                  click the UI object at PATH (Button, Toggle ...)
 //   open TYPE [f=v ...]         create a component as its prefab would (e.g. a mini-game's manager), with
 //                               inspector values set before its Awake (f#=N gives an array or list N placeholders)
+//   add PATH NAME [TYPE]        add a blank placeholder child NAME (carrying component TYPE) to the object at PATH
+//                               ("/" for a root), as a prefab's child object
 //   set PATH.member VALUE       set a field or property of a component of the object at PATH
 //   call PATH.Method [args]     call a method of a component of the object at PATH
 //   show PATH                   print the object's state and its components' public fields
 //   log                         print the Debug lines written since the last `log`
 //   quit
-// PATH is an object's name path from a root ("Canvas_Main/Hint"), inactive objects included.
+// PATH is an object's name path from a root ("Canvas_Main/Hint"), inactive objects included. A member may be a
+// field of a field (meshRange.widght); a list or array value is its elements separated by ';' (0,1;2,3).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -101,6 +104,11 @@ public static class Program
                 var made = Engine.Load(c => { foreach (var a in w.Skip(2)) { var kv = a.Split('=', 2); Assign(c[0], kv[0], kv[1]); } }, type);
                 Console.WriteLine("opened " + made[0].gameObject.name);
                 break;
+            case "add":
+                var child = (GameObject)Engine.Placeholder(w[1] == "/" ? null : Find(w[1]).transform, w[2], typeof(GameObject));
+                if (w.Length > 3) child.GetComponent(GameCode.GetType(w[3]) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + w[3], true));
+                Console.WriteLine("added " + child.name);
+                break;
             case "set":
                 var (target, member) = Member(w[1]);
                 Assign(target, member, string.Join(" ", w.Skip(2)));
@@ -148,11 +156,14 @@ public static class Program
         const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
         bool count = member.EndsWith("#");
         member = member.TrimEnd('#');
-        var f = c.GetType().GetField(member, all);
-        var p = f == null ? c.GetType().GetProperty(member, all) : null;
-        var type = f?.FieldType ?? p?.PropertyType ?? throw new Exception(c.GetType().Name + " has no member " + member);
+        object owner = c;
+        for (int dot; (dot = member.IndexOf('.')) > 0; member = member.Substring(dot + 1))
+            owner = owner.GetType().GetField(member.Substring(0, dot), all).GetValue(owner);
+        var f = owner.GetType().GetField(member, all);
+        var p = f == null ? owner.GetType().GetProperty(member, all) : null;
+        var type = f?.FieldType ?? p?.PropertyType ?? throw new Exception(owner.GetType().Name + " has no member " + member);
         object v = count ? Placeholders(c, member, type, int.Parse(value)) : Parse(value, type, c);
-        if (f != null) f.SetValue(c, v); else p.SetValue(c, v);
+        if (f != null) f.SetValue(owner, v); else p.SetValue(owner, v);
     }
 
     // An array or list of n blank placeholders (or default values) named after the field.
@@ -182,6 +193,16 @@ public static class Program
             return type == typeof(Vector2) ? (object)(Vector2)v : v;
         }
         if (type == typeof(GameObject)) return Find(s);
+        if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
+        {
+            var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+            var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+            foreach (var e in s.Split(';', StringSplitOptions.RemoveEmptyEntries)) list.Add(Parse(e, element, context));
+            if (!type.IsArray) return list;
+            var array = Array.CreateInstance(element, list.Count);
+            list.CopyTo(array, 0);
+            return array;
+        }
         if (typeof(Component).IsAssignableFrom(type)) return Find(s).GetComponent(type);
         return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
     }
