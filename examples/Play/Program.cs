@@ -106,7 +106,7 @@ public static class Program
                 break;
             case "add":
                 var child = (GameObject)Engine.Placeholder(w[1] == "/" ? null : Find(w[1]).transform, w[2], typeof(GameObject));
-                if (w.Length > 3) child.GetComponent(GameCode.GetType(w[3]) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + w[3], true));
+                if (w.Length > 3) child.GetComponent(GameCode.GetType(w[3]) ?? typeof(GameObject).Assembly.GetExportedTypes().First(t => t.Name == w[3]));
                 Console.WriteLine("added " + child.name);
                 break;
             case "set":
@@ -146,7 +146,7 @@ public static class Program
         int dot = text.LastIndexOf('.');
         var go = Find(text.Substring(0, dot));
         var name = text.Substring(dot + 1);
-        var c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetMember(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length > 0)
+        var c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetMember(name.TrimEnd('#'), BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length > 0)
                 ?? throw new Exception(go.name + " has no member " + name);
         return (c, name);
     }
