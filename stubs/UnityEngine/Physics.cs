@@ -50,7 +50,9 @@ namespace UnityEngine
         Vector3? m_MoveTo;
         int m_StillSteps;
         public Vector3 velocity { get => m_Velocity; set { m_Velocity = value; m_StillSteps = 0; } }
-        public bool isKinematic { get; set; }
+        // Made kinematic, a body loses its velocity and sleeps (PhysX eKINEMATIC); cleared, it keeps sleeping until woken.
+        public bool isKinematic { get => m_Kinematic; set { if (value && !m_Kinematic) { m_Velocity = Vector3.zero; m_StillSteps = int.MaxValue / 2; } m_Kinematic = value; } }
+        bool m_Kinematic;
         public bool useGravity { get; set; } = true;
         public float mass { get; set; } = 1f;
         public bool freezeRotation { get; set; }
