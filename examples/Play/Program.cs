@@ -7,10 +7,10 @@
 //   click PATH                  click the UI object at PATH (Button, Toggle ...)
 //   open TYPE [f=v ...]         create a component as its prefab would (e.g. a mini-game's manager), with
 //                               inspector values set before its Awake (f#=N gives an array or list N placeholders)
-//   add PATH NAME [TYPE]        add a blank placeholder child NAME (carrying component TYPE) to the object at PATH
-//                               ("/" for a root), as a prefab's child object
+//   add PATH NAME [TYPE ...]    give the object at PATH a child NAME carrying components TYPE ... (made as a prefab's
+//                               blank placeholder child if missing; "/" for a root)
 //   set PATH.member VALUE       set a field or property of a component of the object at PATH
-//   call PATH.Method [args]     call a method of a component of the object at PATH
+//   call PATH.Method [args]     call a method of a component of the object at PATH (or of the object: SetActive)
 //   show PATH                   print the object's state and its components' public fields
 //   log                         print the Debug lines written since the last `log`
 //   quit
@@ -105,8 +105,10 @@ public static class Program
                 Console.WriteLine("opened " + made[0].gameObject.name);
                 break;
             case "add":
-                var child = (GameObject)Engine.Placeholder(w[1] == "/" ? null : Find(w[1]).transform, w[2], typeof(GameObject));
-                if (w.Length > 3) child.GetComponent(GameCode.GetType(w[3]) ?? typeof(GameObject).Assembly.GetExportedTypes().First(t => t.Name == w[3]));
+                var parent = w[1] == "/" ? null : Find(w[1]).transform;
+                var child = parent?.Find(w[2])?.gameObject ?? (GameObject)Engine.Placeholder(parent, w[2], typeof(GameObject));
+                foreach (var ct in w.Skip(3).Select(n => GameCode.GetType(n) ?? typeof(GameObject).Assembly.GetExportedTypes().First(t => t.Name == n)))
+                    if (child.GetComponent(ct) == null) child.AddComponent(ct);
                 Console.WriteLine("added " + child.name);
                 break;
             case "set":
@@ -140,18 +142,19 @@ public static class Program
         throw new Exception("no object " + path);
     }
 
-    // "PATH.member": the first component of the object at PATH that has that member.
-    static (Component, string) Member(string text)
+    // "PATH.member": the first component of the object at PATH that has that member, else the object itself.
+    static (object, string) Member(string text)
     {
         int dot = text.LastIndexOf('.');
         var go = Find(text.Substring(0, dot));
         var name = text.Substring(dot + 1);
-        var c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetMember(name.TrimEnd('#'), BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length > 0)
-                ?? throw new Exception(go.name + " has no member " + name);
+        const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        var c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetMember(name.TrimEnd('#'), all).Length > 0)
+                ?? (go.GetType().GetMember(name, all).Length > 0 ? (object)go : throw new Exception(go.name + " has no member " + name));
         return (c, name);
     }
 
-    static void Assign(Component c, string member, string value)
+    static void Assign(object c, string member, string value)
     {
         const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
         bool count = member.EndsWith("#");
@@ -162,7 +165,7 @@ public static class Program
         var f = owner.GetType().GetField(member, all);
         var p = f == null ? owner.GetType().GetProperty(member, all) : null;
         var type = f?.FieldType ?? p?.PropertyType ?? throw new Exception(owner.GetType().Name + " has no member " + member);
-        object v = count ? Placeholders(c, member, type, int.Parse(value)) : Parse(value, type, c);
+        object v = count ? Placeholders((Component)c, member, type, int.Parse(value)) : Parse(value, type, c);
         if (f != null) f.SetValue(owner, v); else p.SetValue(owner, v);
     }
 
@@ -181,7 +184,7 @@ public static class Program
 
     static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    static object Parse(string s, Type type, Component context)
+    static object Parse(string s, Type type, object context)
     {
         if (s == "null") return null;
         if (type == typeof(string)) return s;
