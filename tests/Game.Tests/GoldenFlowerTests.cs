@@ -1,0 +1,100 @@
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // M7 Golden Flower cards: in chapter 3 the deal is fixed (the player holds three aces); ante, deal, follow and
+    // compare hands with each table player until the last one folds, and the pot is won.
+    public class GoldenFlowerTests : HostTest
+    {
+        static GameObject Button(string name, float x, Transform parent = null)
+        {
+            var go = new GameObject(name, typeof(BoxCollider2D));
+            go.transform.SetParent(parent);
+            go.transform.position = new Vector3(x, -4, 0);
+            return go;
+        }
+
+        static Transform Seat(string name, PlayerType type, float x, float money)
+        {
+            var go = new GameObject(name, typeof(SpriteRenderer), typeof(CardPlayer));
+            if (type != PlayerType.player) go.AddComponent<BoxCollider2D>();
+            go.transform.position = new Vector3(x, 3, 0);
+            var seat = go.GetComponent<CardPlayer>();
+            Engine.Fill(seat);   // its texts, frame and card holder
+            seat.PlayerType = type;
+            seat.PlayerCurrency = money;
+            return go.transform;
+        }
+
+        static void Click(GameObject target)
+        {
+            var at = Camera.main.WorldToScreenPoint(target.transform.position);
+            HostInput.Mouse(at.x, at.y);
+            HostInput.MouseButton(0, true);
+            Engine.Tick();
+            HostInput.MouseButton(0, false);
+            Engine.Tick();
+        }
+
+        [Fact]
+        public void ChapterThreeHand_BeatsEveryPlayer_AndFinishesTheGame()
+        {
+            Program.Boot(new string[0]);
+            DataManager.Instance.InitGameData();
+            DataManager.Instance.LoadPlayerData("cards", true);
+            DataManager.Instance.save.chacpter = "3";
+            DataManager.Instance.save.daoCurrency.setValue(100);
+            MainManager.instance().Player = Object.Instantiate(MainManager.instance().PlayerPrefab);   // as a first-person scene holds it
+            MainManager.instance().Player.SetActive(false);
+            Engine.Tick(5);
+            Random.InitState(3);   // the chapter 3 deal is fixed; no draw is made on this path
+            var assets = new GameObject("Assets");   // the card prefab, kept out of play
+            assets.SetActive(false);
+            var card = new GameObject("Card", typeof(Card)).GetComponent<Card>();
+            card.transform.SetParent(assets.transform);
+            Engine.Fill(card);
+            card.flowerIcons = Enumerable.Range(0, 4).Select(i => (Sprite)Engine.Placeholder(null, "flower" + i, typeof(Sprite))).ToList();
+            card.numberIcons = Enumerable.Range(2, 13).Select(i => (Sprite)Engine.Placeholder(null, "number" + i, typeof(Sprite))).ToList();
+            var game = Engine.Load<GoldenFlowerManager>(m =>
+            {
+                m.gameObject.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.zhaJinHua;
+                m.Card = card.gameObject;
+                m.Player = Seat("Player", PlayerType.player, 0, 0);
+                m.NPCs = new[] { Seat("NPC_1", PlayerType.ordinaryNPC, -4, 500), Seat("NPC_2", PlayerType.ordinaryNPC, 0, 500), Seat("NPC_3", PlayerType.ordinaryNPC, 4, 500) };
+                m.NPCbk = new[] { (Sprite)Engine.Placeholder(null, "seat", typeof(Sprite)), (Sprite)Engine.Placeholder(null, "seatLit", typeof(Sprite)) };
+                m.BasicsCardBut = Button("BasicsCard", -6);
+                m.GetCardBut = Button("GetCard", -4);
+                m.Bet = new GameObject("Bet");
+                m.CopyBut = Button("CopyValue", -2, m.Bet.transform);
+                m.SkipCardBut = Button("SkipCard", 0);
+                m.ContrastCardBut = Button("ContrastCard", 2);
+                m.OpenCardBut = Button("OpenCard", 4);
+            });
+            Engine.Tick(30);
+
+            Click(game.BasicsCardBut);   // ante
+            Click(game.GetCardBut);      // the deal
+            Assert.Equal(ConstPara.CardType.GoldenFlower, game.Player.GetComponent<CardPlayer>().CardType);
+            foreach (var npc in game.NPCs)
+            {
+                Click(game.CopyBut);      // follow the call; the table players bet in turn
+                Engine.Tick(450);
+                Click(npc.gameObject);
+                Click(game.ContrastCardBut);
+                Engine.Tick(60);
+                Assert.True(npc.GetComponent<CardPlayer>().isOut);
+            }
+
+            Assert.Equal(1, game.RoundPlayer);
+            var player = game.Player.GetComponent<CardPlayer>();
+            Assert.Equal(300 - 15 - 3 * 5 + game.Jackpot - game.CallJetton, player.PlayerCurrency);   // stake, ante, three calls, the pot
+            Assert.Equal(player.PlayerCurrency, DataManager.Instance.save.daoCurrency.getValue());
+            Assert.Contains(((int)ConstPara.smallGame.zhaJinHua).ToString(), DataManager.Instance.player.finishedSmallGame);
+            Assert.Contains(Object.FindObjectsOfType<InteractPoint>(), ip => ip.iid == "495");
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}
