@@ -106,7 +106,8 @@ public static class Program
                 break;
             case "add":
                 var parent = w[1] == "/" ? null : Find(w[1]).transform;
-                var child = parent?.Find(w[2])?.gameObject ?? (GameObject)Engine.Placeholder(parent, w[2], typeof(GameObject));
+                var child = (parent == null ? Engine.Roots().FirstOrDefault(r => r.name == w[2]) : parent.Find(w[2])?.gameObject)
+                            ?? (GameObject)Engine.Placeholder(parent, w[2], typeof(GameObject));
                 foreach (var ct in w.Skip(3).Select(n => GameCode.GetType(n) ?? typeof(GameObject).Assembly.GetExportedTypes().First(t => t.Name == n)))
                     if (child.GetComponent(ct) == null) child.AddComponent(ct);
                 Console.WriteLine("added " + child.name);
