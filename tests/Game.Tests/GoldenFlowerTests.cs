@@ -78,6 +78,8 @@ namespace Game.Tests
             Click(game.BasicsCardBut);   // ante
             Click(game.GetCardBut);      // the deal
             Assert.Equal(ConstPara.CardType.GoldenFlower, game.Player.GetComponent<CardPlayer>().CardType);
+            Assert.Equal(new[] { ConstPara.CardType.TwoCard, ConstPara.CardType.SameColorStraight, ConstPara.CardType.Scatter },
+                game.NPCs.Select(n => n.GetComponent<CardPlayer>().CardType));
             foreach (var npc in game.NPCs)
             {
                 Click(game.CopyBut);      // follow the call; the table players bet in turn
@@ -95,6 +97,35 @@ namespace Game.Tests
             Assert.Contains(((int)ConstPara.smallGame.zhaJinHua).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.Contains(Object.FindObjectsOfType<InteractPoint>(), ip => ip.iid == "495");
             Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void HandTypes_AreReadFromTheThreeCards()
+        {
+            var holder = new GameObject("holder");
+            holder.SetActive(false);
+            var rules = holder.AddComponent<GoldenFlowerManager>();
+            var cases = new (string hand, ConstPara.CardType type)[]
+            {
+                ("12:3 12:2 12:0", ConstPara.CardType.GoldenFlower), ("10:3 8:3 9:3", ConstPara.CardType.SameColorStraight),
+                ("13:1 4:1 9:1", ConstPara.CardType.SameColor), ("5:0 7:2 6:3", ConstPara.CardType.Straight),
+                ("5:3 9:2 5:0", ConstPara.CardType.TwoCard), ("13:3 9:2 4:0", ConstPara.CardType.Scatter),
+            };
+            foreach (var (hand, type) in cases)
+            {
+                var seat = new GameObject("NPC", typeof(CardPlayer));
+                var cards = new GameObject("Cards").transform;
+                cards.SetParent(seat.transform);
+                foreach (var c in hand.Split(' ').Select(c => c.Split(':').Select(int.Parse).ToArray()))   // number:suit
+                {
+                    var card = new GameObject("Card", typeof(Card)).GetComponent<Card>();
+                    card.card = new CardModle(c[1], c[0]);
+                    card.transform.SetParent(cards);
+                }
+                rules.SortPlayerByNumber(cards);
+                Assert.True(type == seat.GetComponent<CardPlayer>().CardType, hand);
+                Object.DestroyImmediate(seat);
+            }
         }
     }
 }
