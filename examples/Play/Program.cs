@@ -7,12 +7,15 @@
 //   click PATH                  click the UI object at PATH (Button, Toggle ...)
 //   open TYPE [f=v ...]         create a component as its prefab would (e.g. a mini-game's manager), with
 //                               inspector values set before its Awake (f#=N gives an array or list N placeholders)
+//   add PATH NAME [TYPE ...]    give the object at PATH a child NAME carrying components TYPE ... (made as a prefab's
+//                               blank placeholder child if missing; "/" for a root)
 //   set PATH.member VALUE       set a field or property of a component of the object at PATH
-//   call PATH.Method [args]     call a method of a component of the object at PATH
+//   call PATH.Method [args]     call a method of a component of the object at PATH (or of the object: SetActive)
 //   show PATH                   print the object's state and its components' public fields
 //   log                         print the Debug lines written since the last `log`
 //   quit
-// PATH is an object's name path from a root ("Canvas_Main/Hint"), inactive objects included.
+// PATH is an object's name path from a root ("Canvas_Main/Hint"), inactive objects included. A member may be a
+// field of a field (meshRange.widght); a list or array value is its elements separated by ';' (0,1;2,3).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -101,6 +104,14 @@ public static class Program
                 var made = Engine.Load(c => { foreach (var a in w.Skip(2)) { var kv = a.Split('=', 2); Assign(c[0], kv[0], kv[1]); } }, type);
                 Console.WriteLine("opened " + made[0].gameObject.name);
                 break;
+            case "add":
+                var parent = w[1] == "/" ? null : Find(w[1]).transform;
+                var child = (parent == null ? Engine.Roots().FirstOrDefault(r => r.name == w[2]) : parent.Find(w[2])?.gameObject)
+                            ?? (GameObject)Engine.Placeholder(parent, w[2], typeof(GameObject));
+                foreach (var ct in w.Skip(3).Select(n => GameCode.GetType(n) ?? typeof(GameObject).Assembly.GetExportedTypes().First(t => t.Name == n)))
+                    if (child.GetComponent(ct) == null) child.AddComponent(ct);
+                Console.WriteLine("added " + child.name);
+                break;
             case "set":
                 var (target, member) = Member(w[1]);
                 Assign(target, member, string.Join(" ", w.Skip(2)));
@@ -132,27 +143,31 @@ public static class Program
         throw new Exception("no object " + path);
     }
 
-    // "PATH.member": the first component of the object at PATH that has that member.
-    static (Component, string) Member(string text)
+    // "PATH.member": the first component of the object at PATH that has that member, else the object itself.
+    static (object, string) Member(string text)
     {
         int dot = text.LastIndexOf('.');
         var go = Find(text.Substring(0, dot));
         var name = text.Substring(dot + 1);
-        var c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetMember(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length > 0)
-                ?? throw new Exception(go.name + " has no member " + name);
+        const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        var c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetMember(name.TrimEnd('#'), all).Length > 0)
+                ?? (go.GetType().GetMember(name, all).Length > 0 ? (object)go : throw new Exception(go.name + " has no member " + name));
         return (c, name);
     }
 
-    static void Assign(Component c, string member, string value)
+    static void Assign(object c, string member, string value)
     {
         const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
         bool count = member.EndsWith("#");
         member = member.TrimEnd('#');
-        var f = c.GetType().GetField(member, all);
-        var p = f == null ? c.GetType().GetProperty(member, all) : null;
-        var type = f?.FieldType ?? p?.PropertyType ?? throw new Exception(c.GetType().Name + " has no member " + member);
-        object v = count ? Placeholders(c, member, type, int.Parse(value)) : Parse(value, type, c);
-        if (f != null) f.SetValue(c, v); else p.SetValue(c, v);
+        object owner = c;
+        for (int dot; (dot = member.IndexOf('.')) > 0; member = member.Substring(dot + 1))
+            owner = owner.GetType().GetField(member.Substring(0, dot), all).GetValue(owner);
+        var f = owner.GetType().GetField(member, all);
+        var p = f == null ? owner.GetType().GetProperty(member, all) : null;
+        var type = f?.FieldType ?? p?.PropertyType ?? throw new Exception(owner.GetType().Name + " has no member " + member);
+        object v = count ? Placeholders((Component)c, member, type, int.Parse(value)) : Parse(value, type, c);
+        if (f != null) f.SetValue(owner, v); else p.SetValue(owner, v);
     }
 
     // An array or list of n blank placeholders (or default values) named after the field.
@@ -170,7 +185,7 @@ public static class Program
 
     static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    static object Parse(string s, Type type, Component context)
+    static object Parse(string s, Type type, object context)
     {
         if (s == "null") return null;
         if (type == typeof(string)) return s;
@@ -182,6 +197,16 @@ public static class Program
             return type == typeof(Vector2) ? (object)(Vector2)v : v;
         }
         if (type == typeof(GameObject)) return Find(s);
+        if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
+        {
+            var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+            var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+            foreach (var e in s.Split(';', StringSplitOptions.RemoveEmptyEntries)) list.Add(Parse(e, element, context));
+            if (!type.IsArray) return list;
+            var array = Array.CreateInstance(element, list.Count);
+            list.CopyTo(array, 0);
+            return array;
+        }
         if (typeof(Component).IsAssignableFrom(type)) return Find(s).GetComponent(type);
         return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
     }
