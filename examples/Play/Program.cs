@@ -6,13 +6,16 @@
 //   mouse X Y [down|up]         move the mouse (and press or release the left button), one frame
 //   click PATH                  click the UI object at PATH (Button, Toggle ...)
 //   open TYPE [f=v ...]         create a component as its prefab would (e.g. a mini-game's manager), with
-//                               inspector values set before its Awake (f#=N gives an array or list N placeholders)
+//                               inspector values set before its Awake (f#=N gives an array or list N placeholders);
+//                               TYPE1+TYPE2 puts several components on one placeholder object (FirstPersonScene+RanQuMiMaManager)
+//   add PATH TYPE               add a component (a game type or a stand-in one: BoxCollider2D ...) to the object at PATH
 //   set PATH.member VALUE       set a field or property of a component of the object at PATH
 //   call PATH.Method [args]     call a method of a component of the object at PATH
 //   show PATH                   print the object's state and its components' public fields
 //   log                         print the Debug lines written since the last `log`
 //   quit
-// PATH is an object's name path from a root ("Canvas_Main/Hint"), inactive objects included.
+// PATH is an object's name path from a root ("Canvas_Main/Hint"), inactive objects included. A member may be a
+// path into a serialized class field (meshRange.widght); a list or array value is written a;b;c.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -61,7 +64,7 @@ public static class Program
             if (args[i] == "--platform") HostSettings.Platform = Enum.Parse<RuntimePlatform>(args[++i]);
             else if (args[i] == "--data") HostSettings.PersistentDataPath = args[++i];
         }
-        var camera = new GameObject("MainCamera", typeof(Camera)) { tag = "MainCamera" };
+        var camera = new GameObject("MainCamera", typeof(Camera), typeof(AudioListener)) { tag = "MainCamera" };
         camera.GetComponent<Camera>().orthographic = true;
         camera.transform.position = new Vector3(0, 0, -10);
         new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
@@ -97,10 +100,12 @@ public static class Program
                 break;
             case "click": HostInput.Click(Find(w[1])); Engine.Tick(); break;
             case "open":
-                var type = GameCode.GetType(w[1]) ?? throw new Exception("no type " + w[1]);
-                var made = Engine.Load(c => { foreach (var a in w.Skip(2)) { var kv = a.Split('=', 2); Assign(c[0], kv[0], kv[1]); } }, type);
+                var types = w[1].Split('+').Select(TypeNamed).ToArray();
+                Action<Component[]> values = c => { foreach (var a in w.Skip(2)) { var kv = a.Split('=', 2); Assign(c.Last(x => Has(x, kv[0])), kv[0], kv[1]); } };
+                var made = types.Length == 1 ? Engine.Load(values, types) : Together(types, values);
                 Console.WriteLine("opened " + made[0].gameObject.name);
                 break;
+            case "add": Find(w[1]).AddComponent(TypeNamed(w[2])); break;
             case "set":
                 var (target, member) = Member(w[1]);
                 Assign(target, member, string.Join(" ", w.Skip(2)));
@@ -135,25 +140,48 @@ public static class Program
     // "PATH.member": the first component of the object at PATH that has that member.
     static (Component, string) Member(string text)
     {
-        int dot = text.LastIndexOf('.');
+        int dot = text.IndexOf('.', text.LastIndexOf('/') + 1);
         var go = Find(text.Substring(0, dot));
         var name = text.Substring(dot + 1);
-        var c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetMember(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length > 0)
+        var c = go.GetComponents<Component>().FirstOrDefault(x => Has(x, name))
                 ?? throw new Exception(go.name + " has no member " + name);
         return (c, name);
     }
 
-    static void Assign(Component c, string member, string value)
+    static void Assign(Component c, string member, string value, object target = null)
     {
         const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        target ??= c;
+        int dot = member.IndexOf('.');
+        if (dot > 0) { Assign(c, member.Substring(dot + 1), value, target.GetType().GetField(member.Substring(0, dot), all).GetValue(target)); return; }
         bool count = member.EndsWith("#");
         member = member.TrimEnd('#');
-        var f = c.GetType().GetField(member, all);
-        var p = f == null ? c.GetType().GetProperty(member, all) : null;
-        var type = f?.FieldType ?? p?.PropertyType ?? throw new Exception(c.GetType().Name + " has no member " + member);
+        var f = target.GetType().GetField(member, all);
+        var p = f == null ? target.GetType().GetProperty(member, all) : null;
+        var type = f?.FieldType ?? p?.PropertyType ?? throw new Exception(target.GetType().Name + " has no member " + member);
         object v = count ? Placeholders(c, member, type, int.Parse(value)) : Parse(value, type, c);
-        if (f != null) f.SetValue(c, v); else p.SetValue(c, v);
+        if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
     }
+
+    static bool Has(Component c, string member) => c.GetType().GetMember(member.Split('.')[0].TrimEnd('#'), BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length > 0;
+
+    // Several components on one placeholder object (missing children made when asked for), as a prefab holds
+    // them: filled, given the values, then woken together.
+    static Component[] Together(Type[] types, Action<Component[]> values)
+    {
+        var go = (GameObject)Engine.Placeholder(null, types.Last().Name, typeof(GameObject));
+        go.SetActive(false);
+        var made = types.Select(go.AddComponent).ToArray();
+        foreach (var c in made) Engine.Fill(c, made);
+        values(made);
+        go.SetActive(true);
+        return made;
+    }
+
+    // A game type, or a component type of the stand-in (UnityEngine, UnityEngine.UI ...), by its name.
+    static Type TypeNamed(string name) => GameCode.GetType(name)
+        ?? typeof(Component).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t))
+        ?? throw new Exception("no type " + name);
 
     // An array or list of n blank placeholders (or default values) named after the field.
     static object Placeholders(Component owner, string name, Type type, int n)
@@ -174,6 +202,14 @@ public static class Program
     {
         if (s == "null") return null;
         if (type == typeof(string)) return s;
+        if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+        {
+            var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+            var items = s.Split(';').Select(x => Parse(x, element, context)).ToArray();
+            var list = type.IsArray ? (IList)Array.CreateInstance(element, items.Length) : (IList)Activator.CreateInstance(type);
+            for (int i = 0; i < items.Length; i++) { if (type.IsArray) list[i] = items[i]; else list.Add(items[i]); }
+            return list;
+        }
         if (type.IsEnum) return Enum.Parse(type, s, true);
         if (type == typeof(Vector3) || type == typeof(Vector2))
         {
