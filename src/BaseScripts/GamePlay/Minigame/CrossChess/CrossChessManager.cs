@@ -79,7 +79,7 @@ public class CrossChessManager : MonoBehaviour
     }
 
     private void Start() {
-        if (DataManager.Instance.player.finishedSmallGame.Contains(firstPersonScene.sgid.ToString())) {
+        if (DataManager.Instance.player.finishedSmallGame.Contains(((int)firstPersonScene.sgid).ToString())) {
             SkipBut.gameObject.SetActive(false);
         } else {
             Reset.onClick.AddListener(ResetCross);
@@ -374,7 +374,7 @@ public class CrossChessManager : MonoBehaviour
         yield return new WaitForEndOfFrame();
         if (!CrossisMove()) {
             SkipBut.gameObject.SetActive(false);
-            if (!DataManager.Instance.player.finishedSmallGame.Contains(firstPersonScene.sgid.ToString())) {
+            if (!DataManager.Instance.player.finishedSmallGame.Contains(((int)firstPersonScene.sgid).ToString())) {
                 GameManager.instance().FinishGame(firstPersonScene.sgid, true);
             }
         }
