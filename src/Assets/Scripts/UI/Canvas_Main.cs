@@ -107,6 +107,13 @@ public class Canvas_Main : MonoBehaviour
         });
         NoteBookBut.onClick.AddListener(OpenNoteBook);
         BookPanel.GetComponent<Button>().onClick.AddListener(CloseNoteBook);
+        //木鱼按钮打开木鱼面板，敲木鱼(木鱼动画上的按钮)
+        MuYuBtn.btn.onClick.AddListener(() =>
+        {
+            MuYuPanle.gameObject.SetActive(true);
+            MuYuPanle.Open();
+        });
+        MuYuPanle.muyuAtr.GetComponent<Button>().onClick.AddListener(MuYuPanle.OnClickMuYu);
     }
 
     #region 主页与开始游戏
