@@ -32,7 +32,7 @@ public class OfferingsManager : MonoBehaviour
     {
        
         List<string> sgidsList = Singleton<DataManager>.Instance.player.finishedSmallGame;
-        if (sgidsList.Contains((firstPersonScene.sgid).ToString()))
+        if (sgidsList.Contains(((int)firstPersonScene.sgid).ToString()))
         {
             if (OfferingsPos.Count>0)
             {
