@@ -6,9 +6,10 @@
 //   mouse X Y [down|up]         move the mouse (and press or release the left button), one frame
 //   click PATH                  click the UI object at PATH (Button, Toggle ...)
 //   open TYPE [f=v ...]         create a component as its prefab would (e.g. a mini-game's manager), with
-//                               inspector values set before its Awake (f#=N gives an array or list N placeholders)
-//   add PATH NAME [TYPE ...]    give the object at PATH a child NAME carrying components TYPE ... (made as a prefab's
-//                               blank placeholder child if missing; "/" for a root)
+//                               inspector values set before its Awake (f#=N gives an array or list N placeholders);
+//                               TYPE1+TYPE2 puts several components on one placeholder object (FirstPersonScene+RanQuMiMaManager)
+//   add PATH NAME [TYPE ...]    give the object at PATH a child NAME carrying components TYPE ... (game or stand-in
+//                               types; made as a prefab's blank placeholder child if missing; "/" for a root)
 //   set PATH.member VALUE       set a field or property of a component of the object at PATH
 //   call PATH.Method [args]     call a method of a component of the object at PATH (or of the object: SetActive)
 //   show PATH                   print the object's state and its components' public fields
@@ -64,7 +65,7 @@ public static class Program
             if (args[i] == "--platform") HostSettings.Platform = Enum.Parse<RuntimePlatform>(args[++i]);
             else if (args[i] == "--data") HostSettings.PersistentDataPath = args[++i];
         }
-        var camera = new GameObject("MainCamera", typeof(Camera)) { tag = "MainCamera" };
+        var camera = new GameObject("MainCamera", typeof(Camera), typeof(AudioListener)) { tag = "MainCamera" };
         camera.GetComponent<Camera>().orthographic = true;
         camera.transform.position = new Vector3(0, 0, -10);
         new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
@@ -100,15 +101,16 @@ public static class Program
                 break;
             case "click": HostInput.Click(Find(w[1])); Engine.Tick(); break;
             case "open":
-                var type = GameCode.GetType(w[1]) ?? throw new Exception("no type " + w[1]);
-                var made = Engine.Load(c => { foreach (var a in w.Skip(2)) { var kv = a.Split('=', 2); Assign(c[0], kv[0], kv[1]); } }, type);
+                var types = w[1].Split('+').Select(TypeNamed).ToArray();
+                Action<Component[]> values = c => { foreach (var a in w.Skip(2)) { var kv = a.Split('=', 2); Assign(c.Last(x => Has(x, kv[0])), kv[0], kv[1]); } };
+                var made = types.Length == 1 ? Engine.Load(values, types) : Together(types, values);
                 Console.WriteLine("opened " + made[0].gameObject.name);
                 break;
             case "add":
                 var parent = w[1] == "/" ? null : Find(w[1]).transform;
                 var child = (parent == null ? Engine.Roots().FirstOrDefault(r => r.name == w[2]) : parent.Find(w[2])?.gameObject)
                             ?? (GameObject)Engine.Placeholder(parent, w[2], typeof(GameObject));
-                foreach (var ct in w.Skip(3).Select(n => GameCode.GetType(n) ?? typeof(GameObject).Assembly.GetExportedTypes().First(t => t.Name == n)))
+                foreach (var ct in w.Skip(3).Select(TypeNamed))
                     if (child.GetComponent(ct) == null) child.AddComponent(ct);
                 Console.WriteLine("added " + child.name);
                 break;
@@ -146,11 +148,11 @@ public static class Program
     // "PATH.member": the first component of the object at PATH that has that member, else the object itself.
     static (object, string) Member(string text)
     {
-        int dot = text.LastIndexOf('.');
+        int dot = text.IndexOf('.', text.LastIndexOf('/') + 1);
         var go = Find(text.Substring(0, dot));
         var name = text.Substring(dot + 1);
         const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-        var c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetMember(name.TrimEnd('#'), all).Length > 0)
+        var c = go.GetComponents<Component>().FirstOrDefault(x => Has(x, name))
                 ?? (go.GetType().GetMember(name, all).Length > 0 ? (object)go : throw new Exception(go.name + " has no member " + name));
         return (c, name);
     }
@@ -169,6 +171,26 @@ public static class Program
         object v = count ? Placeholders((Component)c, member, type, int.Parse(value)) : Parse(value, type, c);
         if (f != null) f.SetValue(owner, v); else p.SetValue(owner, v);
     }
+
+    static bool Has(Component c, string member) => c.GetType().GetMember(member.Split('.')[0].TrimEnd('#'), BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length > 0;
+
+    // Several components on one placeholder object (missing children made when asked for), as a prefab holds
+    // them: filled, given the values, then woken together.
+    static Component[] Together(Type[] types, Action<Component[]> values)
+    {
+        var go = (GameObject)Engine.Placeholder(null, types.Last().Name, typeof(GameObject));
+        go.SetActive(false);
+        var made = types.Select(go.AddComponent).ToArray();
+        foreach (var c in made) Engine.Fill(c, made);
+        values(made);
+        go.SetActive(true);
+        return made;
+    }
+
+    // A game type, or a component type of the stand-in (UnityEngine, UnityEngine.UI ...), by its name.
+    static Type TypeNamed(string name) => GameCode.GetType(name)
+        ?? typeof(Component).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t))
+        ?? throw new Exception("no type " + name);
 
     // An array or list of n blank placeholders (or default values) named after the field.
     static object Placeholders(Component owner, string name, Type type, int n)
@@ -189,6 +211,14 @@ public static class Program
     {
         if (s == "null") return null;
         if (type == typeof(string)) return s;
+        if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+        {
+            var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+            var items = s.Split(';').Select(x => Parse(x, element, context)).ToArray();
+            var list = type.IsArray ? (IList)Array.CreateInstance(element, items.Length) : (IList)Activator.CreateInstance(type);
+            for (int i = 0; i < items.Length; i++) { if (type.IsArray) list[i] = items[i]; else list.Add(items[i]); }
+            return list;
+        }
         if (type.IsEnum) return Enum.Parse(type, s, true);
         if (type == typeof(Vector3) || type == typeof(Vector2))
         {
