@@ -51,17 +51,21 @@ namespace StandIn
                     yield return f;
         }
 
-        /// <summary>Fills the null inspector fields of a game component as its prefab would hold them.</summary>
+        /// <summary>Fills the null serialized fields of a game component as its prefab would hold them (Unity
+        /// serializes [HideInInspector] fields too: their strings, lists and classes are never null).</summary>
         public static void Fill(Component c, IEnumerable<Component> scene = null)
         {
             foreach (var f in GameFields(c.GetType()))
             {
-                if (!IsInspector(f) || f.GetValue(c) != null) continue;
+                if (!IsSerialized(f) || f.GetValue(c) != null) continue;
                 var ft = f.FieldType;
                 if (ft == typeof(string)) f.SetValue(c, "");
                 else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-                else if (typeof(UnityEngine.Object).IsAssignableFrom(ft)) f.SetValue(c, Placeholder(c.transform, f.Name, ft, scene));
+                else if (typeof(UnityEngine.Object).IsAssignableFrom(ft))
+                {   // a [HideInInspector] reference is serialized too, but nothing in the inspector sets it
+                    if (IsInspector(f)) f.SetValue(c, Placeholder(c.transform, f.Name, ft, scene));
+                }
                 else if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null
                          && ft.Assembly != typeof(object).Assembly) f.SetValue(c, Activator.CreateInstance(ft));
             }
