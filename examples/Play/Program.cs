@@ -5,8 +5,10 @@
 //   key K                       press and release key K (a KeyCode name) over two frames
 //   mouse X Y [down|up]         move the mouse (and press or release the left button), one frame
 //   click PATH                  click the UI object at PATH (Button, Toggle ...)
-//   open TYPE [f=v ...]         create a component as its prefab would (e.g. a mini-game's manager), with
-//                               inspector values set before its Awake (f#=N gives an array or list N placeholders)
+//   open TYPE[+TYPE2] [f=v ...] create a component as its prefab would (e.g. a mini-game's manager; +TYPE2: other
+//                               components its root holds, FirstPersonScene, BoxCollider2D ...), with inspector values set before its Awake
+//                               (f#=N gives an array or list N placeholders, f=a;b;c its values, a.b=v a field of
+//                               a serialized class)
 //   set PATH.member VALUE       set a field or property of a component of the object at PATH
 //   call PATH.Method [args]     call a method of a component of the object at PATH
 //   show PATH                   print the object's state and its components' public fields
@@ -97,8 +99,13 @@ public static class Program
                 break;
             case "click": HostInput.Click(Find(w[1])); Engine.Tick(); break;
             case "open":
-                var type = GameCode.GetType(w[1]) ?? throw new Exception("no type " + w[1]);
-                var made = Engine.Load(c => { foreach (var a in w.Skip(2)) { var kv = a.Split('=', 2); Assign(c[0], kv[0], kv[1]); } }, type);
+                var types = w[1].Split('+').Select(n => GameCode.GetType(n) ?? typeof(Component).Assembly.GetTypes()   // or an engine component
+                    .FirstOrDefault(t => t.Name == n && typeof(Component).IsAssignableFrom(t)) ?? throw new Exception("no type " + n)).ToArray();
+                var made = Engine.Load(c =>
+                {
+                    foreach (var more in types.Skip(1)) Engine.Fill(c[0].gameObject.AddComponent(more));   // the prefab root's other components
+                    foreach (var a in w.Skip(2)) { var kv = a.Split('=', 2); Assign(c[0], kv[0], kv[1]); }
+                }, types[0]);
                 Console.WriteLine("opened " + made[0].gameObject.name);
                 break;
             case "set":
@@ -148,20 +155,30 @@ public static class Program
         const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
         bool count = member.EndsWith("#");
         member = member.TrimEnd('#');
-        var f = c.GetType().GetField(member, all);
-        var p = f == null ? c.GetType().GetProperty(member, all) : null;
-        var type = f?.FieldType ?? p?.PropertyType ?? throw new Exception(c.GetType().Name + " has no member " + member);
+        object o = c;   // "a.b": member b of the serialized class in field a
+        for (int dot; (dot = member.IndexOf('.')) > 0; member = member.Substring(dot + 1))
+            o = o.GetType().GetField(member.Substring(0, dot), all).GetValue(o);
+        var f = o.GetType().GetField(member, all);
+        var p = f == null ? o.GetType().GetProperty(member, all) : null;
+        var type = f?.FieldType ?? p?.PropertyType ?? throw new Exception(o.GetType().Name + " has no member " + member);
         object v = count ? Placeholders(c, member, type, int.Parse(value)) : Parse(value, type, c);
-        if (f != null) f.SetValue(c, v); else p.SetValue(c, v);
+        if (f != null) f.SetValue(o, v); else p.SetValue(o, v);
     }
 
     // An array or list of n blank placeholders (or default values) named after the field.
     static object Placeholders(Component owner, string name, Type type, int n)
     {
         var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+        return Sequence(type, Enumerable.Range(0, n).Select(i =>
+            typeof(UnityEngine.Object).IsAssignableFrom(element) ? Engine.Placeholder(owner.transform, name + i, element) : element.IsValueType ? Activator.CreateInstance(element) : null));
+    }
+
+    static object Sequence(Type type, IEnumerable<object> items)
+    {
+        var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
         var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
-        for (int i = 0; i < n; i++)
-            list.Add(typeof(UnityEngine.Object).IsAssignableFrom(element) ? Engine.Placeholder(owner.transform, name + i, element) : element.IsValueType ? Activator.CreateInstance(element) : null);
+        foreach (var item in items) list.Add(item);
+        int n = list.Count;
         if (!type.IsArray) return list;
         var array = Array.CreateInstance(element, n);
         list.CopyTo(array, 0);
@@ -181,6 +198,8 @@ public static class Program
             var v = new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
             return type == typeof(Vector2) ? (object)(Vector2)v : v;
         }
+        if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))   // "a;b;c"
+            return Sequence(type, s.Split(';').Select(x => Parse(x, type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0], context)));
         if (type == typeof(GameObject)) return Find(s);
         if (typeof(Component).IsAssignableFrom(type)) return Find(s).GetComponent(type);
         return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
