@@ -63,7 +63,7 @@ public static class Program
             if (args[i] == "--platform") HostSettings.Platform = Enum.Parse<RuntimePlatform>(args[++i]);
             else if (args[i] == "--data") HostSettings.PersistentDataPath = args[++i];
         }
-        var camera = new GameObject("MainCamera", typeof(Camera)) { tag = "MainCamera" };
+        var camera = new GameObject("MainCamera", typeof(Camera), typeof(AudioListener)) { tag = "MainCamera" };
         camera.GetComponent<Camera>().orthographic = true;
         camera.transform.position = new Vector3(0, 0, -10);
         new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
@@ -104,7 +104,7 @@ public static class Program
                 var made = Engine.Load(c =>
                 {
                     foreach (var more in types.Skip(1)) Engine.Fill(c[0].gameObject.AddComponent(more));   // the prefab root's other components
-                    foreach (var a in w.Skip(2)) { var kv = a.Split('=', 2); Assign(c[0], kv[0], kv[1]); }
+                    foreach (var a in w.Skip(2)) { var kv = a.Split('=', 2); Assign(Owner(c[0].gameObject, kv[0].Split('.')[0]) ?? c[0], kv[0], kv[1]); }
                 }, types[0]);
                 Console.WriteLine("opened " + made[0].gameObject.name);
                 break;
@@ -145,10 +145,12 @@ public static class Program
         int dot = text.LastIndexOf('.');
         var go = Find(text.Substring(0, dot));
         var name = text.Substring(dot + 1);
-        var c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetMember(name.TrimEnd('#'), BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length > 0)
-                ?? throw new Exception(go.name + " has no member " + name);
-        return (c, name);
+        return (Owner(go, name) ?? throw new Exception(go.name + " has no member " + name), name);
     }
+
+    // The first component of the object that has the member ("name#" its count).
+    static Component Owner(GameObject go, string name) => go.GetComponents<Component>().FirstOrDefault(x =>
+        x.GetType().GetMember(name.TrimEnd('#'), BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length > 0);
 
     static void Assign(Component c, string member, string value)
     {
