@@ -51,7 +51,9 @@ namespace Game.Tests
             var rolling = game.transform.GetChild(0).Find("Roller(Clone)/GunTon/GunTonSphere");
 
             Drag(-100);   // into hole A1: the ball drops to point A1 and stays there
-            Engine.Tick(110);
+            Engine.Tick(45);
+            Assert.Equal(4f, rolling.position.x, 3);
+            Engine.Tick(65);
             Assert.Equal(4f, rolling.position.x, 3);
             Drag(100);
 
