@@ -196,11 +196,17 @@ public static class Program
     static object Placeholders(Component owner, string name, Type type, int n)
     {
         var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+        return Sequence(type, Enumerable.Range(0, n).Select(i =>
+            typeof(UnityEngine.Object).IsAssignableFrom(element) ? Engine.Placeholder(owner.transform, name + i, element) : element.IsValueType ? Activator.CreateInstance(element) : null));
+    }
+
+    static object Sequence(Type type, IEnumerable<object> items)
+    {
+        var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
         var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
-        for (int i = 0; i < n; i++)
-            list.Add(typeof(UnityEngine.Object).IsAssignableFrom(element) ? Engine.Placeholder(owner.transform, name + i, element) : element.IsValueType ? Activator.CreateInstance(element) : null);
+        foreach (var item in items) list.Add(item);
         if (!type.IsArray) return list;
-        var array = Array.CreateInstance(element, n);
+        var array = Array.CreateInstance(element, list.Count);
         list.CopyTo(array, 0);
         return array;
     }
@@ -211,14 +217,6 @@ public static class Program
     {
         if (s == "null") return null;
         if (type == typeof(string)) return s;
-        if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-        {
-            var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-            var items = s.Split(';').Select(x => Parse(x, element, context)).ToArray();
-            var list = type.IsArray ? (IList)Array.CreateInstance(element, items.Length) : (IList)Activator.CreateInstance(type);
-            for (int i = 0; i < items.Length; i++) { if (type.IsArray) list[i] = items[i]; else list.Add(items[i]); }
-            return list;
-        }
         if (type.IsEnum) return Enum.Parse(type, s, true);
         if (type == typeof(Vector3) || type == typeof(Vector2))
         {
@@ -226,17 +224,9 @@ public static class Program
             var v = new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
             return type == typeof(Vector2) ? (object)(Vector2)v : v;
         }
+        if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))   // "a;b;c"
+            return Sequence(type, s.Split(';').Select(x => Parse(x, type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0], context)));
         if (type == typeof(GameObject)) return Find(s);
-        if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
-        {
-            var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-            var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
-            foreach (var e in s.Split(';', StringSplitOptions.RemoveEmptyEntries)) list.Add(Parse(e, element, context));
-            if (!type.IsArray) return list;
-            var array = Array.CreateInstance(element, list.Count);
-            list.CopyTo(array, 0);
-            return array;
-        }
         if (typeof(Component).IsAssignableFrom(type)) return Find(s).GetComponent(type);
         return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
     }
