@@ -74,6 +74,9 @@ public static class Program
             audio.sounds = Sounds.Select(n => (AudioClip)Engine.Placeholder(audio.transform, n, typeof(AudioClip))).ToArray();
             var canvas = made.OfType<Canvas_Main>().First();   // the start screen is the login panel's sibling
             canvas.loginPanle.StartGame = (GameObject)Engine.Placeholder(canvas.transform, "StartGame", typeof(GameObject));
+            main.weatherManager = made.OfType<WeatherManager>().First().gameObject;
+            var effects = made.OfType<CameraEffectsManager>().First().gameObject;   // the camera filters it switches sit beside it
+            effects.AddComponent<CameraFilterPack_TV_Old_Movie>(); effects.AddComponent<CameraFilterPack_AAA_BloodOnScreen>(); effects.AddComponent<CameraFilterPack_Drawing_Paper3>();
         }, FirstScene.Select(n => GameCode.GetType(n)).ToArray());
         Engine.Tick();
         Console.WriteLine("started: " + string.Join(", ", FirstScene));
