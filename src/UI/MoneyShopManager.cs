@@ -180,7 +180,7 @@ public class MoneyShopManager : MonoBehaviour
             Rate = ConstPara.currencyExchangeRate[(int)ExchangeType, (int)MoneyBagType];
             RateText.text = MoneyBagIndex;
             ExchangeIndex = float.Parse(MoneyBagIndex) / Rate;
-            sliderIndex = Mathf.CeilToInt(ExchangeIndex);
+            sliderIndex = Mathf.FloorToInt(ExchangeIndex);
             IndexText.text = sliderIndex.ToString();
             slider.value = 1;
             NeedMoneyIndex = Mathf.FloorToInt(Rate * sliderIndex);
@@ -235,7 +235,7 @@ public class MoneyShopManager : MonoBehaviour
     }
     public void AddDown()
     {
-        if(sliderIndex < ExchangeIndex)
+        if(sliderIndex + 1 <= ExchangeIndex)
         {
             sliderIndex++;
             IndexText.text = sliderIndex.ToString();

@@ -169,7 +169,7 @@ public class TimeManager : MonoBehaviour
     /// <returns></returns>
     public long TotalSeconds(System.DateTime webNowTime, System.DateTime oldtime)
     {
-        System.TimeSpan span = webNowTime - TimeZone.CurrentTimeZone.ToLocalTime(oldtime);
+        System.TimeSpan span = webNowTime - oldtime;
         return (long)(span.TotalSeconds);
     }
 
