@@ -30,7 +30,7 @@ public static class Program
         "DifficultyManager", "CartoonsManager", "GameOverManager", "CameraEffectsManager", "ToolUIManager",
         "MoneyShopManager", "YYSMapManager", "GameMarkManager", "WindowGrilleManager" };
     // The sound clips the AudioManager prefab holds: blank placeholders named after the sounds the game plays.
-    static readonly string[] Sounds = ("Ambient_8 BalanceMove Dart DartThud DownDesk DownMirBtn DownTray DropWater DrumDown Emitted FireUp " +
+    static readonly string[] Sounds = ("Ambient_1 Ambient_8 BalanceMove Dart DartThud DownDesk DownMirBtn DownTray DropWater DrumDown Emitted FireUp " +
         "GainTool MuYuYin OpenCap OpenChair OpenStoneBoard OpenStoneDoor PokerChip PokerFlip PokerPlaced SendPai TrapAtk TrapTrigger " +
         "airAttack bossFind bossKill bossSkill chouZhi click_addtive click_passive coliderTruck dropBall dropFen dropQi dropStone " +
         "dropYaoCai gaizhang gemCharge heartbeat heartbeatRapid jiaoShui lightShadowFinish lightUp lightUpTower moveBall " +
@@ -61,7 +61,7 @@ public static class Program
             if (args[i] == "--platform") HostSettings.Platform = Enum.Parse<RuntimePlatform>(args[++i]);
             else if (args[i] == "--data") HostSettings.PersistentDataPath = args[++i];
         }
-        var camera = new GameObject("MainCamera", typeof(Camera)) { tag = "MainCamera" };
+        var camera = new GameObject("MainCamera", typeof(Camera), typeof(AudioListener)) { tag = "MainCamera" };
         camera.GetComponent<Camera>().orthographic = true;
         camera.transform.position = new Vector3(0, 0, -10);
         new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
