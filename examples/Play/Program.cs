@@ -34,7 +34,7 @@ public static class Program
         "DifficultyManager", "CartoonsManager", "GameOverManager", "CameraEffectsManager", "ToolUIManager",
         "MoneyShopManager", "YYSMapManager", "GameMarkManager", "WindowGrilleManager" };
     // The sound clips the AudioManager prefab holds: blank placeholders named after the sounds the game plays.
-    static readonly string[] Sounds = ("Ambient_8 BalanceMove Dart DartThud DownDesk DownMirBtn DownTray DropWater DrumDown Emitted FireUp " +
+    static readonly string[] Sounds = ("Ambient_1 Ambient_8 BalanceMove Dart DartThud DownDesk DownMirBtn DownTray DropWater DrumDown Emitted FireUp " +
         "GainTool MuYuYin OpenCap OpenChair OpenStoneBoard OpenStoneDoor PokerChip PokerFlip PokerPlaced SendPai TrapAtk TrapTrigger " +
         "airAttack bossFind bossKill bossSkill chouZhi click_addtive click_passive coliderTruck dropBall dropFen dropQi dropStone " +
         "dropYaoCai gaizhang gemCharge heartbeat heartbeatRapid jiaoShui lightShadowFinish lightUp lightUpTower moveBall " +
@@ -78,6 +78,9 @@ public static class Program
             audio.sounds = Sounds.Select(n => (AudioClip)Engine.Placeholder(audio.transform, n, typeof(AudioClip))).ToArray();
             var canvas = made.OfType<Canvas_Main>().First();   // the start screen is the login panel's sibling
             canvas.loginPanle.StartGame = (GameObject)Engine.Placeholder(canvas.transform, "StartGame", typeof(GameObject));
+            main.weatherManager = made.OfType<WeatherManager>().First().gameObject;
+            var effects = made.OfType<CameraEffectsManager>().First().gameObject;   // the camera filters it switches sit beside it
+            effects.AddComponent<CameraFilterPack_TV_Old_Movie>(); effects.AddComponent<CameraFilterPack_AAA_BloodOnScreen>(); effects.AddComponent<CameraFilterPack_Drawing_Paper3>();
         }, FirstScene.Select(n => GameCode.GetType(n)).ToArray());
         Engine.Tick();
         Console.WriteLine("started: " + string.Join(", ", FirstScene));
