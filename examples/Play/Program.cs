@@ -79,6 +79,8 @@ public static class Program
             var canvas = made.OfType<Canvas_Main>().First();   // the start screen is the login panel's sibling
             canvas.loginPanle.StartGame = (GameObject)Engine.Placeholder(canvas.transform, "StartGame", typeof(GameObject));
             main.weatherManager = made.OfType<WeatherManager>().First().gameObject;
+            var bar = (Transform)Engine.Placeholder(canvas.playPanle, "BackPack", typeof(RectTransform));   // the in-game backpack bar
+            Engine.Placeholder(bar, "BackPackManager", typeof(BackPackManager));
             var effects = made.OfType<CameraEffectsManager>().First().gameObject;   // the camera filters it switches sit beside it
             effects.AddComponent<CameraFilterPack_TV_Old_Movie>(); effects.AddComponent<CameraFilterPack_AAA_BloodOnScreen>(); effects.AddComponent<CameraFilterPack_Drawing_Paper3>();
         }, FirstScene.Select(n => GameCode.GetType(n)).ToArray());
