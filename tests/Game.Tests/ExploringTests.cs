@@ -27,16 +27,19 @@ namespace Game.Tests
             return scene;
         }
 
-        internal static MainManager NewGameIn(params string[] scenes)
+        internal static MainManager NewGameIn(params string[] scenes) => NewGameIn(null, scenes);
+
+        internal static MainManager NewGameIn(System.Action<MainManager> dress, params string[] scenes)
         {
             Program.Boot(new string[0]);
             var mm = MainManager.instance();
             mm.PlayerPrefab.AddComponent<BoxCollider2D>();      // the player prefab's body
             mm.PlayerPrefab.AddComponent<Rigidbody2D>().isKinematic = true;
+            Engine.Tick(2);
             var bundle = new GameObject("chacpter_1");
             bundle.SetActive(false);
             foreach (var s in scenes) mm.Scenes.Add(ScenePrefab(bundle.transform, s, -20, 20, -3));
-            Engine.Tick(2);
+            dress?.Invoke(mm);
             HostInput.Click(Canvas_Main.instance().NewGameBut.gameObject);
             Engine.Tick(5);
             HostInput.Click(DifficultyManager.instance().NormalBut.gameObject);
