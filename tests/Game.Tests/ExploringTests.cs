@@ -27,9 +27,10 @@ namespace Game.Tests
             return scene;
         }
 
-        internal static MainManager NewGameIn(params string[] scenes) => NewGameIn(null, scenes);
+        internal static MainManager NewGameIn(params string[] scenes) => NewGameIn(2, null, scenes);
 
-        internal static MainManager NewGameIn(System.Action<MainManager> dress, params string[] scenes)
+        // seed: the dice of the scene's random boss (seed 2: no boss in Scene_1_1, seed 1: the boss shows up)
+        internal static MainManager NewGameIn(int seed, System.Action<MainManager> dress, params string[] scenes)
         {
             Program.Boot(new string[0]);
             var mm = MainManager.instance();
@@ -43,6 +44,7 @@ namespace Game.Tests
             HostInput.Click(Canvas_Main.instance().NewGameBut.gameObject);
             Engine.Tick(5);
             HostInput.Click(DifficultyManager.instance().NormalBut.gameObject);
+            UnityEngine.Random.InitState(seed);
             mm.InitScene(true);     // what the opening cartoon's end calls (CartoonsManager)
             Engine.Tick();
             return mm;

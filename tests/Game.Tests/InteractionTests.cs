@@ -30,7 +30,7 @@ namespace Game.Tests
         [Fact]
         public void GainAToolAtAPoint_ThenDragItFromTheBagOntoAnother()
         {
-            var mm = ExploringTests.NewGameIn(m =>
+            var mm = ExploringTests.NewGameIn(2, m =>
             {
                 DataManager.Instance.interacts["900"] = new InteractiveModle(new JSONObject(
                     "{\"id\":\"900\",\"type\":0,\"terms\":[{\"term\":\"times*1\"}],\"cmds\":[{\"cmd\":\"gainTool$1\"}],\"desTerms\":\"hasTool*1\"}"));
