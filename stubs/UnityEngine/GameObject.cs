@@ -128,10 +128,10 @@ namespace UnityEngine
         // this object and its descendants, depth first; inactive branches skipped unless asked for
         internal IEnumerable<GameObject> Walk(bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) yield break;
-            yield return this;
+            yield return this;      // the object asked is searched even when inactive; its inactive children only when asked
             foreach (var child in m_Transform.m_Children.ToArray())
-                foreach (var g in child.gameObject.Walk(includeInactive)) yield return g;
+                if (includeInactive || child.gameObject.activeInHierarchy)
+                    foreach (var g in child.gameObject.Walk(includeInactive)) yield return g;
         }
 
         // ---- messages -----------------------------------------------------------------------
@@ -148,6 +148,7 @@ namespace UnityEngine
         }
         public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
+            if (!activeInHierarchy) return;
             foreach (var g in Walk(false).ToArray()) g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
         }
 
@@ -175,7 +176,7 @@ namespace UnityEngine
         }
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Roots().SelectMany(r => r.Walk(false)).Where(g => g.tag == tag).ToArray();
+        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Roots().Where(r => r.activeInHierarchy).SelectMany(r => r.Walk(false)).Where(g => g.tag == tag).ToArray();
 
         internal override void DestroyNow()
         {
