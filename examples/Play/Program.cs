@@ -81,6 +81,10 @@ public static class Program
             main.weatherManager = made.OfType<WeatherManager>().First().gameObject;
             var bar = (Transform)Engine.Placeholder(canvas.playPanle, "BackPack", typeof(RectTransform));   // the in-game backpack bar
             Engine.Placeholder(bar, "BackPackManager", typeof(BackPackManager));
+            var talk = made.OfType<DialogueManager>().First();   // the NPC dialogue's panels: closed, with their scripts
+            talk.ChatPanel.GetComponent<DialogueChat>().dialogueProfad.GetComponent<UnityEngine.UI.Text>(); talk.NPCbk.GetComponent<UnityEngine.UI.Image>();
+            talk.ShowPanel.GetComponent<DialogueShow>(); talk.ShowPanel.GetComponent<DialogueToolChange>();
+            foreach (var panel in new[] { talk.DialoguePanel, talk.ChatPanel, talk.ShowPanel, talk.MarketPanle }) panel.SetActive(false);
             var effects = made.OfType<CameraEffectsManager>().First().gameObject;   // the camera filters it switches sit beside it
             effects.AddComponent<CameraFilterPack_TV_Old_Movie>(); effects.AddComponent<CameraFilterPack_AAA_BloodOnScreen>(); effects.AddComponent<CameraFilterPack_Drawing_Paper3>();
         }, FirstScene.Select(n => GameCode.GetType(n)).ToArray());
