@@ -85,6 +85,8 @@ public static class Program
             talk.ChatPanel.GetComponent<DialogueChat>().dialogueProfad.GetComponent<UnityEngine.UI.Text>(); talk.NPCbk.GetComponent<UnityEngine.UI.Image>();
             talk.ShowPanel.GetComponent<DialogueShow>(); talk.ShowPanel.GetComponent<DialogueToolChange>();
             foreach (var panel in new[] { talk.DialoguePanel, talk.ChatPanel, talk.ShowPanel, talk.MarketPanle }) panel.SetActive(false);
+            var over = made.OfType<GameOverManager>().First();   // the game-over video and buttons: hidden until a death
+            over.OverVideo.SetActive(false); over.Buttons.SetActive(false);
             var effects = made.OfType<CameraEffectsManager>().First().gameObject;   // the camera filters it switches sit beside it
             effects.AddComponent<CameraFilterPack_TV_Old_Movie>(); effects.AddComponent<CameraFilterPack_AAA_BloodOnScreen>(); effects.AddComponent<CameraFilterPack_Drawing_Paper3>();
         }, FirstScene.Select(n => GameCode.GetType(n)).ToArray());
