@@ -78,6 +78,8 @@ public static class Program
             audio.sounds = Sounds.Select(n => (AudioClip)Engine.Placeholder(audio.transform, n, typeof(AudioClip))).ToArray();
             var canvas = made.OfType<Canvas_Main>().First();   // the start screen is the login panel's sibling
             canvas.loginPanle.StartGame = (GameObject)Engine.Placeholder(canvas.transform, "StartGame", typeof(GameObject));
+            UnityEngine.Object.DestroyImmediate(canvas.SetPanle.gameObject);   // the settings panel is UI: RectTransforms all down
+            canvas.SetPanle = (Transform)Engine.Placeholder(canvas.transform, "SetPanle", typeof(RectTransform));
             main.weatherManager = made.OfType<WeatherManager>().First().gameObject;
             var bar = (Transform)Engine.Placeholder(canvas.playPanle, "BackPack", typeof(RectTransform));   // the in-game backpack bar
             Engine.Placeholder(bar, "BackPackManager", typeof(BackPackManager));
