@@ -64,5 +64,53 @@ namespace Game.Tests
             Assert.False(BossManager.instance().isPlayerDeath);
             Assert.Empty(Engine.Exceptions);
         }
+        // The ghost-flash QTE (the soul lamp out): catching three signs ends it and lights the scene again; a flash
+        // run out with a sign missed kills (the foreword ending).
+        [Fact]
+        public void GhostFlash_ThreeSignsCaughtSurvives_AMissedOneKills()
+        {
+            var mm = ExploringTests.NewGameIn(2, m =>
+            {
+                var hud = new GameObject("HUD").transform;
+                hud.SetParent(m.Scenes[0].transform);
+                new GameObject("EntryButton").transform.SetParent(hud);
+                var gm = GameOverManager.instance();
+                gm.overAnims = new[] { (GameObject)Engine.Placeholder(gm.transform, "foreword_0", typeof(GameObject)) };
+                gm.overAnims[0].SetActive(false);
+                TutorialsManager.instance().Hand.GetComponent<Animator>();     // the tip's hand and dot prefabs animate
+                TutorialsManager.instance().Dot.GetComponent<Animator>();
+            }, "Scene_1_1");
+            var qte = Engine.Load<GhostFlashManager>(g => g.signSprites = new[] { (Sprite)Engine.Placeholder(null, "sign0", typeof(Sprite)) });
+            var flash = qte.flash.GetComponent<GhostFlash>();      // the flash animation's events: ghost, sign, end
+            Engine.Tick();
+            var entry = mm.Scene.transform.Find("HUD/EntryButton").gameObject;
+            entry.SetActive(false);
+
+            qte.FlashStart(5);
+            for (int caught = 0; caught < 3; caught++)
+            {
+                for (int i = 0; i < 300 && !qte.flash.activeSelf; i++) Engine.Tick();
+                Assert.True(qte.flash.activeSelf);
+                Assert.False(Canvas_Main.instance().IconBar.activeSelf);
+                flash.GhostStart();
+                flash.SignStart();
+                HostInput.Click(qte.sign);
+                Engine.Tick(60);
+                if (caught < 2) flash.GhostToSignEnd();
+            }
+            Assert.False(qte.flash.activeSelf);
+            Assert.True(entry.activeSelf);
+            Assert.True(Canvas_Main.instance().IconBar.activeSelf);
+            Assert.False(GameOverManager.instance().overAnims[0].activeSelf);
+
+            qte.FlashStart(1);
+            flash.GhostStart();
+            flash.SignStart();
+            Engine.Tick(30);
+            flash.GhostToSignEnd();
+            Assert.True(GameOverManager.instance().overAnims[0].activeSelf);
+            Assert.False(qte.flash.activeSelf);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
