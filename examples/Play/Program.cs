@@ -8,7 +8,8 @@
 //   open TYPE [f=v ...]         create a component as its prefab would (e.g. a mini-game's manager), with
 //                               inspector values set before its Awake (f#=N gives an array or list N placeholders)
 //   set PATH.member VALUE       set a field or property of a component of the object at PATH
-//   call PATH.Method [args]     call a method of a component of the object at PATH
+//   call PATH.Method [args]     call a method of a component of the object at PATH (a Type argument by name:
+//                               "call PATH.GetComponent Carrier" adds a blank one to a placeholder)
 //   show PATH                   print the object's state and its components' public fields
 //   log                         print the Debug lines written since the last `log`
 //   quit
@@ -181,6 +182,7 @@ public static class Program
             var v = new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
             return type == typeof(Vector2) ? (object)(Vector2)v : v;
         }
+        if (type == typeof(Type)) return GameCode.GetType(s) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + s, true);
         if (type == typeof(GameObject)) return Find(s);
         if (typeof(Component).IsAssignableFrom(type)) return Find(s).GetComponent(type);
         return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
