@@ -1,0 +1,92 @@
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // M9 Elevator weights: two weights at a time ride up, a ride lasts their summed weight (at most 10 s),
+    // and all four must be up within the 19 s the doors stay open.
+    public class ElevatorTests : HostTest
+    {
+        Camera cam;
+
+        // A press and release of the left button over a world point.
+        void Click(Vector3 world)
+        {
+            var p = cam.WorldToScreenPoint(world);
+            HostInput.Mouse(p.x, p.y);
+            HostInput.MouseButton(0, true);
+            Engine.Tick();
+            HostInput.MouseButton(0, false);
+            Engine.Tick();
+        }
+
+        static Carrier Weight(Transform bank, ConstPara.BankType type, int weight, Vector3 at)
+        {
+            var go = new GameObject("W" + weight, typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(Carrier)) { tag = "carrier" };
+            go.transform.SetParent(bank);
+            go.transform.position = at;
+            var carrier = go.GetComponent<Carrier>();
+            carrier.weight = weight;
+            carrier.bank = type;
+            return carrier;
+        }
+
+        [Fact]
+        public void AllWeightsCarriedUpWithinTheTime_FinishTheGame()
+        {
+            DataManager.Instance.InitGameData();
+            DataManager.Instance.LoadPlayerData("elevatorTest", true);
+            Engine.Load<EventSystem>();
+            Engine.Load<MainManager>();
+            Engine.Load<StageManager>();
+            Engine.Load<Canvas_Main>();
+            Engine.Load<AudioManager>(m => m.sounds = new[] { "dropStone", "OpenStoneBoard", "rotateStoenBoard" }
+                .Select(n => (AudioClip)Engine.Placeholder(null, n, typeof(AudioClip))).ToArray());
+            Engine.Load<GameManager>();
+            Engine.Load<TutorialsManager>();
+            cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
+            cam.orthographic = true;
+            cam.transform.position = new Vector3(0, 0, -10);
+            int[] weights = { 1, 2, 5, 10 };
+            var game = Engine.Load<ElevatorManager>(m =>
+            {
+                m.firstPersonScene.sgid = ConstPara.smallGame.riverCrossing;
+                m.TimeSprites = Enumerable.Range(0, 20).Select(i => (Sprite)Engine.Placeholder(null, "time" + i, typeof(Sprite))).ToArray();
+                new GameObject("Button", typeof(Button)).transform.SetParent(m.GameOverUI.transform);
+                m.DownElevator.position = new Vector3(6, -3, 0);
+                m.UpElevator.position = new Vector3(6, 3, 0);
+                for (int i = 0; i < 4; i++)
+                {
+                    Weight(m.DownBank, ConstPara.BankType.DownBank, weights[i], new Vector3(-6 + 2 * i, -3, 0));
+                    Weight(m.UpBank, ConstPara.BankType.UpBank, weights[i], new Vector3(-6 + 2 * i, 3, 0));
+                }
+                for (int i = 0; i < 2; i++) Weight(m.ElevatorCarriers, ConstPara.BankType.Elevator, 0, new Vector3(3, -i, 0));
+            });
+            Engine.Tick();
+
+            // Loads the weights at the given x from the elevator's floor, then clicks the elevator and waits for its ride.
+            void Ride(float y, int seconds, params float[] xs)
+            {
+                foreach (var x in xs) Click(new Vector3(x, y, 0));
+                Click(new Vector3(6, y, 0));
+                Engine.Tick(seconds * 50 + 20);
+            }
+            Ride(-3, 3, -6, -4);   // 1 + 2 up
+            Ride(3, 1, -6);        // 1 down
+            Ride(-3, 10, -2, 0);   // 5 + 10 up (10 s at most)
+            Ride(3, 2, -4);        // 2 down
+            Ride(-3, 3, -6, -4);   // 1 + 2 up: 19 s in all
+
+            Assert.All(game.UpBank.Cast<Transform>(), t => Assert.True(t.gameObject.activeSelf));
+            Assert.False(game.GameOverUI.activeSelf);
+            Assert.False(game.SkipBut.gameObject.activeSelf);
+            Assert.Contains(((int)ConstPara.smallGame.riverCrossing).ToString(), DataManager.Instance.player.finishedSmallGame);
+            Assert.Equal("talk$0", MainManager.instance().interactPoints["120"].currentCmd);
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}
