@@ -7,7 +7,8 @@
 //   click PATH                  click the UI object at PATH (Button, Toggle ...)
 //   open TYPE [f=v ...]         create a component as its prefab would (e.g. a mini-game's manager), with
 //                               inspector values set before its Awake (f#=N gives an array or list N placeholders)
-//   set PATH.member VALUE       set a field or property of a component of the object at PATH
+//   set PATH.member VALUE       set a field or property of a component of the object at PATH (a list or
+//                               array as values separated by ';': "set PATH.order 2;0;1")
 //   call PATH.Method [args]     call a method of a component of the object at PATH (a Type argument by name:
 //                               "call PATH.GetComponent Carrier" adds a blank one to a placeholder)
 //   show PATH                   print the object's state and its components' public fields
@@ -181,6 +182,16 @@ public static class Program
             var n = s.Split(',').Select(Num).ToArray();
             var v = new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
             return type == typeof(Vector2) ? (object)(Vector2)v : v;
+        }
+        if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+        {   // a list of values: "2;0;1"
+            var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+            var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+            foreach (var part in s.Split(';')) list.Add(Parse(part, element, context));
+            if (!type.IsArray) return list;
+            var array = Array.CreateInstance(element, list.Count);
+            list.CopyTo(array, 0);
+            return array;
         }
         if (type == typeof(Type)) return GameCode.GetType(s) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + s, true);
         if (type == typeof(GameObject)) return Find(s);
