@@ -1,8 +1,9 @@
 // Stand-in for Unity's 3D physics (Collider, BoxCollider, SphereCollider, Rigidbody, ForceMode, Physics.Raycast,
 // RaycastHit) and for the physics step of both 2D and 3D: not Unity's code, written from the game's calls.
 // Each fixed step bodies move by their velocity (gravity, forces), then every pair of active colliders where one
-// has a body and one is a trigger gets OnTriggerEnter/Stay/Exit(2D). There is no contact response (no solid
-// pushing) and no OnCollision* message: the game implements none.
+// has a body and one is a trigger gets OnTriggerEnter/Stay/Exit(2D). A moving body's solid sphere collider is pushed
+// out of the other solid 3D colliders, losing its speed into them (contact without bounce or friction: a ball rolls on
+// a board and stops at walls); there is no other contact response and no OnCollision* message: the game implements none.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,6 +73,15 @@ namespace UnityEngine
         // A body sleeps once its kinetic energy per mass has stayed under Unity's default sleepThreshold (0.005) for 0.4 s.
         public bool IsSleeping() => !isKinematic && m_StillSteps * Time.fixedDeltaTime >= 0.4f;
 
+        // Pushed out of a solid collider by a contact: the speed into it is lost.
+        internal void Contact(Vector3 push)
+        {
+            transform.position += push;
+            var n = push.normalized;
+            float into = Vector3.Dot(m_Velocity, n);
+            if (into < 0) m_Velocity -= n * into;
+        }
+
         internal void Step(float dt)
         {
             if (m_MoveTo != null) { transform.position = m_MoveTo.Value; m_MoveTo = null; }
@@ -133,6 +143,21 @@ namespace UnityEngine
             for (int i = 0; i < 3; i++) q += axes[i] * Math.Max(-H(i), Math.Min(H(i), Vector3.Dot(d, axes[i])));
             return q;
         }
+        // How far a sphere (centre p, radius r) must move to leave this shape; zero when they do not overlap.
+        internal Vector3 Separation(Vector3 p, float r)
+        {
+            var d = p - (Sphere ? c : Closest(p));
+            float m = d.magnitude, reach = Sphere ? radius + r : r;
+            if (m >= reach) return Vector3.zero;
+            if (m > 1e-6f) return d / m * (reach - m);
+            if (Sphere) return Vector3.up * reach;
+            // the centre is inside the box: out through the nearest face
+            int face = Enumerable.Range(0, 3).OrderBy(i => H(i) - Math.Abs(Vector3.Dot(p - c, axes[i]))).First();
+            float x = Vector3.Dot(p - c, axes[face]);
+            return axes[face] * (x < 0 ? -1 : 1) * (H(face) - Math.Abs(x) + r);
+        }
+        internal Vector3 Center => c;
+        internal float Radius => radius;
         float Extent(Vector3 axis) => Sphere ? radius : Enumerable.Range(0, 3).Sum(i => H(i) * Math.Abs(Vector3.Dot(axes[i], axis)));
 
         public bool Overlaps(PhysicsStep.IShape other)
@@ -197,8 +222,26 @@ namespace UnityEngine
             var all = Engine.Find(typeof(Component), false).ToList();
             foreach (var rb in all.OfType<Rigidbody2D>().ToList()) if (!rb.m_Destroyed) rb.Step(dt);
             foreach (var rb in all.OfType<Rigidbody>().ToList()) if (!rb.m_Destroyed) rb.Step(dt);
+            Solids(all.OfType<Collider>().Where(c => c.Live && !c.isTrigger).ToList());
             Contacts(all.OfType<Collider2D>().Where(c => c.Live).ToList(), c => Body<Rigidbody2D>(c), c => ((Collider2D)c).WorldShape(), contacts2D, "2D");
             Contacts(all.OfType<Collider>().Where(c => c.Live).ToList(), c => Body<Rigidbody>(c), c => ((Collider)c).WorldShape(), contacts3D, "");
+        }
+
+        // Each moving body's solid sphere is pushed out of the solid colliders of everything else.
+        static void Solids(List<Collider> solids)
+        {
+            foreach (var sphere in solids.OfType<SphereCollider>())
+            {
+                var body = Body<Rigidbody>(sphere) as Rigidbody;
+                if (body == null || body.isKinematic) continue;
+                foreach (var other in solids)
+                {
+                    if (ReferenceEquals(Body<Rigidbody>(other), body)) continue;
+                    var own = sphere.WorldShape();
+                    var push = other.WorldShape().Separation(own.Center, own.Radius);
+                    if (push != Vector3.zero) body.Contact(push);
+                }
+            }
         }
 
         // The body a collider belongs to: on its object or a parent, as Unity's attachedRigidbody.
