@@ -26,7 +26,7 @@ using UnityEngine;
 
 public static class Program
 {
-    // The managers the game's first scene holds (the player and the boss come from MainManager's prefabs).
+    // The managers the game's first scene holds (the player, the boss and the 3D mini-game scenes come from MainManager's prefabs).
     static readonly string[] FirstScene = { "SDKManager", "Loading", "MainManager", "Canvas_Main", "GameManager", "AudioManager",
         "AdvertisingManager", "WeatherManager", "TutorialsManager", "DialogueManager", "StageManager", "ADWaitPanel",
         "DifficultyManager", "CartoonsManager", "GameOverManager", "CameraEffectsManager", "ToolUIManager",
@@ -72,6 +72,7 @@ public static class Program
             var main = made.OfType<MainManager>().First();
             main.PlayerPrefab = Resources.Load<PlayerManager>("Player").gameObject;
             main.BossPrefab = Resources.Load<BossManager>("Boss").gameObject;
+            main.smallGameScenePrefab = Enumerable.Range(0, 3).Select(i => Resources.Load<GameObject>("smallGameScenePrefab" + i)).ToList();
             var audio = made.OfType<AudioManager>().First();
             audio.sounds = Sounds.Select(n => (AudioClip)Engine.Placeholder(audio.transform, n, typeof(AudioClip))).ToArray();
             var canvas = made.OfType<Canvas_Main>().First();   // the start screen is the login panel's sibling
