@@ -9,8 +9,8 @@
 //                               inspector values set before its Awake (f#=N gives an array or list N placeholders)
 //   set PATH.member VALUE       set a field or property of a component of the object at PATH (a list or
 //                               array as values separated by ';': "set PATH.order 2;0;1")
-//   call PATH.Method [args]     call a method of a component of the object at PATH (a Type argument by name:
-//                               "call PATH.GetComponent Carrier" adds a blank one to a placeholder)
+//   call PATH.Method [args]     call a method of a component of the object at PATH, or of the object (SetActive);
+//                               a Type argument by name: "call PATH.GetComponent Carrier" adds one to a placeholder
 //   show PATH                   print the object's state and its components' public fields
 //   log                         print the Debug lines written since the last `log`
 //   quit
@@ -51,7 +51,7 @@ public static class Program
             if (words.Length == 0) continue;
             if (words[0] == "quit") break;
             try { Run(words); }
-            catch (Exception ex) { Console.WriteLine("error: " + (ex is TargetInvocationException t ? t.InnerException : ex).Message); }
+            catch (Exception ex) { Console.WriteLine("error: " + (ex is TargetInvocationException t ? t.InnerException.ToString() : ex.Message)); }
         }
     }
 
@@ -135,18 +135,18 @@ public static class Program
         throw new Exception("no object " + path);
     }
 
-    // "PATH.member": the first component of the object at PATH that has that member.
-    static (Component, string) Member(string text)
+    // "PATH.member": the first component of the object at PATH that has that member, else the object itself (SetActive ...).
+    static (object, string) Member(string text)
     {
         int dot = text.LastIndexOf('.');
         var go = Find(text.Substring(0, dot));
         var name = text.Substring(dot + 1);
-        var c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetMember(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length > 0)
-                ?? throw new Exception(go.name + " has no member " + name);
+        object c = (object)go.GetComponents<Component>().FirstOrDefault(x => x.GetType().GetMember(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length > 0)
+                ?? (go.GetType().GetMember(name).Length > 0 ? (object)go : throw new Exception(go.name + " has no member " + name));
         return (c, name);
     }
 
-    static void Assign(Component c, string member, string value)
+    static void Assign(object c, string member, string value)
     {
         const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
         bool count = member.EndsWith("#");
@@ -154,7 +154,7 @@ public static class Program
         var f = c.GetType().GetField(member, all);
         var p = f == null ? c.GetType().GetProperty(member, all) : null;
         var type = f?.FieldType ?? p?.PropertyType ?? throw new Exception(c.GetType().Name + " has no member " + member);
-        object v = count ? Placeholders(c, member, type, int.Parse(value)) : Parse(value, type, c);
+        object v = count ? Placeholders(c as Component ?? ((GameObject)c).transform, member, type, int.Parse(value)) : Parse(value, type, c);
         if (f != null) f.SetValue(c, v); else p.SetValue(c, v);
     }
 
@@ -173,7 +173,7 @@ public static class Program
 
     static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    static object Parse(string s, Type type, Component context)
+    static object Parse(string s, Type type, object context)
     {
         if (s == "null") return null;
         if (type == typeof(string)) return s;
