@@ -1,0 +1,99 @@
+using System.Collections.Generic;
+using StandIn;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests
+{
+    // M16 Connect colours: on each level every pair of same-coloured ends is joined by a line drawn through
+    // neighbouring cells; the last level joined finishes the game.
+    public class ConnectColoursTests : HostTest
+    {
+        Camera cam;
+
+        static Vector3 Cell(int col, int row) => new Vector3(col * 1.2f - 1.2f, row * 1.2f - 1.2f, 0);
+
+        // Presses on the first cell, moves through the others with the button held, releases.
+        void Draw(params (int col, int row)[] cells)
+        {
+            foreach (var (col, row) in cells)
+            {
+                var p = cam.WorldToScreenPoint(Cell(col, row));
+                HostInput.Mouse(p.x, p.y);
+                HostInput.MouseButton(0, true);
+                Engine.Tick();
+            }
+            HostInput.MouseButton(0, false);
+            Engine.Tick();
+        }
+
+        // A level named as the manager reads it ("Level_<size>"): its cells row by row, all passages open.
+        static GameObject Level(Transform root, int size, Dictionary<(int, int), LianXianGrid.SNType> ends)
+        {
+            var level = new GameObject("Level_" + size);
+            level.transform.SetParent(root);
+            for (int i = 0; i < size * size; i++)
+            {
+                var cell = new GameObject("Grid" + i, typeof(BoxCollider2D));
+                cell.transform.SetParent(level.transform);
+                cell.transform.localPosition = Cell(i % size, i / size);
+                var grid = cell.AddComponent<LianXianGrid>();
+                grid.passDir = ConstPara.mazeGrid.left | ConstPara.mazeGrid.right | ConstPara.mazeGrid.up | ConstPara.mazeGrid.down;
+                if (ends.TryGetValue((i % size, i / size), out var colour)) grid.snType = colour;
+            }
+            return level;
+        }
+
+        [Fact]
+        public void AllEndsJoinedOnBothLevels_FinishesTheGame()
+        {
+            DataManager.Instance.InitGameData();
+            DataManager.Instance.LoadPlayerData("lianXianTest", true);
+            Engine.Load<EventSystem>();
+            Engine.Load<MainManager>();
+            Engine.Load<StageManager>();
+            Engine.Load<Canvas_Main>();
+            Engine.Load<AudioManager>(m => m.sounds = new[] { (AudioClip)Engine.Placeholder(null, "lightUp", typeof(AudioClip)) });
+            Engine.Load<GameManager>();
+            Engine.Load<TutorialsManager>();
+            cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
+            cam.orthographic = true;
+            cam.transform.position = new Vector3(0, 0, -10);
+            // the scene's root holds the manager and the line drawer; its levels lie under levelRoot
+            var scene = new GameObject("Scene_lianXian");
+            scene.SetActive(false);
+            scene.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.lianXian;
+            var game = scene.AddComponent<LianXianManager>();
+            scene.AddComponent<DrawLine>();
+            var hud = new GameObject("HUD").transform;
+            hud.SetParent(scene.transform);
+            new GameObject("Skip").transform.SetParent(hud);
+            game.levelRoot = new GameObject("Levels").transform;
+            game.levelRoot.SetParent(scene.transform);
+            var first = Level(game.levelRoot, 3, new Dictionary<(int, int), LianXianGrid.SNType> {
+                [(0, 0)] = LianXianGrid.SNType.red, [(2, 0)] = LianXianGrid.SNType.red,
+                [(0, 2)] = LianXianGrid.SNType.blue, [(2, 1)] = LianXianGrid.SNType.blue });
+            var second = Level(game.levelRoot, 2, new Dictionary<(int, int), LianXianGrid.SNType> {
+                [(0, 0)] = LianXianGrid.SNType.green, [(0, 1)] = LianXianGrid.SNType.green });
+            second.SetActive(false);
+            scene.SetActive(true);
+            Engine.Tick();
+
+            Draw((0, 0), (1, 0), (2, 0));
+            Assert.Equal(new List<int> { 0, 1, 2 }, game.lines["red"].containGrid);
+            Draw((0, 2), (1, 2), (2, 2), (2, 1));
+            Engine.Tick(150);   // the level rises away and the next one shows
+            Assert.False(first.activeSelf);
+            Assert.True(second.activeSelf);
+            Assert.Equal(2, game.curlevelMaxCol);
+            Draw((0, 0), (0, 1));
+            Engine.Tick(150);
+
+            Assert.True(game.isGameOver);
+            Assert.Contains(((int)ConstPara.smallGame.lianXian).ToString(), DataManager.Instance.player.finishedSmallGame);
+            Assert.Equal("talk$0", MainManager.instance().interactPoints["559"].currentCmd);
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}
