@@ -164,6 +164,7 @@ public class ElevatorManager : MonoBehaviour
             foreach (Transform child in ElevatorCarriers)
             {
                 child.gameObject.SetActive(false);
+                child.GetComponent<Carrier>().weight = 0;
             }
 
             foreach (Transform child in UpBank)

@@ -82,6 +82,7 @@ public class Carrier : MonoBehaviour
                     }
                     break;
             }
+            weight = 0;   //还原砝码重量
         }
         else
         {
