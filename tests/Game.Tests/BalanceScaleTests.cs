@@ -33,8 +33,8 @@ namespace Game.Tests
             return pan;
         }
 
-        [Fact]
-        public void HeavierWeightFoundAndLaidOnThePlate_OpensTheCapAndFinishesTheGame()
+        // The weighing room loaded as its interact point loads it: ten weights on the table, the scale, the end plate.
+        WeighGameManager Open()
         {
             DataManager.Instance.InitGameData();
             DataManager.Instance.LoadPlayerData("weighTest", true);
@@ -60,7 +60,7 @@ namespace Game.Tests
             Engine.Tick();
             canvas.BackPackDown(true);    // the backpack opened and closed once on the way
             canvas.BackPackDown(false);
-            main.LoadScene("weigh", ConstPara.GameMode.firstPerson);   // the weighing room, as its interact point loads it
+            main.LoadScene("weigh", ConstPara.GameMode.firstPerson);
             var game = Engine.Load<WeighGameManager>(m =>
             {
                 m.EndWeight_X = new[] { 1f, 2f, 3f, 4f };
@@ -81,7 +81,14 @@ namespace Game.Tests
                 m.EndWeightBK.gameObject.SetActive(false);
             });
             Engine.Tick(10);
+            return game;
+        }
 
+        [Fact]
+        public void HeavierWeightFoundAndLaidOnThePlate_OpensTheCapAndFinishesTheGame()
+        {
+            var game = Open();
+            var canvas = Canvas_Main.instance();
             var weights = game.GetComponentsInChildren<Weight>();
             Assert.Equal(10, weights.Length);
             var heavy = weights.Single(w => w.kg == 3);
@@ -103,6 +110,42 @@ namespace Game.Tests
             Assert.Contains(((int)ConstPara.smallGame.Weigh).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.Contains("58", DataManager.Instance.player.hasTools);
             Assert.True(canvas.ExplainPanle.gameObject.activeSelf);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void EmptyPansWrongWeightOrNoWeighingsLeft_GiveTheirResults()
+        {
+            var game = Open();
+            string Text(string id) => DataManager.Instance.languageModles[id].getContent(DataManager.Instance.language);
+            var hint = Canvas_Main.instance().HintLine;
+            var balance = new Vector3(2, -1, 0);
+            var lights = game.GetComponentsInChildren<Weight>().Where(w => w.kg == 2).ToArray();
+
+            Click(balance);                                        // nothing on the pans: a weighing spent
+            Assert.Equal(Text("642"), hint.text);
+            Drag(lights[0].transform.position, game.BalanceLeft.position);
+            Drag(lights[1].transform.position, game.BalanceRight.position);
+            Click(balance);
+            Click(balance);
+            Engine.Tick(160);
+            Assert.Equal(0f, game.BalancePointer.localEulerAngles.z, 2);   // two light weights: level
+            Click(balance);                                        // the fourth weighing: none left
+            Assert.Equal(Text("643"), hint.text);
+
+            Drag(lights[2].transform.position, game.EndWeight.position);   // a light weight on the plate
+            Assert.True(game.GameOverUI.activeSelf);
+            Assert.Equal(Text("644"), game.OverText.text);
+            Assert.False(game.EndWeightBK.gameObject.activeSelf);
+
+            HostInput.Click(game.ResetBut.gameObject);             // again, with new weights
+            Engine.Tick(10);
+            Assert.False(game.GameOverUI.activeSelf);
+            Assert.Equal(0, game.EndWeight.childCount);
+            Assert.Equal(0, game.BalanceLeft.childCount + game.BalanceRight.childCount);
+            Assert.Equal(10, game.LeftBank.childCount + game.RightBank.childCount);
+            Assert.Single(game.GetComponentsInChildren<Weight>(), w => w.kg == 3);
+            Assert.DoesNotContain(((int)ConstPara.smallGame.Weigh).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.Empty(Engine.Exceptions);
         }
     }
