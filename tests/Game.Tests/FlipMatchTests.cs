@@ -14,8 +14,7 @@ namespace Game.Tests
     {
         static Sprite[] Sprites(string name, int n) => Enumerable.Range(0, n).Select(i => (Sprite)Engine.Placeholder(null, name + i, typeof(Sprite))).ToArray();
 
-        [Fact]
-        public void AllPairsMatched_RaiseTheFlagpoleAndFinishTheGame()
+        LinkGameManager Open()
         {
             DataManager.Instance.InitGameData();
             DataManager.Instance.LoadPlayerData("linkTest", true);
@@ -37,7 +36,13 @@ namespace Game.Tests
                     new GameObject("Picture" + i, typeof(Image), typeof(Button), typeof(Picture)).transform.SetParent(m.PictureParent);
             });
             Engine.Tick();
+            return game;
+        }
 
+        [Fact]
+        public void AllPairsMatched_RaiseTheFlagpoleAndFinishTheGame()
+        {
+            var game = Open();
             // the tiles laid out at random: the two pictures whose tiles show the same image
             var tiles = game.FloorTileParent.Cast<Transform>().Select(t => t.GetComponent<FloorTile>()).Where(t => t.child >= 0).ToList();
             Assert.Equal(12, tiles.Count);
@@ -61,6 +66,36 @@ namespace Game.Tests
             // the second tile of each matched pair judges the list the first one emptied (DOTween's safe mode logs it in Unity)
             Assert.Equal(6, Engine.Exceptions.Count);
             Assert.All(Engine.Exceptions, e => Assert.IsType<ArgumentOutOfRangeException>(e));
+        }
+
+        [Fact]
+        public void TwoDifferentPictures_TurnBackAfterTheirTime_AndAThirdWaits()
+        {
+            var game = Open();
+            var tiles = game.FloorTileParent.Cast<Transform>().Select(t => t.GetComponent<FloorTile>()).Where(t => t.child >= 0).ToList();
+            var a = tiles[0];
+            var b = tiles.First(t => t.Tile.sprite != a.Tile.sprite);
+            var c = tiles.First(t => t != a && t != b);
+            Picture Pic(FloorTile t) => game.PictureParent.GetChild(t.child).GetComponent<Picture>();
+            bool Facing(FloorTile t, float z) => (t.transform.localRotation * Vector3.forward - new Vector3(0, 0, z)).magnitude < 0.01f;
+
+            HostInput.Click(Pic(a).gameObject);
+            Engine.Tick(25);
+            HostInput.Click(Pic(b).gameObject);
+            HostInput.Click(Pic(c).gameObject);   // two are turned already
+            Engine.Tick(80);
+            Assert.Equal(2, game.RotIndex);
+            Assert.Equal(new[] { a.gameObject, b.gameObject }, game.RotObject);
+            Assert.True(Pic(c).isBack);
+            Assert.True(Facing(a, -1));            // turned over
+            Engine.Tick(200);                      // their time over, both turn back
+
+            Assert.Equal(0, game.RotIndex);
+            Assert.Empty(game.RotObject);
+            Assert.True(Pic(a).isBack && Pic(b).isBack && Pic(a).enabled && Pic(b).enabled);
+            Assert.True(Facing(a, 1) && Facing(b, 1));
+            Assert.False(game.Flagpole.activeSelf);
+            Assert.Empty(Engine.Exceptions);
         }
     }
 }
