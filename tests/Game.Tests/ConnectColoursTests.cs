@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using StandIn;
 using UnityEngine;
@@ -28,8 +29,12 @@ namespace Game.Tests
             Engine.Tick();
         }
 
-        // A level named as the manager reads it ("Level_<size>"): its cells row by row, all passages open.
-        static GameObject Level(Transform root, int size, Dictionary<(int, int), LianXianGrid.SNType> ends)
+        const ConstPara.mazeGrid Open4 = ConstPara.mazeGrid.left | ConstPara.mazeGrid.right | ConstPara.mazeGrid.up | ConstPara.mazeGrid.down;
+
+        // A level named as the manager reads it ("Level_<size>"): its cells row by row, open on all sides unless
+        // given (a closed side shows its block).
+        static GameObject Level(Transform root, int size, Dictionary<(int, int), LianXianGrid.SNType> ends,
+            Dictionary<(int, int), ConstPara.mazeGrid> passes = null)
         {
             var level = new GameObject("Level_" + size);
             level.transform.SetParent(root);
@@ -39,14 +44,19 @@ namespace Game.Tests
                 cell.transform.SetParent(level.transform);
                 cell.transform.localPosition = Cell(i % size, i / size);
                 var grid = cell.AddComponent<LianXianGrid>();
-                grid.passDir = ConstPara.mazeGrid.left | ConstPara.mazeGrid.right | ConstPara.mazeGrid.up | ConstPara.mazeGrid.down;
+                grid.passDir = passes != null && passes.TryGetValue((i % size, i / size), out var pass) ? pass : Open4;
+                grid.blockShowRoot = new GameObject("Blocks").transform;
+                grid.blockShowRoot.SetParent(cell.transform);
+                foreach (var block in new[] { "Block_L", "Block_R", "Block_U", "Block_D" })
+                    new GameObject(block).transform.SetParent(grid.blockShowRoot);
+                foreach (Transform block in grid.blockShowRoot) block.gameObject.SetActive(false);
                 if (ends.TryGetValue((i % size, i / size), out var colour)) grid.snType = colour;
             }
             return level;
         }
 
-        [Fact]
-        public void AllEndsJoinedOnBothLevels_FinishesTheGame()
+        // The scene's root holds the manager and the line drawer; its levels (made by the caller) lie under levelRoot.
+        LianXianManager Open(Action<Transform> levels)
         {
             DataManager.Instance.InitGameData();
             DataManager.Instance.LoadPlayerData("lianXianTest", true);
@@ -60,7 +70,6 @@ namespace Game.Tests
             cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
             cam.orthographic = true;
             cam.transform.position = new Vector3(0, 0, -10);
-            // the scene's root holds the manager and the line drawer; its levels lie under levelRoot
             var scene = new GameObject("Scene_lianXian");
             scene.SetActive(false);
             scene.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.lianXian;
@@ -71,14 +80,25 @@ namespace Game.Tests
             new GameObject("Skip").transform.SetParent(hud);
             game.levelRoot = new GameObject("Levels").transform;
             game.levelRoot.SetParent(scene.transform);
-            var first = Level(game.levelRoot, 3, new Dictionary<(int, int), LianXianGrid.SNType> {
-                [(0, 0)] = LianXianGrid.SNType.red, [(2, 0)] = LianXianGrid.SNType.red,
-                [(0, 2)] = LianXianGrid.SNType.blue, [(2, 1)] = LianXianGrid.SNType.blue });
-            var second = Level(game.levelRoot, 2, new Dictionary<(int, int), LianXianGrid.SNType> {
-                [(0, 0)] = LianXianGrid.SNType.green, [(0, 1)] = LianXianGrid.SNType.green });
-            second.SetActive(false);
+            levels(game.levelRoot);
             scene.SetActive(true);
             Engine.Tick();
+            return game;
+        }
+
+        [Fact]
+        public void AllEndsJoinedOnBothLevels_FinishesTheGame()
+        {
+            GameObject first = null, second = null;
+            var game = Open(root =>
+            {
+                first = Level(root, 3, new Dictionary<(int, int), LianXianGrid.SNType> {
+                    [(0, 0)] = LianXianGrid.SNType.red, [(2, 0)] = LianXianGrid.SNType.red,
+                    [(0, 2)] = LianXianGrid.SNType.blue, [(2, 1)] = LianXianGrid.SNType.blue });
+                second = Level(root, 2, new Dictionary<(int, int), LianXianGrid.SNType> {
+                    [(0, 0)] = LianXianGrid.SNType.green, [(0, 1)] = LianXianGrid.SNType.green });
+                second.SetActive(false);
+            });
 
             Draw((0, 0), (1, 0), (2, 0));
             Assert.Equal(new List<int> { 0, 1, 2 }, game.lines["red"].containGrid);
@@ -93,6 +113,32 @@ namespace Game.Tests
             Assert.True(game.isGameOver);
             Assert.Contains(((int)ConstPara.smallGame.lianXian).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.Equal("talk$0", MainManager.instance().interactPoints["559"].currentCmd);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void LinesStopAtWallsOtherColoursAndCrossings()
+        {
+            GameObject level = null;
+            var game = Open(root => level = Level(root, 3, new Dictionary<(int, int), LianXianGrid.SNType> {
+                    [(0, 0)] = LianXianGrid.SNType.red, [(2, 0)] = LianXianGrid.SNType.red,
+                    [(0, 2)] = LianXianGrid.SNType.blue, [(2, 2)] = LianXianGrid.SNType.blue },
+                new Dictionary<(int, int), ConstPara.mazeGrid> { [(1, 0)] = Open4 & ~ConstPara.mazeGrid.right }));
+            Assert.True(level.transform.GetChild(1).Find("Blocks/Block_R").gameObject.activeSelf);
+
+            Draw((0, 0), (1, 0), (2, 0));                  // through the wall: not joined
+            Assert.False(game.lines.ContainsKey("red"));
+            Draw((0, 0), (0, 1), (0, 2));                  // onto the blue end: not joined
+            Assert.False(game.lines.ContainsKey("red"));
+            Draw((0, 0), (0, 1), (1, 1), (2, 1), (2, 0));  // round the wall
+            Assert.Equal(new List<int> { 0, 3, 4, 5, 2 }, game.lines["red"].containGrid);
+            Draw((0, 2), (1, 2), (1, 1));                  // blue cut across the red line: red is gone, blue unfinished
+            Assert.Empty(game.lines);
+            Engine.Tick(150);
+
+            Assert.False(game.isGameOver);
+            Assert.True(level.activeSelf);
+            Assert.DoesNotContain(((int)ConstPara.smallGame.lianXian).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.Empty(Engine.Exceptions);
         }
     }
