@@ -39,24 +39,28 @@ namespace Game.Tests
             return go;
         }
 
-        [Fact]
-        public void PrescriptionWeighedIntoTheThreeBags_FinishesTheGame()
+        PickZhongYaoManager game;
+        readonly Vector3 flotsam = new Vector3(-5, 2, 0);
+
+        // The herb room (a first-person scene) with the backpack open: the scale pan at the centre, the bags'
+        // drop place, the coins, the waste basket; the prescription 107: 4, 115: 6, 108: 20.
+        void Open()
         {
             DataManager.Instance.InitGameData();
             DataManager.Instance.LoadPlayerData("herbTest", true);
             DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;   // as MainManager.LoadScene sets it
             Engine.Load<EventSystem>();
-            var main = Engine.Load<MainManager>();
+            Engine.Load<MainManager>();
             Engine.Load<StageManager>();
             var canvas = Engine.Load<Canvas_Main>(c => Engine.Fill(c.BackPackPanle.AddComponent<BackPackManager>()));
-            Engine.Load<AudioManager>(m => m.sounds = new[] { "dropYaoCai", "DownTray", "BalanceMove" }
+            Engine.Load<AudioManager>(m => m.sounds = new[] { "dropYaoCai", "DownTray", "BalanceMove", "yaoFangKill" }
                 .Select(n => (AudioClip)Engine.Placeholder(null, n, typeof(AudioClip))).ToArray());
             Engine.Load<GameManager>();
             Engine.Load<TutorialsManager>();
             cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
             cam.orthographic = true;
             cam.transform.position = new Vector3(0, 0, -10);
-            var game = Engine.Load<PickZhongYaoManager>(m =>
+            game = Engine.Load<PickZhongYaoManager>(m =>
             {
                 m.firstPersonScene.sgid = ConstPara.smallGame.pickZhongYao;
                 m.YaoCaiSprites = Enumerable.Range(0, 12).Select(i => (Sprite)Engine.Placeholder(null, "herb" + i, typeof(Sprite))).ToArray();
@@ -67,22 +71,34 @@ namespace Game.Tests
                 for (int i = 0; i < 3; i++) Piece("Bag" + i, "yaobao", m.CartridgeBag, new Vector3(3 + 2 * i, 3, 0), false);
                 Piece("Coin", "qian", m.QianChuan_Z, new Vector3(-5, -3, 0));
                 Piece("Coin", "qian", m.QianChuan_C, new Vector3(-3, 0, 0), false);
+                new GameObject("Flotsam", typeof(BoxCollider2D)).transform.position = flotsam;
             });
             Engine.Tick();
-            canvas.BackPackDown(true);   // the backpack opened, to drop its herbs on the scale
+            canvas.BackPackDown(true);
+        }
 
-            // Each herb dropped from the backpack on the scale (ToolUIManager's call), then dragged into a bag.
-            void Weigh(string herb, int uses)
-            {
-                for (int i = 0; i < uses; i++) main.UseItem(herb, "336", game.YaoCai);
-                Drag(Vector3.zero, game.CartridgeBag.position);
-            }
+        // A herb dropped from the backpack on the scale (ToolUIManager's call on the drop).
+        void Use(string herb, int uses)
+        {
+            for (int i = 0; i < uses; i++) MainManager.instance().UseItem(herb, "336", game.YaoCai);
+        }
+        // The herb weighed and dragged into a bag.
+        void Weigh(string herb, int uses)
+        {
+            Use(herb, uses);
+            Drag(Vector3.zero, game.CartridgeBag.position);
+        }
+
+        [Fact]
+        public void PrescriptionWeighedIntoTheThreeBags_FinishesTheGame()
+        {
+            Open();
             Weigh("107", 2);
             Weigh("115", 3);
             Press(new Vector3(-5, -3, 0), true);   // a second coin onto the scale: 20
             Press(new Vector3(-5, -3, 0), false);
             Assert.True(game.QianChuan_C.GetChild(0).gameObject.activeSelf);
-            for (int i = 0; i < 2; i++) main.UseItem("108", "336", game.YaoCai);
+            Use("108", 2);
             Engine.Tick(160);
             Assert.Equal(0f, game.BalancePointer.localEulerAngles.z, 2);   // 20 against 20: level
             Drag(Vector3.zero, game.CartridgeBag.position);
@@ -94,6 +110,38 @@ namespace Game.Tests
             Assert.False(game.Ghost.activeSelf);
             Assert.Contains(((int)ConstPara.smallGame.pickZhongYao).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.Equal("talk$0", MainManager.instance().interactPoints["336"].currentCmd);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void OtherHerbsWasteRepeatsAndAWrongPrescription_AreRefusedOrEmptyTheBags()
+        {
+            Open();
+            string Text(string id) => DataManager.Instance.languageModles[id].getContent(DataManager.Instance.language);
+            var hint = Canvas_Main.instance().HintLine;
+            var onScale = game.YaoCai.GetComponent<YaoCaiData>();
+
+            Use("107", 1);
+            Use("115", 1);                                         // another herb while one is on the scale
+            Assert.Equal(Text("970"), hint.text);
+            Assert.Equal("107", onScale.Tid);
+            Assert.Equal(2f, onScale.Weight);
+            Drag(Vector3.zero, flotsam);                           // into the waste basket
+            Assert.Equal(Text("971"), hint.text);
+            Assert.Null(onScale.Tid);
+            Weigh("107", 1);
+            Weigh("107", 1);                                       // the same herb again: its bag is filled already
+            Assert.Equal(Text("1008"), hint.text);
+            Assert.True(game.YaoCai.activeSelf);
+            Drag(Vector3.zero, flotsam);
+            Weigh("115", 3);
+            Weigh("108", 2);                                       // all three bags filled, 107 too light
+
+            Assert.Equal(Text("973"), hint.text);
+            Assert.True(game.Ghost.activeSelf);
+            Assert.All(game.CartridgeBag.Cast<Transform>(), t => Assert.False(t.gameObject.activeSelf));
+            Assert.Empty(DataManager.Instance.save.finishedYaoFang);
+            Assert.DoesNotContain(((int)ConstPara.smallGame.pickZhongYao).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.Empty(Engine.Exceptions);
         }
     }
