@@ -11,7 +11,8 @@
 //   add PATH NAME [TYPE ...]    give the object at PATH a child NAME carrying components TYPE ... (game or stand-in
 //                               types; made as a prefab's blank placeholder child if missing; "/" for a root)
 //   set PATH.member VALUE       set a field or property of a component of the object at PATH
-//   call PATH.Method [args]     call a method of a component of the object at PATH (or of the object: SetActive)
+//   call PATH.Method [args]     call a method of a component of the object at PATH, or of the object (SetActive);
+//                               a Type argument by name: "call PATH.GetComponent Carrier" adds one to a placeholder
 //   show PATH                   print the object's state and its components' public fields
 //   log                         print the Debug lines written since the last `log`
 //   quit
@@ -28,7 +29,7 @@ using UnityEngine;
 
 public static class Program
 {
-    // The managers the game's first scene holds (the player and the boss come from MainManager's prefabs).
+    // The managers the game's first scene holds (the player, the boss and the 3D mini-game scenes come from MainManager's prefabs).
     static readonly string[] FirstScene = { "SDKManager", "Loading", "MainManager", "Canvas_Main", "GameManager", "AudioManager",
         "AdvertisingManager", "WeatherManager", "TutorialsManager", "DialogueManager", "StageManager", "ADWaitPanel",
         "DifficultyManager", "CartoonsManager", "GameOverManager", "CameraEffectsManager", "ToolUIManager",
@@ -53,7 +54,7 @@ public static class Program
             if (words.Length == 0) continue;
             if (words[0] == "quit") break;
             try { Run(words); }
-            catch (Exception ex) { Console.WriteLine("error: " + (ex is TargetInvocationException t ? t.InnerException : ex).Message); }
+            catch (Exception ex) { Console.WriteLine("error: " + (ex is TargetInvocationException t ? t.InnerException.ToString() : ex.Message)); }
         }
     }
 
@@ -74,6 +75,7 @@ public static class Program
             var main = made.OfType<MainManager>().First();
             main.PlayerPrefab = Resources.Load<PlayerManager>("Player").gameObject;
             main.BossPrefab = Resources.Load<BossManager>("Boss").gameObject;
+            main.smallGameScenePrefab = Enumerable.Range(0, 3).Select(i => Resources.Load<GameObject>("smallGameScenePrefab" + i)).ToList();
             var audio = made.OfType<AudioManager>().First();
             audio.sounds = Sounds.Select(n => (AudioClip)Engine.Placeholder(audio.transform, n, typeof(AudioClip))).ToArray();
             var canvas = made.OfType<Canvas_Main>().First();   // the start screen is the login panel's sibling
@@ -181,7 +183,7 @@ public static class Program
         var f = owner.GetType().GetField(member, all);
         var p = f == null ? owner.GetType().GetProperty(member, all) : null;
         var type = f?.FieldType ?? p?.PropertyType ?? throw new Exception(owner.GetType().Name + " has no member " + member);
-        object v = count ? Placeholders((Component)c, member, type, int.Parse(value)) : Parse(value, type, c);
+        object v = count ? Placeholders(c as Component ?? ((GameObject)c).transform, member, type, int.Parse(value)) : Parse(value, type, c);
         if (f != null) f.SetValue(owner, v); else p.SetValue(owner, v);
     }
 
@@ -239,6 +241,7 @@ public static class Program
         }
         if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))   // "a;b;c"
             return Sequence(type, s.Split(';').Select(x => Parse(x, type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0], context)));
+        if (type == typeof(Type)) return GameCode.GetType(s) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + s, true);
         if (type == typeof(GameObject)) return Find(s);
         if (typeof(Component).IsAssignableFrom(type)) return Find(s).GetComponent(type);
         return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
