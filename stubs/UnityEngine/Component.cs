@@ -24,7 +24,6 @@ namespace UnityEngine
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public Component GetComponent(string type) => m_GameObject.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
@@ -32,15 +31,8 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type) => m_GameObject.GetComponentInChildren(type);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public void GetComponentsInChildren<T>(List<T> results) => m_GameObject.GetComponentsInChildren(results);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
         public T GetComponentInParent<T>(bool includeInactive) => m_GameObject.GetComponentInParent<T>(includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
-        public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => m_GameObject.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => m_GameObject.SendMessage(methodName, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.BroadcastMessage(methodName, value, options);
 
         internal virtual void OnHierarchyActivated() { m_Awoken = true; }
         internal virtual void OnHierarchyDeactivated() { }
@@ -97,7 +89,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool m_Started, m_EnableSent;
-        public bool useGUILayout { get; set; } = true;
 
         internal override void OnHierarchyActivated()
         {
