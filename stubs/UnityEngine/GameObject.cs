@@ -90,6 +90,7 @@ namespace UnityEngine
         {
             foreach (var c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
             if (isPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !typeof(Transform).IsAssignableFrom(type)) return Engine.AddBlank(this, type);
+            if (isPlaceholder && type == typeof(RectTransform)) { EnsureRectTransform(); return m_Transform; }   // a UI prefab's root
             return null;
         }
         public Component GetComponent(string type) => m_Components.FirstOrDefault(c => !c.m_Destroyed && c.GetType().Name == type);
