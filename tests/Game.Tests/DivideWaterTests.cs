@@ -31,11 +31,8 @@ namespace Game.Tests
         [Fact]
         public void PouringEightThenTappingEveryBubble_FinishesTheGame()
         {
-            Program.Boot(new string[0]);   // the first scene's managers
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("x", true);
-            MainManager.instance().Player = Object.Instantiate(MainManager.instance().PlayerPrefab);
-            MainManager.instance().Player.SetActive(false);   // the explored scene's player
+            FirstScene.BootWithNewSave("x");
+            FirstScene.AddInactivePlayer();
             HostSpine.Animations["TextSpine"] = new[] { "text0", "text1" };
             var game = Engine.Load<DivideWaterManager>(m =>
             {

@@ -12,9 +12,7 @@ namespace Game.Tests
         [Fact]
         public void TurningEveryPieceUpright_LightsTheBoxAndFinishesTheGame()
         {
-            Program.Boot(new string[0]);
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("wire", true);
+            FirstScene.BootWithNewSave("wire");
             Engine.Tick(5);
             Random.InitState(14);   // each piece starts at a random quarter turn
             var pieces = new List<Piece>();

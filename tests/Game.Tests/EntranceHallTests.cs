@@ -22,11 +22,8 @@ namespace Game.Tests
         [Fact]
         public void UsingTheThreeItems_FinishesTheGame()
         {
-            Program.Boot(new string[0]);   // the first scene's managers
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("x", true);
-            MainManager.instance().Player = Object.Instantiate(MainManager.instance().PlayerPrefab);
-            MainManager.instance().Player.SetActive(false);   // the explored scene's player
+            FirstScene.BootWithNewSave("x");
+            FirstScene.AddInactivePlayer();
             DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
             Engine.Load<BackPackManager>();                   // the canvas's backpack panel
             foreach (var t in new[] { "77", "78", "97" }) { DataManager.Instance.player.gainedTools.Add(t); DataManager.Instance.player.hasTools.Add(t); }
@@ -42,7 +39,7 @@ namespace Game.Tests
 
             Assert.Contains(((int)ConstPara.smallGame.xuanGuan).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.True(DataManager.Instance.player.finishedInteractPoint.ContainsKey("372"));   // FinishGame starts point 372
-            Assert.All(Engine.Exceptions, e => Assert.Contains("ToolChange.", e.StackTrace));   // only the blank backpack's page bar
+            FirstScene.AssertOnlyToolChangeThrew();
         }
     }
 }

@@ -20,11 +20,8 @@ namespace Game.Tests
         [Fact]
         public void TakingOffTheChargedGem_GivesTheShiningGem()
         {
-            Program.Boot(new string[0]);   // the first scene's managers
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("x", true);
-            MainManager.instance().Player = Object.Instantiate(MainManager.instance().PlayerPrefab);
-            MainManager.instance().Player.SetActive(false);   // the explored scene's player
+            FirstScene.BootWithNewSave("x");
+            FirstScene.AddInactivePlayer();
             Engine.Load<BackPackManager>();                   // the canvas's backpack panel
             DataManager.Instance.player.gainedTools.Add("19"); DataManager.Instance.player.hasTools.Add("19");
             var game = Engine.Load<GemChargeManager>(m =>
@@ -55,7 +52,7 @@ namespace Game.Tests
             Assert.Contains("21", DataManager.Instance.player.hasTools);
             Assert.Equal("", DataManager.Instance.save.curentChargeGem);
             Assert.Equal("InteractPoint", game.InteractPoint.tag);
-            Assert.All(Engine.Exceptions, e => Assert.Contains("ToolChange.", e.StackTrace));   // only the blank backpack's page bar
+            FirstScene.AssertOnlyToolChangeThrew();
         }
     }
 }

@@ -42,13 +42,10 @@ namespace Game.Tests
         [Fact]
         public void ChapterThreeHand_BeatsEveryPlayer_AndFinishesTheGame()
         {
-            Program.Boot(new string[0]);
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("cards", true);
+            FirstScene.BootWithNewSave("cards");
             DataManager.Instance.save.chacpter = "3";
             DataManager.Instance.save.daoCurrency.setValue(100);
-            MainManager.instance().Player = Object.Instantiate(MainManager.instance().PlayerPrefab);   // as a first-person scene holds it
-            MainManager.instance().Player.SetActive(false);
+            FirstScene.AddInactivePlayer();
             Engine.Tick(5);
             Random.InitState(3);   // the chapter 3 deal is fixed; no draw is made on this path
             var assets = new GameObject("Assets");   // the card prefab, kept out of play

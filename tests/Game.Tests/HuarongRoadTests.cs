@@ -32,9 +32,7 @@ namespace Game.Tests
         [Fact]
         public void SlidingThePlayerBlockIntoTheExit_FinishesTheGame()
         {
-            Program.Boot(new string[0]);   // the first scene's managers
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("x", true);
+            FirstScene.BootWithNewSave("x");
             slideBlock player = null, blocker = null;
             var game = Engine.Load<HuarongRoadManager>(m =>   // a 3x3 board, the exit cell right of row 0
             {

@@ -41,9 +41,7 @@ namespace Game.Tests
         [Fact]
         public void SolvingTheThreeEquations_FinishesTheGame()
         {
-            Program.Boot(new string[0]);   // the first scene's managers
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("x", true);
+            FirstScene.BootWithNewSave("x");
             var game = Engine.Load<MatchstickManager>(m =>
             {
                 m.gameObject.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.huoChaiGame;

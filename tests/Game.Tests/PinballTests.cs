@@ -20,9 +20,7 @@ namespace Game.Tests
         [Fact]
         public void ThreeBallsInChapterThree_ScoreTheirSlotsAndFinishTheGame()
         {
-            Program.Boot(new string[0]);
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("pinball", true);
+            FirstScene.BootWithNewSave("pinball");
             DataManager.Instance.save.chacpter = "3";
             Engine.Tick(5);
             // the table prefab (kept out of play under an inactive holder): ball, gun, slots

@@ -21,9 +21,7 @@ namespace Game.Tests
         [Fact]
         public void ThreeThrowsInChapterThree_RingTheGiftsAndFinishTheGame()
         {
-            Program.Boot(new string[0]);
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("rings", true);
+            FirstScene.BootWithNewSave("rings");
             DataManager.Instance.save.chacpter = "3";
             Engine.Tick(5);
             var game = Engine.Load<FerruleManager>(m =>

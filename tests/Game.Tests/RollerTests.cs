@@ -29,9 +29,7 @@ namespace Game.Tests
         [Fact]
         public void RollingIntoTheA2Hole_FinishesTheGame()
         {
-            Program.Boot(new string[0]);   // the first scene's managers
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("x", true);
+            FirstScene.BootWithNewSave("x");
             var drum = Resources.Load<GameObject>("Roller");   // MainManager's third mini-game prefab: the drum
             var gunTon = Child(drum.transform, "GunTon", Vector3.zero);
             var ball = Child(gunTon, "GunTonSphere", new Vector3(0, 10, 0));

@@ -11,9 +11,7 @@ namespace Game.Tests
         [Fact]
         public void TurningEveryDiscToTheAnswer_FinishesTheGame()
         {
-            Program.Boot(new string[0]);   // the first scene's managers
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("x", true);
+            FirstScene.BootWithNewSave("x");
             DataManager.Instance.player.usedTools.Add("disc tool");
             Assert.Equal(new[] { 3, 1, 4, 0 }, DataManager.Instance.save.tianmajitanSingle.Values);   // a new save's discs
 

@@ -12,9 +12,7 @@ namespace Game.Tests
         [Fact]
         public void TurningEachModelToItsShadow_FinishesTheGame()
         {
-            Program.Boot(new string[0]);
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("shadow", true);
+            FirstScene.BootWithNewSave("shadow");
             Engine.Tick(5);
             var game = Engine.Load<ShadowLightManager>(m =>
             {

@@ -15,11 +15,8 @@ namespace Game.Tests
         [Fact]
         public void PorcelainInTheAnswersOrder_FinishesTheGame()
         {
-            Program.Boot(new string[0]);   // the first scene's managers
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("x", true);
-            MainManager.instance().Player = Object.Instantiate(MainManager.instance().PlayerPrefab);
-            MainManager.instance().Player.SetActive(false);   // the explored scene's player
+            FirstScene.BootWithNewSave("x");
+            FirstScene.AddInactivePlayer();
             Engine.Load<BackPackManager>();                   // the canvas's backpack panel
             foreach (var t in ConstPara.cqOrderAnser_tid) { DataManager.Instance.player.gainedTools.Add(t); DataManager.Instance.player.hasTools.Add(t); }
             var game = Engine.Load<ShuJiaOrderManager>(m =>
@@ -57,7 +54,7 @@ namespace Game.Tests
             Assert.Same(game.ciqiSp[3], grids.GetChild(3).GetChild(0).GetComponent<SpriteRenderer>().sprite);
             Assert.Contains(((int)ConstPara.smallGame.mishiHuojia).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.True(DataManager.Instance.player.finishedInteractPoint.ContainsKey("346"));   // FinishGame starts point 346
-            Assert.All(Engine.Exceptions, e => Assert.Contains("ToolChange.", e.StackTrace));   // only the blank backpack's page bar
+            FirstScene.AssertOnlyToolChangeThrew();
         }
     }
 }

@@ -23,9 +23,7 @@ namespace Game.Tests
         [Fact]
         public void SlidingToBothEnds_PastTheRocks_FinishesTheGame()
         {
-            Program.Boot(new string[0]);
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("ice", true);
+            FirstScene.BootWithNewSave("ice");
             Engine.Tick(5);
             // the prefabs: one grid cell, a one-cell obstacle and the skater
             var groove = new GameObject("Groove", typeof(Grid), typeof(SpriteRenderer)).GetComponent<Grid>();

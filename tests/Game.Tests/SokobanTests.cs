@@ -17,9 +17,7 @@ namespace Game.Tests
         [Fact]
         public void PushingTheBoxesOntoTheGoals_FinishesBothLevels()
         {
-            Program.Boot(new string[0]);   // the first scene's managers
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("x", true);
+            FirstScene.BootWithNewSave("x");
             var game = Engine.Load<SokobanManager>(m =>   // levels are the *_3 arrays, then the *_2 ones
             {
                 m.gameObject.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.pushBox;

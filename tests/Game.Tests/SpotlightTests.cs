@@ -13,9 +13,7 @@ namespace Game.Tests
         [Fact]
         public void HoldingEachColourOnItsEye_FinishesTheGame()
         {
-            Program.Boot(new string[0]);
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("spot", true);
+            FirstScene.BootWithNewSave("spot");
             Engine.Tick(5);
             var eyes = new List<Vector3> { new Vector3(-2, 0, 2), new Vector3(0, 0, 2), new Vector3(2, 0, 2) };
             var game = Engine.Load<GetInstantResultsManager>(m =>

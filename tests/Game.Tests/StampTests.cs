@@ -19,11 +19,8 @@ namespace Game.Tests
         [Fact]
         public void StampingTheMiddleOfThePaper_GivesTheSignedPaper()
         {
-            Program.Boot(new string[0]);   // the first scene's managers
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("x", true);
-            MainManager.instance().Player = Object.Instantiate(MainManager.instance().PlayerPrefab);
-            MainManager.instance().Player.SetActive(false);   // the explored scene's player
+            FirstScene.BootWithNewSave("x");
+            FirstScene.AddInactivePlayer();
             Engine.Load<BackPackManager>();   // the canvas's backpack panel
             var game = Engine.Load<StampManager>(m =>
             {
@@ -44,7 +41,7 @@ namespace Game.Tests
             Assert.False(game.Seal.activeSelf);
             Assert.True(game.Interacts.activeSelf);
             Assert.False(game.SkipBut.gameObject.activeSelf);   // GameDecide ran to its end: tool panel, autosave
-            Assert.All(Engine.Exceptions, e => Assert.Contains("ToolChange.", e.StackTrace));   // only the blank backpack's page bar
+            FirstScene.AssertOnlyToolChangeThrew();
         }
     }
 }

@@ -14,11 +14,8 @@ namespace Game.Tests
         [Fact]
         public void PiecesInTheAnswersOrder_FinishTheGame()
         {
-            Program.Boot(new string[0]);   // the first scene's managers
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("x", true);
-            MainManager.instance().Player = Object.Instantiate(MainManager.instance().PlayerPrefab);
-            MainManager.instance().Player.SetActive(false);   // the explored scene's player
+            FirstScene.BootWithNewSave("x");
+            FirstScene.AddInactivePlayer();
             Engine.Load<BackPackManager>();                   // the canvas's backpack panel
             foreach (var t in ConstPara.spOrderAnser_tid) { DataManager.Instance.player.gainedTools.Add(t); DataManager.Instance.player.hasTools.Add(t); }
             var game = Engine.Load<StonePictureExManager>(m =>
@@ -53,7 +50,7 @@ namespace Game.Tests
             Assert.True(grids.GetChild(1).GetChild(3).gameObject.activeSelf);   // 125's picture
             Assert.Contains(((int)ConstPara.smallGame.pictureEx).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.True(DataManager.Instance.player.finishedInteractPoint.ContainsKey("563"));   // FinishGame starts point 563
-            Assert.All(Engine.Exceptions, e => Assert.Contains("ToolChange.", e.StackTrace));   // only the blank backpack's page bar
+            FirstScene.AssertOnlyToolChangeThrew();
         }
     }
 }

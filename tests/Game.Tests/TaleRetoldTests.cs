@@ -40,9 +40,7 @@ namespace Game.Tests
         [Fact]
         public void TwoFamiliesInTheRestaurant_FinishTheGame()
         {
-            Program.Boot(new string[0]);   // the first scene's managers
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("x", true);
+            FirstScene.BootWithNewSave("x");
             var atlas = Resources.Load<TaleAtlas>("TaleAtlas").gameObject;   // the piece prefab: collider, picture, name label
             atlas.tag = "atlas";
             atlas.AddComponent<CircleCollider2D>();

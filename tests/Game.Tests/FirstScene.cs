@@ -1,0 +1,29 @@
+// Test helper for the tests that boot the game: the first scene's managers as Program.Boot loads them with a new
+// game's save, the explored scene's player, and the exceptions the blank backpack's page bar throws.
+using StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    static class FirstScene
+    {
+        /// <summary>The first scene's managers (Program.Boot) and a new game's save under the given name.</summary>
+        public static void BootWithNewSave(string saveName)
+        {
+            Program.Boot(new string[0]);
+            DataManager.Instance.InitGameData();
+            DataManager.Instance.LoadPlayerData(saveName, true);
+        }
+
+        /// <summary>The explored scene's player, instantiated and inactive, as a first-person scene holds it.</summary>
+        public static void AddInactivePlayer()
+        {
+            MainManager.instance().Player = UnityEngine.Object.Instantiate(MainManager.instance().PlayerPrefab);
+            MainManager.instance().Player.SetActive(false);
+        }
+
+        /// <summary>Only the blank backpack's page bar (ToolChange) threw.</summary>
+        public static void AssertOnlyToolChangeThrew() =>
+            Assert.All(Engine.Exceptions, e => Assert.Contains("ToolChange.", e.StackTrace));
+    }
+}
