@@ -2,16 +2,14 @@ using System;
 using System.Collections.Generic;
 using StandIn;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
 {
     // M16 Connect colours: on each level every pair of same-coloured ends is joined by a line drawn through
     // neighbouring cells; the last level joined finishes the game.
-    public class ConnectColoursTests : HostTest
+    public class ConnectColoursTests : MiniGameTest
     {
-        Camera cam;
 
         static Vector3 Cell(int col, int row) => new Vector3(col * 1.2f - 1.2f, row * 1.2f - 1.2f, 0);
 
@@ -58,18 +56,7 @@ namespace Game.Tests
         // The scene's root holds the manager and the line drawer; its levels (made by the caller) lie under levelRoot.
         LianXianManager Open(Action<Transform> levels)
         {
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("lianXianTest", true);
-            Engine.Load<EventSystem>();
-            Engine.Load<MainManager>();
-            Engine.Load<StageManager>();
-            Engine.Load<Canvas_Main>();
-            Engine.Load<AudioManager>(m => m.sounds = new[] { (AudioClip)Engine.Placeholder(null, "lightUp", typeof(AudioClip)) });
-            Engine.Load<GameManager>();
-            Engine.Load<TutorialsManager>();
-            cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
-            cam.orthographic = true;
-            cam.transform.position = new Vector3(0, 0, -10);
+            LoadSceneWithSave("lianXianTest", "lightUp");
             var scene = new GameObject("Scene_lianXian");
             scene.SetActive(false);
             scene.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.lianXian;

@@ -1,7 +1,6 @@
 using System.Linq;
 using StandIn;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -9,21 +8,8 @@ namespace Game.Tests
 {
     // M9 Elevator weights: two weights at a time ride up, a ride lasts their summed weight (at most 10 s),
     // and all four must be up within the 19 s the doors stay open.
-    public class ElevatorTests : HostTest
+    public class ElevatorTests : MiniGameTest
     {
-        Camera cam;
-
-        // A press and release of the left button over a world point.
-        void Click(Vector3 world)
-        {
-            var p = cam.WorldToScreenPoint(world);
-            HostInput.Mouse(p.x, p.y);
-            HostInput.MouseButton(0, true);
-            Engine.Tick();
-            HostInput.MouseButton(0, false);
-            Engine.Tick();
-        }
-
         static Carrier Weight(Transform bank, ConstPara.BankType type, int weight, Vector3 at)
         {
             var go = new GameObject("W" + weight, typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(Carrier)) { tag = "carrier" };
@@ -38,19 +24,7 @@ namespace Game.Tests
         // The elevator room with the weights 1, 2, 5 and 10 below, the elevator down, two places in it.
         ElevatorManager Open()
         {
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("elevatorTest", true);
-            Engine.Load<EventSystem>();
-            Engine.Load<MainManager>();
-            Engine.Load<StageManager>();
-            Engine.Load<Canvas_Main>();
-            Engine.Load<AudioManager>(m => m.sounds = new[] { "dropStone", "OpenStoneBoard", "rotateStoenBoard" }
-                .Select(n => (AudioClip)Engine.Placeholder(null, n, typeof(AudioClip))).ToArray());
-            Engine.Load<GameManager>();
-            Engine.Load<TutorialsManager>();
-            cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
-            cam.orthographic = true;
-            cam.transform.position = new Vector3(0, 0, -10);
+            LoadSceneWithSave("elevatorTest", "dropStone", "OpenStoneBoard", "rotateStoenBoard");
             int[] weights = { 1, 2, 5, 10 };
             var game = Engine.Load<ElevatorManager>(m =>
             {
@@ -73,8 +47,8 @@ namespace Game.Tests
         // Loads the weights at the given x from the elevator's floor, then clicks the elevator and waits for its ride.
         void Ride(float y, int seconds, params float[] xs)
         {
-            foreach (var x in xs) Click(new Vector3(x, y, 0));
-            Click(new Vector3(6, y, 0));
+            foreach (var x in xs) Press(new Vector3(x, y, 0));
+            Press(new Vector3(6, y, 0));
             Engine.Tick(seconds * 50 + 20);
         }
 
@@ -105,13 +79,13 @@ namespace Game.Tests
             bool Up(int i) => game.UpBank.GetChild(i).gameObject.activeSelf;       // 0..3: the weights 1, 2, 5, 10
             bool Down(int i) => game.DownBank.GetChild(i).gameObject.activeSelf;
 
-            Click(new Vector3(6, -3, 0));                         // nobody aboard: the elevator does not go
+            Press(new Vector3(6, -3, 0));                         // nobody aboard: the elevator does not go
             Assert.Equal(Text("748"), hint.text);
             Assert.Equal(game.DownElevator.position, game.Elevator.position);
-            foreach (var x in new[] { -6f, -4f, -2f }) Click(new Vector3(x, -3, 0));
+            foreach (var x in new[] { -6f, -4f, -2f }) Press(new Vector3(x, -3, 0));
             Assert.Equal(Text("747"), hint.text);                 // a third weight does not fit
             Assert.True(Down(2));
-            Click(new Vector3(3, -1, 0));                         // the 2 taken off again
+            Press(new Vector3(3, -1, 0));                         // the 2 taken off again
             Assert.True(Down(1));
             Ride(-3, 1);                                          // the 1 rides up alone, in 1 s
             Assert.Equal(game.UpElevator.position, game.Elevator.position);

@@ -1,14 +1,12 @@
 using StandIn;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
 {
     // M33 Interchange: the stones are dragged through the grid until each lies on its end cell.
-    public class InterchangeTests : HostTest
+    public class InterchangeTests : MiniGameTest
     {
-        Camera cam;
 
         static Flagstone Stone(string name, Transform parent, int x, int y, int endX, int endY)
         {
@@ -42,18 +40,7 @@ namespace Game.Tests
         [Fact]
         public void StonesDraggedOntoTheirEndCells_FinishTheGame()
         {
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("interchangeTest", true);
-            Engine.Load<EventSystem>();
-            Engine.Load<MainManager>();
-            Engine.Load<StageManager>();
-            Engine.Load<Canvas_Main>();
-            Engine.Load<AudioManager>(m => m.sounds = new[] { (AudioClip)Engine.Placeholder(null, "moveSmallStoneBoard", typeof(AudioClip)) });
-            Engine.Load<GameManager>();
-            Engine.Load<TutorialsManager>();
-            cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
-            cam.orthographic = true;
-            cam.transform.position = new Vector3(0, 0, -10);
+            LoadSceneWithSave("interchangeTest", "moveSmallStoneBoard");
             Flagstone a = null, b = null;
             Engine.Load<InterchangeManager>(m =>
             {

@@ -13,10 +13,13 @@ namespace Game.Tests
         protected Camera cam;
 
         /// <summary>A new game's save and the managers, with the named sound clips in the AudioManager.</summary>
-        protected void LoadScene(params string[] sounds)
+        protected void LoadScene(params string[] sounds) => LoadSceneWithSave("miniGameTest", sounds);
+
+        /// <summary>The same, with the new game's save under the given name.</summary>
+        protected void LoadSceneWithSave(string saveName, params string[] sounds)
         {
             DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("miniGameTest", true);
+            DataManager.Instance.LoadPlayerData(saveName, true);
             Engine.Load<EventSystem>();
             Engine.Load<MainManager>();
             Engine.Load<StageManager>();

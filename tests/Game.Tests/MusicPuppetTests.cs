@@ -2,41 +2,17 @@ using System.Collections.Generic;
 using System.Linq;
 using StandIn;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
 {
     // M10 Music-box puppet: the puppet's limbs are turned by clicks until its pose matches each of the three mirrors.
-    public class MusicPuppetTests : HostTest
+    public class MusicPuppetTests : MiniGameTest
     {
-        Camera cam;
-
-        void Click(Vector3 world)
-        {
-            var p = cam.WorldToScreenPoint(world);
-            HostInput.Mouse(p.x, p.y);
-            HostInput.MouseButton(0, true);
-            Engine.Tick();
-            HostInput.MouseButton(0, false);
-            Engine.Tick();
-        }
-
         [Fact]
         public void PuppetPosedAsTheThreeMirrors_OpensTheBoxAndFinishesTheGame()
         {
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("puppetTest", true);
-            Engine.Load<EventSystem>();
-            Engine.Load<MainManager>();
-            Engine.Load<StageManager>();
-            Engine.Load<Canvas_Main>();
-            Engine.Load<AudioManager>(m => m.sounds = new[] { "turnMuOu", "musicbox1", "musicbox2", "musicbox3", "OpenChair" }
-                .Select(n => (AudioClip)Engine.Placeholder(null, n, typeof(AudioClip))).ToArray());
-            Engine.Load<GameManager>();
-            Engine.Load<TutorialsManager>();
-            cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
-            cam.orthographic = true;
+            LoadSceneWithSave("puppetTest", "turnMuOu", "musicbox1", "musicbox2", "musicbox3", "OpenChair");
             cam.orthographicSize = 50;
             cam.transform.position = new Vector3(0, -40, -100);
             var parts = new Dictionary<bodys, Vector3> { [bodys.head] = new Vector3(0, 0.6f, 0),
@@ -65,13 +41,13 @@ namespace Game.Tests
             });
             Engine.Tick();
 
-            Click(new Vector3(0, -20 + 0.6f * 32, 0));   // the first click brings the puppet near
+            Press(new Vector3(0, -20 + 0.6f * 32, 0));   // the first click brings the puppet near
             Engine.Tick(30);
             Assert.Equal(50f, game.transform.localScale.x);
             // Turns a limb n times (each turn takes a second); a matched mirror's mask plays its change to the next mirror.
             void Turn(bodys part, int n)
             {
-                for (int i = 0; i < n; i++) { Click(game.transform.TransformPoint(parts[part])); Engine.Tick(55); }
+                for (int i = 0; i < n; i++) { Press(game.transform.TransformPoint(parts[part])); Engine.Tick(55); }
                 if (game.MirrorIndex == 3) return;
                 Assert.True(game.Shade.activeSelf);
                 var change = game.Shade.GetComponent<MirrorChange>();   // the events of the mask's animation

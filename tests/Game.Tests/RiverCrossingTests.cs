@@ -1,54 +1,28 @@
 using System.Collections.Generic;
-using System.Linq;
 using StandIn;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
 {
     // M8 River crossing: three monks and three demons are ferried across, never fewer monks than demons on a bank.
-    public class RiverCrossingTests : HostTest
+    public class RiverCrossingTests : MiniGameTest
     {
-        Camera cam;
         RiverCrossingManager game;
         readonly Dictionary<string, Chess> pieces = new Dictionary<string, Chess>();
-
-        // A press and release of the left button over a world point.
-        void Click(Vector3 world)
-        {
-            var p = cam.WorldToScreenPoint(world);
-            HostInput.Mouse(p.x, p.y);
-            HostInput.MouseButton(0, true);
-            Engine.Tick();
-            HostInput.MouseButton(0, false);
-            Engine.Tick();
-        }
 
         // The named pieces board from the bank the ship lies at; the ship is clicked (right of the seats) and crosses.
         void Sail(params string[] names)
         {
-            foreach (var name in names) Click(pieces[name].transform.position);
-            Click(game.Ship.position + new Vector3(1.2f, 0, 0));
+            foreach (var name in names) Press(pieces[name].transform.position);
+            Press(game.Ship.position + new Vector3(1.2f, 0, 0));
             Engine.Tick(80);
         }
 
         [Fact]
         public void AllPiecesFerriedSafelyToTheRightBank_FinishTheGame()
         {
-            DataManager.Instance.InitGameData();
-            DataManager.Instance.LoadPlayerData("riverTest", true);
-            Engine.Load<EventSystem>();
-            Engine.Load<MainManager>();
-            Engine.Load<StageManager>();
-            Engine.Load<Canvas_Main>();
-            Engine.Load<AudioManager>(m => m.sounds = new[] { "dropStone", "OpenStoneBoard" }
-                .Select(n => (AudioClip)Engine.Placeholder(null, n, typeof(AudioClip))).ToArray());
-            Engine.Load<GameManager>();
-            Engine.Load<TutorialsManager>();
-            cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
-            cam.orthographic = true;
-            cam.transform.position = new Vector3(0, 0, -10);
+            LoadSceneWithSave("riverTest", "dropStone", "OpenStoneBoard");
             game = Engine.Load<RiverCrossingManager>(m =>
             {
                 m.firstPersonScene.sgid = ConstPara.smallGame.riverCrossing;
