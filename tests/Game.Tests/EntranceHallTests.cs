@@ -26,7 +26,7 @@ namespace Game.Tests
             FirstScene.AddInactivePlayer();
             DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
             Engine.Load<BackPackManager>();                   // the canvas's backpack panel
-            foreach (var t in new[] { "77", "78", "97" }) { DataManager.Instance.player.gainedTools.Add(t); DataManager.Instance.player.hasTools.Add(t); }
+            FirstScene.GiveTools("77", "78", "97");
             Engine.Load<XuanGuanManager>(m => m.gameObject.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.xuanGuan);
             Engine.Tick();
 

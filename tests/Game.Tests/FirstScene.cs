@@ -1,5 +1,5 @@
 // Test helper for the tests that boot the game: the first scene's managers as Program.Boot loads them with a new
-// game's save, the explored scene's player, and the exceptions the blank backpack's page bar throws.
+// game's save, the explored scene's player, tools in the backpack, and the exceptions the blank backpack's page bar throws.
 using StandIn;
 using Xunit;
 
@@ -20,6 +20,12 @@ namespace Game.Tests
         {
             MainManager.instance().Player = UnityEngine.Object.Instantiate(MainManager.instance().PlayerPrefab);
             MainManager.instance().Player.SetActive(false);
+        }
+
+        /// <summary>The tools gained and in the backpack, as picked up.</summary>
+        public static void GiveTools(params string[] toolIds)
+        {
+            foreach (var t in toolIds) { DataManager.Instance.player.gainedTools.Add(t); DataManager.Instance.player.hasTools.Add(t); }
         }
 
         /// <summary>Only the blank backpack's page bar (ToolChange) threw.</summary>

@@ -23,7 +23,7 @@ namespace Game.Tests
             FirstScene.BootWithNewSave("x");
             FirstScene.AddInactivePlayer();
             Engine.Load<BackPackManager>();                   // the canvas's backpack panel
-            DataManager.Instance.player.gainedTools.Add("19"); DataManager.Instance.player.hasTools.Add("19");
+            FirstScene.GiveTools("19");
             var game = Engine.Load<GemChargeManager>(m =>
             {
                 m.firstPersonScene.sgid = ConstPara.smallGame.none;

@@ -18,7 +18,7 @@ namespace Game.Tests
             FirstScene.BootWithNewSave("x");
             FirstScene.AddInactivePlayer();
             Engine.Load<BackPackManager>();                   // the canvas's backpack panel
-            foreach (var t in ConstPara.cqOrderAnser_tid) { DataManager.Instance.player.gainedTools.Add(t); DataManager.Instance.player.hasTools.Add(t); }
+            FirstScene.GiveTools(ConstPara.cqOrderAnser_tid);
             var game = Engine.Load<ShuJiaOrderManager>(m =>
             {
                 m.gameObject.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.mishiHuojia;

@@ -17,7 +17,7 @@ namespace Game.Tests
             FirstScene.BootWithNewSave("x");
             FirstScene.AddInactivePlayer();
             Engine.Load<BackPackManager>();                   // the canvas's backpack panel
-            foreach (var t in ConstPara.spOrderAnser_tid) { DataManager.Instance.player.gainedTools.Add(t); DataManager.Instance.player.hasTools.Add(t); }
+            FirstScene.GiveTools(ConstPara.spOrderAnser_tid);
             var game = Engine.Load<StonePictureExManager>(m =>
             {
                 m.gameObject.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.pictureEx;
