@@ -8,18 +8,8 @@ namespace Game.Tests
 {
     // M15 Balance scale: of ten weights one is heavier; weighed on the scale and laid on the end plate, it opens
     // the cap and gives the tool inside.
-    public class BalanceScaleTests : HostTest
+    public class BalanceScaleTests : MiniGameTest
     {
-        Camera cam;
-
-        void Mouse(Vector3 world, bool down)
-        {
-            var p = cam.WorldToScreenPoint(world);
-            HostInput.Mouse(p.x, p.y);
-            HostInput.MouseButton(0, down);
-            Engine.Tick();
-        }
-        void Click(Vector3 at) { Mouse(at, true); Mouse(at, false); }
         void Drag(Vector3 from, Vector3 to) { Mouse(from, true); Mouse(from + new Vector3(0.3f, 0.3f, 0), true); Mouse(to, true); Mouse(to, false); }
 
         static Transform Pan(string name, Transform owner, Vector3 at)
@@ -95,11 +85,11 @@ namespace Game.Tests
             var light = weights.First(w => w.kg == 2);
             Drag(heavy.transform.position, game.BalanceLeft.position);
             Drag(light.transform.position, game.BalanceRight.position);
-            Click(new Vector3(2, -1, 0));   // weigh
+            Press(new Vector3(2, -1, 0));   // weigh
             Engine.Tick(160);
             Assert.Equal(5f, game.BalancePointer.localEulerAngles.z, 2);   // the left pan is heavier
-            Click(game.BalanceLeft.position + new Vector3(-0.8f, 0, 0));   // the weights back to the table
-            Click(game.BalanceRight.position + new Vector3(-0.8f, 0, 0));
+            Press(game.BalanceLeft.position + new Vector3(-0.8f, 0, 0));   // the weights back to the table
+            Press(game.BalanceRight.position + new Vector3(-0.8f, 0, 0));
             Drag(heavy.transform.position, game.EndWeight.position);
             Engine.Tick(250);
 
@@ -122,15 +112,15 @@ namespace Game.Tests
             var balance = new Vector3(2, -1, 0);
             var lights = game.GetComponentsInChildren<Weight>().Where(w => w.kg == 2).ToArray();
 
-            Click(balance);                                        // nothing on the pans: a weighing spent
+            Press(balance);                                        // nothing on the pans: a weighing spent
             Assert.Equal(Text("642"), hint.text);
             Drag(lights[0].transform.position, game.BalanceLeft.position);
             Drag(lights[1].transform.position, game.BalanceRight.position);
-            Click(balance);
-            Click(balance);
+            Press(balance);
+            Press(balance);
             Engine.Tick(160);
             Assert.Equal(0f, game.BalancePointer.localEulerAngles.z, 2);   // two light weights: level
-            Click(balance);                                        // the fourth weighing: none left
+            Press(balance);                                        // the fourth weighing: none left
             Assert.Equal(Text("643"), hint.text);
 
             Drag(lights[2].transform.position, game.EndWeight.position);   // a light weight on the plate

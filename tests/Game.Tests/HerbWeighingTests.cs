@@ -9,25 +9,15 @@ namespace Game.Tests
 {
     // M14 Herb weighing: herbs from the backpack are weighed on the scale against coins and dragged into the
     // three medicine bags; the bags holding the prescription finish the game.
-    public class HerbWeighingTests : HostTest
+    public class HerbWeighingTests : MiniGameTest
     {
-        Camera cam;
-
-        void Press(Vector3 world, bool down)
-        {
-            var p = cam.WorldToScreenPoint(world);
-            HostInput.Mouse(p.x, p.y);
-            HostInput.MouseButton(0, down);
-            Engine.Tick();
-        }
-
         // Drags the herb on the scale into the bag.
         void Drag(Vector3 from, Vector3 to)
         {
-            Press(from, true);
-            Press(from, true);
-            Press(to, true);
-            Press(to, false);
+            Mouse(from, true);
+            Mouse(from, true);
+            Mouse(to, true);
+            Mouse(to, false);
         }
 
         static GameObject Piece(string name, string tag, Transform parent, Vector3 at, bool active = true)
@@ -95,8 +85,8 @@ namespace Game.Tests
             Open();
             Weigh("107", 2);
             Weigh("115", 3);
-            Press(new Vector3(-5, -3, 0), true);   // a second coin onto the scale: 20
-            Press(new Vector3(-5, -3, 0), false);
+            Mouse(new Vector3(-5, -3, 0), true);   // a second coin onto the scale: 20
+            Mouse(new Vector3(-5, -3, 0), false);
             Assert.True(game.QianChuan_C.GetChild(0).gameObject.activeSelf);
             Use("108", 2);
             Engine.Tick(160);
