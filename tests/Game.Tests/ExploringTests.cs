@@ -81,5 +81,32 @@ namespace Game.Tests
             Assert.Equal(-3f, player.transform.position.x);
             Assert.Empty(Engine.Exceptions);
         }
+
+        static void PressX()
+        {
+            HostInput.Key(KeyCode.X, true); Engine.Tick();
+            HostInput.Key(KeyCode.X, false); Engine.Tick();
+        }
+
+        [Fact]
+        public void MaskTakenOff_XWhileItCoolsDown_SaysItIsStillCoolingDown()
+        {
+            NewGameIn("Scene_1_1");
+            var player = PlayerManager.Instance;
+            player.MaskSprite = new Sprite[2];
+            FirstScene.GiveTools("25");   // the mask
+            PressX(); Engine.Tick(60); PressX();   // worn about a second, then taken off: it cools down
+
+            foreach (var (language, text) in new[] { (ConstPara.Language.SimplifiedChinese, "面具还在冷却，暂时不能戴。"),
+                (ConstPara.Language.English, "The mask is still cooling down."), (ConstPara.Language.TraditionalChinese, "面具還在冷卻，暫時不能戴。") })
+            {
+                DataManager.Instance.exchangeLanguage((int)language);
+                PressX();
+                Assert.Equal(text, Canvas_Main.instance().HintLine.text);
+            }
+            Assert.False(player.isWearMask);
+            Assert.True(player.maskCD > 0);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
