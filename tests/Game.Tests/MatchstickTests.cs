@@ -57,11 +57,13 @@ namespace Game.Tests
                 m.GameLevelEnd_2 = new List<string> { "3", "+", "3", "=", "6" };
             });
             Engine.Tick(10);
+            Assert.Equal("移动 1 根火柴", game.MatchstickIndexText.text);   // the matches to move on the level
 
             Move(game, 0, 0, 3); Engine.Tick(60);   // 6 -> 0
             Assert.Equal(1, game.GameIndex);
             Move(game, 2, 4, 6); Engine.Tick(60);   // 2 -> 3
             Assert.Equal(2, game.GameIndex);
+            Assert.Equal("移动 2 根火柴", game.MatchstickIndexText.text);
             Move(game, 0, 4, 6);                    // 2 -> 3
             Move(game, 4, 3, 0);                    // 0 -> 6
 
