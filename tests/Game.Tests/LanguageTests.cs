@@ -27,5 +27,19 @@ namespace Game.Tests
             Object.Destroy(label.gameObject);
             Engine.Tick();
         }
+
+        [Fact]
+        public void LanguageTableTool_ListsTheShippedTable()
+        {
+            Singleton<DataManager>.Instance.InitGameData();
+            Engine.Load<ReadWriteJson>();
+            Engine.Tick();
+            var tool = Engine.Load<LanguageManager>();
+
+            Assert.Equal(1, tool.Pretranform.childCount);
+            Assert.Equal("0", tool.Pretranform.GetChild(0).Find("id").GetComponent<Text>().text);
+            Assert.Equal("none", tool.Pretranform.GetChild(0).Find("english").GetComponent<Text>().text);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
