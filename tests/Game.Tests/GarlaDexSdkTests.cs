@@ -44,6 +44,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Desktop_PayPanelPurchase_LogsInFirstThenStaysUnpaid()
+        {
+            var panel = Engine.Load<PayPanel>();
+            Engine.Tick();
+
+            HostInput.Click(panel.BtnBuyCoin1.gameObject);   // not logged in yet: the first purchase logs in
+            Assert.True(GarlaDexManager.Instance.IsLogin);
+            HostInput.Click(panel.BtnBuyCoin1.gameObject);
+            Engine.Tick();
+
+            Assert.Contains(Engine.Log, l => l.Contains("ProductId:Coin1"));
+            Assert.Equal("0", panel.CoinSum.text);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void ByPlatform_AndroidBridgeHasNoFill_NoAdBuildRewardsAtOnce_IosAsksTheNativeSide()
         {
             HostSettings.Platform = RuntimePlatform.Android;
@@ -73,6 +89,9 @@ namespace Game.Tests
             Assert.IsType<GarlaDexInterfaceNoAd>(GarlaDexManager._garlaDexInterface);
             Assert.True(rewarded);
             Assert.Equal(1, Time.timeScale);
+            GarlaDexManager.Instance.IsLogin = false;
+            GarlaDexManager.Instance.Login();   // nothing listens for the login on a NoAd build
+            Assert.True(GarlaDexManager.Instance.IsLogin);
 
             Chosen.SetValue(null, null);
             HostSettings.Platform = RuntimePlatform.IPhonePlayer;

@@ -25,7 +25,6 @@ namespace Game.Tests
         public void Pay_StaysUnpaid()
         {
             var sdk = GarlaDexManager.Instance;
-            GarlaDexManager._garlaDexInterface.OnLoginSuccess = msg => { };
             sdk.Login();
             var order = new MARPayParamsBuilder { price = 6, productId = "Coin1", productName = "1金币", productDesc = "获得1金币" };
             bool paid = false;

@@ -511,7 +511,7 @@ namespace GarlaDex
         {
             Debug.Log("登录");
             GarlaDexManager.Instance.IsLogin = true;
-            OnLoginSuccess.Invoke();
+            OnLoginSuccess?.Invoke();
         }
 
         public override void Logout()

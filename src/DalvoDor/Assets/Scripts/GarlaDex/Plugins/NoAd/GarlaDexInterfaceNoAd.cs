@@ -106,7 +106,7 @@ public class GarlaDexInterfaceNoAd : GarlaDexInterface
     {
         Debug.Log("登录");
         GarlaDexManager.Instance.IsLogin = true;
-        OnLoginSuccess.Invoke(null);
+        OnLoginSuccess?.Invoke(null);
     }
 
     /// <summary>
