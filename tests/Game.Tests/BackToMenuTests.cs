@@ -22,7 +22,7 @@ namespace Game.Tests
             }, "Scene_1_1");
             var canvas = Canvas_Main.instance();
             var file = Path.Combine(Application.persistentDataPath, "PlayerData.json");
-            Assert.False(File.Exists(file));
+            var newGameSave = File.ReadAllText(file);     // a new game writes its save at once
 
             HostInput.Key(KeyCode.D, true);
             Engine.Tick(60);
@@ -30,7 +30,7 @@ namespace Game.Tests
             Engine.Tick();
             var saved = float.Parse(DataManager.Instance.save.pos.Split('*')[0], System.Globalization.CultureInfo.InvariantCulture);
             Assert.InRange(saved, -2.01f, -1.5f);     // where the player stepped into the checkpoint
-            Assert.True(File.Exists(file));
+            Assert.NotEqual(newGameSave, File.ReadAllText(file));
             Assert.True(canvas.SaveTips.activeSelf);
             Assert.Equal("1_1", DataManager.Instance.save.checkPointID);
 

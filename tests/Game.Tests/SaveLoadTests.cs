@@ -40,5 +40,15 @@ namespace Game.Tests
             Assert.Equal(playerBefore, dm.player.savePlayerData().ToString());
             Assert.Equal(saveBefore, dm.save.saveDatas().ToString());
         }
+
+        // A new game's last save name names a save that exists: restart (game over) before any autosave loads it.
+        [Fact]
+        public void NewGame_RestartBeforeAnyAutosave_LoadsTheRecordedSave()
+        {
+            FirstScene.BootWithNewSave("PlayerData");
+            DataManager.Instance.DesInitGameData();
+            MainManager.instance().ReStartGame();
+            Assert.Equal("1", DataManager.Instance.save.chacpter);
+        }
     }
 }

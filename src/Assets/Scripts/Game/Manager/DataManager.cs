@@ -116,6 +116,10 @@ public class DataManager : Singleton<DataManager>
         player = new PlayerModle(new JSONObject(data.GetString("player")));
         save = new SaveModle(new JSONObject(data.GetString("save")), saveName);
         player.UpdateHasToolState();
+        if (isNewGame)
+        {
+            SavePlayerData(saveName);   //新游戏先写出初始存档，记下的存档名才指向存在的存档
+        }
 
         LastLoadSaveName = saveName;
         PlayerPrefs.SetString("LastLoadSaveName", saveName);
