@@ -7,7 +7,7 @@ namespace Game.Tests
 {
     // C6 Dialogue: a point's stage opens an NPC's dialogue after the fade; Chat lists the NPC's topics, a topic runs its
     // point's talk on the typewriter board (a click completes the text, the next closes it) and comes back marked
-    // talked; Show offers the bag's tools; Quit closes it and gives the player back control.
+    // talked; Show offers the bag's tools, a tool shown ends on the NPC's line back in the show panel; Quit closes it and gives the player back control.
     public class DialogueTests : HostTest
     {
         [Fact]
@@ -67,6 +67,11 @@ namespace Game.Tests
             HostInput.Click(show.ShowPropsBut.gameObject);
             Assert.True(board.gameObject.activeSelf);
             Assert.False(dialogue.ShowPanel.activeSelf);
+            HostInput.Click(board.gameObject);      // NPC 7 has no answer for the lighter: its common line ends the show
+            HostInput.Click(board.gameObject);
+            Assert.True(dialogue.ShowPanel.activeSelf);
+            HostInput.Click(show.ReturnBut.gameObject);
+            Assert.True(dialogue.DialoguePanel.activeSelf);
 
             HostInput.Click(dialogue.QuitBut.gameObject);
             Assert.False(dialogue.isChatShow);

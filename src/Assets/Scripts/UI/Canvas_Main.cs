@@ -323,7 +323,7 @@ public class Canvas_Main : MonoBehaviour
     }
 
     /// <summary>
-    /// 对白读完后点击：关闭对白板，剧情中继续下一步
+    /// 对白读完后点击：关闭对白板，剧情中继续下一步；剧情外的对白(向NPC出示道具)读完即通知结束
     /// </summary>
     public void PlayTalkingNext()
     {
@@ -331,6 +331,10 @@ public class Canvas_Main : MonoBehaviour
         if (StageManager.instance() != null && StageManager.instance().stage != null)
         {
             StageManager.instance().PlayNextCmd();
+        }
+        else if (StageManager.instance() != null && StageManager.instance().endStage != null)
+        {
+            StageManager.instance().endStage(new List<object>());
         }
     }
     #endregion
