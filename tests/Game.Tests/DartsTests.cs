@@ -38,5 +38,22 @@ namespace Game.Tests
             Assert.Equal("talk$0", MainManager.instance().interactPoints["438"].currentCmd);
             Assert.Empty(Engine.Exceptions);
         }
+
+        // In chapter 4 the play button costs coins: without them the scene closes on the stall keeper's (NPC 10) dialogue.
+        [Fact]
+        public void PlayInChapterFourWithoutCoins_ClosesOnTheStallKeepersDialogue()
+        {
+            LoadScene("Dart", "DartThud");
+            var dialogue = Engine.Load<DialogueManager>();
+            DataManager.Instance.save.chacpter = "4";
+            var game = LoadOnScene<ThrowDartManager>(ConstPara.smallGame.daBa, m => m.PlayBut.AddComponent<BoxCollider2D>());
+            Engine.Tick();
+
+            Press(game.PlayBut.transform.position);
+            Engine.Tick(60);
+            Assert.True(game == null);
+            Assert.Equal("10", dialogue.NPC.id);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }

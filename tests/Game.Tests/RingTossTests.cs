@@ -51,5 +51,22 @@ namespace Game.Tests
             Assert.Contains(Object.FindObjectsOfType<InteractPoint>(), ip => ip.iid == "434");
             Assert.Empty(Engine.Exceptions);
         }
+
+        // In chapter 4 a throw costs coins: without them the hint says so and the scene closes on the stall keeper's (NPC 9) dialogue.
+        [Fact]
+        public void ChapterFourWithoutCoins_ClosesOnTheStallKeepersDialogue()
+        {
+            FirstScene.BootWithNewSave("rings");
+            DataManager.Instance.save.chacpter = "4";
+            Engine.Tick(5);
+            var game = Engine.Load<FerruleManager>(m => m.gameObject.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.taoQuan);
+            Engine.Tick(60);
+
+            Assert.Equal("钱不够。", Canvas_Main.instance().HintLine.text);
+            Assert.True(game == null);
+            Assert.Equal("9", DialogueManager.instance().NPC.id);
+            Assert.True(DialogueManager.instance().DialoguePanel.activeSelf);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
