@@ -22,18 +22,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Pay_StaysUnpaid()
+        public void Pay_TheDefaultInterfaceLogsTheOrderAndNeverAnswers_AnIncompleteOrderIsReported()
         {
             var sdk = GarlaDexManager.Instance;
             sdk.Login();
             var order = new MARPayParamsBuilder { price = 6, productId = "Coin1", productName = "1金币", productDesc = "获得1金币" };
-            bool paid = false;
+            bool answered = false;
 
-            sdk.PayCall(order.builder(), p => paid = true, p => { });
+            sdk.PayCall(order.builder(), p => answered = true, p => answered = true);
             Engine.Tick(5);
 
-            Assert.False(paid);
-            Assert.Contains(Engine.Log, l => l.Contains("Coin1"));
+            Assert.False(answered);
+            Assert.NotNull(GarlaDexManager._garlaDexInterface.OnPayResult);
+            Assert.Contains(Engine.Log, l => l.Contains("支付/Pay==价格/Price:6  产品Id/ProductId:Coin1  产品名称/ProductName:1金币  产品描述/ProductDesc：获得1金币"));
+            Assert.DoesNotContain(Engine.Log, l => l.Contains("支付失败"));
+
+            sdk.PayCall(new MARPayParamsBuilder { price = 0, productId = "Coin1", productName = "1金币", productDesc = "获得1金币" }.builder());
+            Assert.Contains(Engine.Log, l => l.Contains("支付失败，必传参数出现错误"));
         }
     }
 }
