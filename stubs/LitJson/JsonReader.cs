@@ -20,7 +20,6 @@ namespace LitJson
 
     public class JsonException : Exception
     {
-        public JsonException() { }
         public JsonException(string message) : base(message) { }
         public JsonException(string message, Exception inner_exception) : base(message, inner_exception) { }
     }

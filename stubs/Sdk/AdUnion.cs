@@ -130,9 +130,6 @@ namespace StandIn
         public static bool BannerFill;
         /// <summary>What the ad SDK did, in order ("reward 27200 load", "banner 27201 failed: no fill" ...).</summary>
         public static readonly List<string> Events = new List<string>();
-        /// <summary>Whether a banner is on screen (loaded and set visible).</summary>
-        public static bool BannerShowing => banners.Any(b => b.listener.loaded && b.listener.visible);
-
         /// <summary>The class the plugin reports rewarded-video results to.</summary>
         internal const string Receiver = "AdvertisingManager";
         internal static readonly List<AdUnion.AdUnionBanner> banners = new List<AdUnion.AdUnionBanner>();

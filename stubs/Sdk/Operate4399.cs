@@ -93,7 +93,6 @@ namespace cn.m4399.operate
         OnInitGlobalListener globalListener;
         bool inited;
         internal User user;
-        internal string serverId;
 
         public static OperateCenter GetInstance() => instance ??= new OperateCenter();
         public static string GetVersion() => HostOperate.SdkVersion;
@@ -135,7 +134,7 @@ namespace cn.m4399.operate
             });
         }
 
-        public void SetServer(string serverId) => this.serverId = serverId;
+        public void SetServer(string serverId) { }
 
         // Signs out; the SDK reports it through the global listener given to Init.
         public void Logout()
@@ -427,8 +426,6 @@ namespace StandIn
 
         /// <summary>The signed-in guest, or null.</summary>
         public static cn.m4399.operate.User CurrentUser => cn.m4399.operate.OperateCenter.Current?.user;
-        /// <summary>The server id given to SetServer.</summary>
-        public static string ServerId => cn.m4399.operate.OperateCenter.Current?.serverId;
         /// <summary>Archives saved for a user id, by index (copies).</summary>
         public static IReadOnlyDictionary<int, cn.m4399.operate.Archive> ArchivesOf(string uid) => cn.m4399.operate.CloudArchive.ArchivesOf(uid);
 

@@ -104,8 +104,7 @@ namespace Spine
 
     public class TrackEntry
     {
-        internal TrackEntry next;
-        internal float delay, trackTime, trackLast = -1f, nextTrackLast = -1f, trackEnd = float.MaxValue;
+        internal float trackTime, trackLast = -1f, nextTrackLast = -1f, trackEnd = float.MaxValue;
         internal float animationEnd, animationLast = -1f, nextAnimationLast = -1f;
 
         internal TrackEntry(Animation animation, bool loop)
@@ -162,39 +161,9 @@ namespace Spine
 
         internal TrackEntry SetAnimation(int trackIndex, Animation animation, bool loop)
         {
-            var current = ExpandToIndex(trackIndex);
-            if (current != null) current.next = null; // entries queued after it are dropped
             var entry = new TrackEntry(animation, loop);
             SetCurrent(trackIndex, entry);
             Drain();
-            return entry;
-        }
-
-        // Queued after the track's last entry; a delay <= 0 counts from the end of that entry's animation
-        // (its current loop for a looping one), plus the delay.
-        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
-        {
-            var animation = Find(animationName);
-            var last = ExpandToIndex(trackIndex);
-            if (last != null) while (last.next != null) last = last.next;
-            var entry = new TrackEntry(animation, loop);
-            if (last == null)
-            {
-                SetCurrent(trackIndex, entry);
-                Drain();
-            }
-            else
-            {
-                last.next = entry;
-                if (delay <= 0f)
-                {
-                    float duration = last.animationEnd;
-                    if (duration != 0f)
-                        delay += last.Loop ? duration * (1 + (int)(last.trackTime / duration)) : Math.Max(duration, last.trackTime);
-                    else delay = last.trackTime;
-                }
-            }
-            entry.delay = delay;
             return entry;
         }
 
@@ -206,18 +175,7 @@ namespace Spine
             var current = tracks[trackIndex];
             if (current == null) return;
             tracks[trackIndex] = null;
-            current.next = null;
             Queue(EventType.End, current);
-            Drain();
-        }
-
-        public void ClearTracks()
-        {
-            bool old = drainDisabled;
-            drainDisabled = true;
-            for (int i = 0; i < tracks.Count; i++) ClearTrack(i);
-            tracks.Clear();
-            drainDisabled = old;
             Drain();
         }
 
@@ -257,29 +215,7 @@ namespace Spine
                 current.animationLast = current.nextAnimationLast;
                 current.trackLast = current.nextTrackLast;
                 float currentDelta = delta * current.TimeScale;
-                if (current.delay > 0f)
-                {
-                    current.delay -= currentDelta;
-                    if (current.delay > 0f) continue;
-                    currentDelta = -current.delay;
-                    current.delay = 0f;
-                }
-                var next = current.next;
-                if (next != null)
-                {
-                    // The queued entry starts once the current one's time has passed its delay.
-                    float nextTime = current.trackLast - next.delay;
-                    if (nextTime >= 0f)
-                    {
-                        next.delay = 0f;
-                        next.trackTime += current.TimeScale == 0f ? 0f : (nextTime / current.TimeScale + delta) * next.TimeScale;
-                        current.trackTime += currentDelta;
-                        current.next = null;
-                        SetCurrent(i, next);
-                        continue;
-                    }
-                }
-                else if (current.trackLast >= current.trackEnd)
+                if (current.trackLast >= current.trackEnd)
                 {
                     tracks[i] = null;
                     Queue(EventType.End, current);
@@ -295,7 +231,7 @@ namespace Spine
             for (int i = 0; i < tracks.Count; i++)
             {
                 var current = tracks[i];
-                if (current == null || current.delay > 0f) continue;
+                if (current == null) continue;
                 float animationTime = current.AnimationTime;
                 float duration = current.animationEnd;
                 bool complete = current.Loop

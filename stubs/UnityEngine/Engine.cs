@@ -39,7 +39,6 @@ namespace StandIn
             if (isRoot && !go.m_Destroyed) roots.Add(go);
         }
         public static IEnumerable<GameObject> Roots() => roots.Where(r => !r.m_Destroyed).ToList();
-        public static IEnumerable<GameObject> AllGameObjects() => all.Where(r => !r.m_Destroyed).ToList();
 
         internal static IEnumerable<UnityEngine.Object> Find(Type type, bool includeInactive)
         {
@@ -101,7 +100,7 @@ namespace StandIn
             try
             {
                 var r = m.Invoke(mb, null);
-                if (r is IEnumerator e) StartCoroutine(mb, e, null);
+                if (r is IEnumerator e) StartCoroutine(mb, e);
             }
             catch (TargetInvocationException ex) { Report(ex.InnerException); }
         }
@@ -125,7 +124,7 @@ namespace StandIn
             try
             {
                 var r = m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg });
-                if (r is IEnumerator e && mb.gameObject.activeInHierarchy) StartCoroutine(mb, e, null);
+                if (r is IEnumerator e && mb.gameObject.activeInHierarchy) StartCoroutine(mb, e);
             }
             catch (TargetInvocationException ex) { Report(ex.InnerException); }
             return true;
@@ -146,9 +145,9 @@ namespace StandIn
         // ---- coroutines -------------------------------------------------------------------------
         enum Phase { Update, FixedUpdate, EndOfFrame }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, routine = routine };
             coroutines.Add(co);
             Step(co);
             return co;
@@ -199,7 +198,7 @@ namespace StandIn
             co.waitStart = Time.time;
             if (y is IEnumerator nested && !(y is CustomYieldInstruction))
             {
-                co.child = StartCoroutine(co.owner, nested, null);
+                co.child = StartCoroutine(co.owner, nested);
                 y = co.child;
                 if (co.child.done) { co.waitFor = null; return; }
             }
@@ -219,7 +218,6 @@ namespace StandIn
             invokes.Add(new InvokeEntry { owner = mb, method = method, at = Time.time + delay, repeat = repeat });
         }
         internal static void CancelInvoke(MonoBehaviour mb, string method) => invokes.RemoveAll(i => i.owner == mb && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => invokes.Any(i => i.owner == mb && (method == null || i.method == method));
         static void RunInvokes()
         {
             foreach (var e in invokes.OrderBy(x => x.at).ToArray())

@@ -34,7 +34,6 @@ namespace UnityEngine.EventSystems
         internal static void Reset() => systems.Clear();
 
         // -1 (and -2, -3) are the mouse buttons: Input.mousePosition; others are touch finger ids.
-        public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
         public bool IsPointerOverGameObject(int pointerId)
         {
             Vector2 p;
@@ -173,11 +172,5 @@ namespace StandIn
         /// <summary>Clicks a UI object: pointer down, up and click sent from it up its parents as Unity does
         /// (a Button's onClick if it is active and interactable, a Toggle flips isOn).</summary>
         public static void Click(GameObject target) => UIHits.Click(target);
-        /// <summary>Clicks the topmost active raycast-target UI graphic under the screen point, if any.</summary>
-        public static void Click(float x, float y)
-        {
-            var hits = UIHits.Under(new Vector2(x, y), null);
-            if (hits.Count > 0) UIHits.Click(hits[0].g.gameObject);
-        }
     }
 }

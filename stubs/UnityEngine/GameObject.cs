@@ -1,5 +1,5 @@
 // Stand-in for Unity's GameObject: not Unity's code, written from the game's calls.
-// Holds the components, the active state (OnEnable/OnDisable sent as in Unity), tag, layer, Find, SendMessage.
+// Holds the components, the active state (OnEnable/OnDisable sent as in Unity), tag, layer, Find.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,8 +7,6 @@ using StandIn;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
     public sealed partial class GameObject : Object
     {
         internal readonly List<Component> m_Components = new List<Component>();
@@ -40,7 +38,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => !m_Destroyed && m_ActiveSelf && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
-        public SceneManagement.Scene scene => Engine.ActiveScene;
         public bool CompareTag(string t) => tag == t;
 
         internal void AttachComponent(Component c)
@@ -93,13 +90,11 @@ namespace UnityEngine
             if (isPlaceholder && type == typeof(RectTransform)) { EnsureRectTransform(); return m_Transform; }   // a UI prefab's root
             return null;
         }
-        public Component GetComponent(string type) => m_Components.FirstOrDefault(c => !c.m_Destroyed && c.GetType().Name == type);
         public T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed).OfType<T>().ToArray();
         public Component[] GetComponents(Type type) => m_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         // On a placeholder a component none of its objects holds is made on it, as GetComponent does.
         public Component GetComponentInChildren(Type type, bool includeInactive) =>
             Walk(includeInactive).SelectMany(g => g.GetComponents(type)).FirstOrDefault() ?? (isPlaceholder && (includeInactive || activeInHierarchy) ? GetComponent(type) : null);
@@ -126,19 +121,6 @@ namespace UnityEngine
                     foreach (var g in child.gameObject.Walk(includeInactive)) yield return g;
         }
 
-        // ---- messages -----------------------------------------------------------------------
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (var c in m_Components.ToArray())
-                if (c is MonoBehaviour mb && Engine.Send(mb, methodName, value)) received = true;
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
         // ---- find ---------------------------------------------------------------------------
         public static GameObject Find(string name)
         {
@@ -161,7 +143,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Roots().Where(r => r.activeInHierarchy).SelectMany(r => r.Walk(false)).Where(g => g.tag == tag).ToArray();
 
         internal override void DestroyNow()

@@ -1,8 +1,7 @@
 // Stand-in for Unity's Input, Touch and KeyCode: not Unity's code, written from the game's calls.
-// The host sets the mouse, keys and touches for the next frame (StandIn.HostInput); the Down/Up
+// The host sets the mouse and keys for the next frame (StandIn.HostInput); the Down/Up
 // queries are computed from the change between the previous frame and this one.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -14,7 +13,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode
@@ -33,7 +31,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), prevKeys = new HashSet<KeyCode>(), nextKeys = new HashSet<KeyCode>();
         static readonly bool[] buttons = new bool[3], prevButtons = new bool[3], nextButtons = new bool[3];
         static Vector3 nextMouse;
-        static Touch[] nextTouches = new Touch[0];
 
         public static Vector3 mousePosition { get; private set; }
         public static Touch[] touches { get; private set; } = new Touch[0];
@@ -50,17 +47,12 @@ namespace UnityEngine
         internal static void Set(KeyCode key, bool down) { if (down) nextKeys.Add(key); else nextKeys.Remove(key); }
         internal static void SetButton(int button, bool down) => nextButtons[button] = down;
         internal static void SetMouse(Vector3 p) => nextMouse = p;
-        internal static void SetTouches(Touch[] t) => nextTouches = t ?? new Touch[0];
 
         internal static void BeginFrame()
         {
             keys.Clear(); keys.UnionWith(nextKeys);
             for (int i = 0; i < 3; i++) buttons[i] = nextButtons[i];
             mousePosition = nextMouse;
-            touches = nextTouches;
-            // a touch that began or ended is reported for one frame; after that it is held still or gone
-            nextTouches = nextTouches.Where(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
-                .Select(t => { t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; return t; }).ToArray();
         }
         internal static void EndFrame()
         {
@@ -72,7 +64,6 @@ namespace UnityEngine
             keys.Clear(); prevKeys.Clear(); nextKeys.Clear();
             for (int i = 0; i < 3; i++) buttons[i] = prevButtons[i] = nextButtons[i] = false;
             nextMouse = mousePosition = Vector3.zero;
-            nextTouches = touches = new Touch[0];
         }
     }
 }
@@ -87,6 +78,5 @@ namespace StandIn
         public static void Key(KeyCode key, bool down) => Input.Set(key, down);
         public static void MouseButton(int button, bool down) => Input.SetButton(button, down);
         public static void Mouse(float x, float y) => Input.SetMouse(new Vector3(x, y, 0));
-        public static void Touches(params Touch[] touches) => Input.SetTouches(touches);
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's Animator, AnimatorStateInfo, RuntimeAnimatorController, AudioClip, AudioSource and
 // AudioListener: not Unity's code, written from the game's calls. Nothing sounds or animates: the state
-// follows the calls as in Unity (parameters kept, states timed, sources playing until their clip has run).
+// follows the calls as in Unity (parameters kept, states set, sources playing until their clip has run).
 // StandIn.HostMedia holds the host's settings for placeholder assets (clip lengths, trigger transitions).
 using System;
 using System.Collections.Generic;
@@ -13,11 +13,9 @@ namespace StandIn
     {
         /// <summary>Length in seconds of an audio or video clip that has no entry in <see cref="Lengths"/>.</summary>
         public static float DefaultClipLength = 1f;
-        /// <summary>Length in seconds of an Animator state that has no entry in <see cref="Lengths"/>.</summary>
-        public static float DefaultStateLength = 1f;
         /// <summary>Size in pixels of a placeholder Sprite's rect.</summary>
         public static UnityEngine.Vector2 DefaultSpriteSize = new UnityEngine.Vector2(100f, 100f);
-        /// <summary>Lengths in seconds by clip name or Animator state name.</summary>
+        /// <summary>Lengths in seconds by clip name.</summary>
         public static readonly Dictionary<string, float> Lengths = new Dictionary<string, float>();
         /// <summary>The controller graph the placeholders lack: a trigger of this name moves an Animator into the
         /// named state on its next update and is consumed (an Any State transition). Unlisted triggers stay set.</summary>
@@ -27,7 +25,7 @@ namespace StandIn
 
         static void Reset()
         {
-            DefaultClipLength = 1f; DefaultStateLength = 1f; DefaultSpriteSize = new UnityEngine.Vector2(100f, 100f);
+            DefaultClipLength = 1f; DefaultSpriteSize = new UnityEngine.Vector2(100f, 100f);
             Lengths.Clear(); TriggerStates.Clear();
         }
 
@@ -45,19 +43,13 @@ namespace StandIn
 
 namespace UnityEngine
 {
-    public class RuntimeAnimatorController : Object
-    {
-        protected RuntimeAnimatorController() { }
-    }
+    public class RuntimeAnimatorController : Object { }
 
     public struct AnimatorStateInfo
     {
         internal string m_Name;
-        internal float m_Time, m_Length;
         // Layer 0 is "Base Layer"; Unity accepts the short name or the full path.
         public bool IsName(string name) => !string.IsNullOrEmpty(m_Name) && (name == m_Name || name == "Base Layer." + m_Name);
-        public float normalizedTime => m_Length > 0 ? m_Time / m_Length : 0f;
-        public float length => m_Length;
     }
 
     public class Animator : Behaviour
@@ -66,7 +58,6 @@ namespace UnityEngine
         RuntimeAnimatorController m_Controller;
         Dictionary<string, object> m_Params = new Dictionary<string, object>();
         string m_State = "";
-        float m_StateTime;
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
@@ -80,12 +71,11 @@ namespace UnityEngine
             if (!Ready()) return;
             m_Params[name] = true;
         }
-        public bool GetBool(string name) => m_Params.TryGetValue(name, out var v) && v is bool b && b;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             if (layerIndex != 0) return default;
-            return new AnimatorStateInfo { m_Name = m_State, m_Time = m_StateTime, m_Length = HostMedia.LengthOf(m_State, HostMedia.DefaultStateLength) };
+            return new AnimatorStateInfo { m_Name = m_State };
         }
 
         bool Ready()
@@ -96,7 +86,7 @@ namespace UnityEngine
         }
 
         // A disabled or deactivated Animator loses its state and parameters (keepAnimatorStateOnDisable is false).
-        void Rebind() { m_Params.Clear(); m_State = ""; m_StateTime = 0f; }
+        void Rebind() { m_Params.Clear(); m_State = ""; }
 
         internal override void OnHierarchyActivated()
         {
@@ -119,13 +109,11 @@ namespace UnityEngine
             foreach (var a in live.ToArray())
             {
                 if (!a.isActiveAndEnabled) continue;
-                a.m_StateTime += Time.deltaTime;
                 foreach (var p in new List<string>(a.m_Params.Keys))
                     if (a.m_Params[p] is true && HostMedia.TriggerStates.TryGetValue(p, out var state))
                     {
                         a.m_Params[p] = false;
                         a.m_State = state;
-                        a.m_StateTime = 0f;
                     }
             }
         }

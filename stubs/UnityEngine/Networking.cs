@@ -139,14 +139,11 @@ namespace UnityEngine
             request.SendWebRequest();
         }
         public string url { get; }
-        public bool isDone => request.isDone;
         public override bool keepWaiting => !request.isDone;
         /// <summary>Null on success; the network error, or "404 Not Found" for an HTTP error status.</summary>
         public string error => !request.isDone ? null
             : request.responseCode >= 400 ? request.error.Substring("HTTP/1.1 ".Length) : request.error;
         public byte[] bytes => request.isDone ? request.downloadHandler.data ?? Array.Empty<byte>() : Array.Empty<byte>();
-        public string text => request.isDone ? request.downloadHandler.text : "";
-        public Dictionary<string, string> responseHeaders => request.GetResponseHeaders() ?? new Dictionary<string, string>();
         public void Dispose() => request.Dispose();
     }
 }
@@ -172,10 +169,7 @@ namespace StandIn
             map[host] = new Uri(target);
         }
         public static void Unmap(string host) => map.Remove(host);
-        public static void ClearMap() => map.Clear();
 
-        /// <summary>Requests whose reply has not been handed to the game yet.</summary>
-        public static int Pending => inFlight.Count;
         /// <summary>Blocks until every request under way has its reply (the game sees it on the next frame). False on timeout.</summary>
         public static bool WaitPending(int timeoutMs = 10000)
         {

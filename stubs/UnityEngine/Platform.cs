@@ -1,6 +1,6 @@
-// Stand-in for Unity's platform services (Application, RuntimePlatform, SystemLanguage, PlayerPrefs,
+// Stand-in for Unity's platform services (Application, RuntimePlatform, PlayerPrefs,
 // Cursor, Gizmos): not Unity's code, a stand-in written from the game's calls. What the device would
-// answer (platform, language, folders) comes from StandIn.HostSettings; Quit and OpenURL are recorded there.
+// answer (platform, folders) comes from StandIn.HostSettings; Quit and OpenURL are recorded there.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,24 +20,12 @@ namespace UnityEngine
         PS4 = 25, XboxOne = 27, tvOS = 31, Switch = 32,
     }
 
-    public enum SystemLanguage
-    {
-        Afrikaans = 0, Arabic = 1, Basque = 2, Belarusian = 3, Bulgarian = 4, Catalan = 5, Chinese = 6, Czech = 7,
-        Danish = 8, Dutch = 9, English = 10, Estonian = 11, Faroese = 12, Finnish = 13, French = 14, German = 15,
-        Greek = 16, Hebrew = 17, Hungarian = 18, Icelandic = 19, Indonesian = 20, Italian = 21, Japanese = 22,
-        Korean = 23, Latvian = 24, Lithuanian = 25, Norwegian = 26, Polish = 27, Portuguese = 28, Romanian = 29,
-        Russian = 30, SerboCroatian = 31, Slovak = 32, Slovenian = 33, Spanish = 34, Swedish = 35, Thai = 36,
-        Turkish = 37, Ukrainian = 38, Vietnamese = 39, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42,
-    }
-
     public static class Application
     {
         public static RuntimePlatform platform => HostSettings.Platform;
         public static string persistentDataPath { get { Directory.CreateDirectory(HostSettings.PersistentDataPath); return HostSettings.PersistentDataPath; } }
         public static string streamingAssetsPath => HostSettings.StreamingAssetsPath;
         public static string dataPath => HostSettings.DataPath;
-        public static string version => HostSettings.Version;
-        public static SystemLanguage systemLanguage => HostSettings.SystemLanguage;
         public static bool runInBackground { get; set; }
 
         // A player quits at the end of the frame: OnApplicationQuit is sent and PlayerPrefs written; the host sees QuitRequested.
@@ -91,9 +79,7 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Data.ints.TryGetValue(key, out var v) ? v : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => Data.floats.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Data.strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) { var d = Data; return d.ints.ContainsKey(key) || d.floats.ContainsKey(key) || d.strings.ContainsKey(key); }
         public static void DeleteKey(string key) => Remove(key);
-        public static void DeleteAll() { var d = Data; d.ints.Clear(); d.floats.Clear(); d.strings.Clear(); }
         public static void Save()
         {
             if (store == null) return;
@@ -128,8 +114,6 @@ namespace StandIn
     public static class HostSettings
     {
         public static RuntimePlatform Platform;
-        public static SystemLanguage SystemLanguage;
-        public static string Version;
         /// <summary>Application.persistentDataPath (created on use); by default a folder of this process under the temp dir.</summary>
         public static string PersistentDataPath;
         /// <summary>The build output's StreamingAssets folder.</summary>
@@ -148,12 +132,10 @@ namespace StandIn
 
         static HostSettings() => Reset();
 
-        /// <summary>Defaults: WindowsPlayer, Chinese (Simplified), version 1.0, folders of the build output; nothing recorded.</summary>
+        /// <summary>Defaults: WindowsPlayer, folders of the build output; nothing recorded.</summary>
         public static void Reset()
         {
             Platform = RuntimePlatform.WindowsPlayer;
-            SystemLanguage = SystemLanguage.ChineseSimplified;
-            Version = "1.0";
             var output = AppContext.BaseDirectory.TrimEnd('/', '\\');
             PersistentDataPath = Path.Combine(Path.GetTempPath(), "StandIn", "persistent-" + Environment.ProcessId);
             StreamingAssetsPath = Path.Combine(output, "StreamingAssets");

@@ -15,12 +15,10 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         internal readonly string m_Path;
-        public AndroidJavaObject(string className, params object[] args) : this(className) { HostAndroid.Answer<object>(this, "new", args); }
         internal AndroidJavaObject(string path) { m_Path = path; }
 
         public void Call(string methodName, params object[] args) => HostAndroid.Answer<object>(this, methodName, args);
         public T Call<T>(string methodName, params object[] args) => HostAndroid.Answer<T>(this, methodName, args);
-        public void CallStatic(string methodName, params object[] args) => HostAndroid.Answer<object>(this, methodName, args);
         public T CallStatic<T>(string methodName, params object[] args) => HostAndroid.Answer<T>(this, methodName, args);
         public T Get<T>(string fieldName) => HostAndroid.Answer<T>(this, fieldName, null, true);
         public T GetStatic<T>(string fieldName) => HostAndroid.Answer<T>(this, fieldName, null, true);

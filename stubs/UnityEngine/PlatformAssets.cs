@@ -16,10 +16,8 @@ namespace UnityEngine
     {
         byte[] m_Bytes = Array.Empty<byte>();
         public TextAsset() { }
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(string name, byte[] bytes) { this.name = name; m_Bytes = bytes; }
 
-        public byte[] bytes => m_Bytes;
         // Decoded as UTF-8 unless a byte order mark says otherwise; the mark itself is not part of the text.
         public string text => new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8, true).ReadToEnd();
         public override string ToString() => text;
@@ -29,7 +27,6 @@ namespace UnityEngine
     {
         static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
 
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -104,14 +101,10 @@ namespace UnityEngine.SceneManagement
         /// <summary>Raised after a scene has loaded (Unity's signature is UnityAction&lt;Scene, LoadSceneMode&gt;).</summary>
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
-        public static Scene GetActiveScene() => Engine.ActiveScene;
-
         // Unity loads at the end of the current frame; here at the next AfterUpdate (after this frame's Update and coroutines).
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Queue(IndexOf(sceneName), mode, null);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Queue(sceneBuildIndex, mode, null);
         // The async load happens on the next frame (once allowSceneActivation is true); then the operation completes.
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Queue(IndexOf(sceneName), mode, new AsyncOperation());
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Queue(sceneBuildIndex, mode, new AsyncOperation());
 
         // Every scene name is a blank scene: a name not yet in the build list is added to it.
         static int IndexOf(string name)

@@ -119,7 +119,6 @@ namespace UnityEngine
             if (index < 0 || index >= m_Positions.Length) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
             m_Positions[index] = position;
         }
-        public Vector3 GetPosition(int index) => index >= 0 && index < m_Positions.Length ? m_Positions[index] : Vector3.zero;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public int numCapVertices { get; set; }
@@ -137,20 +136,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        bool m_Playing;
-        public bool isPlaying => m_Playing;
-
-        // Play() also plays the particle systems below it; an inactive system does not start.
-        public void Play() => Play(true);
-        public void Play(bool withChildren)
-        {
-            if (withChildren) { foreach (var ps in GetComponentsInChildren<ParticleSystem>()) ps.m_Playing = true; }
-            else if (m_GameObject.activeInHierarchy) m_Playing = true;
-        }
-
-        // Play On Awake (Unity's default) starts it with its object; deactivation stops it.
-        internal override void OnHierarchyActivated() { base.OnHierarchyActivated(); m_Playing = true; }
-        internal override void OnHierarchyDeactivated() => m_Playing = false;
-        internal override void CopyFrom(Component src, Func<object, object> remap) { base.CopyFrom(src, remap); m_Playing = false; }
+        public void Play() { }
+        public void Play(bool withChildren) { }
     }
 }

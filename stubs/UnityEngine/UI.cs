@@ -199,10 +199,6 @@ namespace UnityEngine.UI
         bool m_WholeNumbers;
         SliderEvent m_OnValueChanged = new SliderEvent();
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        // changing the range re-clamps the value (firing onValueChanged if it moves), as in Unity
-        public float minValue { get => m_MinValue; set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value); } } }
-        public float maxValue { get => m_MaxValue; set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value); } } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value); } } }
         public float value { get => m_WholeNumbers ? (float)Math.Round(m_Value) : m_Value; set => Set(value); }
 
         void Set(float input)

@@ -42,7 +42,6 @@ namespace UnityEngine.Video
         RenderTexture m_Target;
         public RenderTexture targetTexture { get { FillBlanks(); return m_Target; } set { FillBlanks(); m_Target = value; } }
         public bool isPrepared => m_Prepared;
-        public bool isPlaying => m_Playing;
 
         public void Play()
         {

@@ -63,7 +63,7 @@ namespace Game.Tests
             GarlaDexManager._garlaDexInterface.OnLoginSuccess = msg => user = msg;
             GarlaDexManager.Instance.Login();
             Assert.Contains(HostAndroid.Calls, c => c.Member == "ReciveMessageFromUnity" && (int)c.Args[0] == (int)SDKCallbackType.Login);
-            GameObject.Find("MarReceive").SendMessage("recieveMessageFromAndroid", "{\"type\":2,\"msg\":\"guest\"}");
+            Engine.Send(GameObject.Find("MarReceive").GetComponent<GarlaDexCallback>(), "recieveMessageFromAndroid", "{\"type\":2,\"msg\":\"guest\"}");
             Assert.Equal("guest", user);
             Assert.True(GarlaDexManager.Instance.IsLogin);
 

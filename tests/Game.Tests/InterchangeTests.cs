@@ -60,8 +60,8 @@ namespace Game.Tests
             Drag(b, -2, 0);
             Drag(b, 0, -1);
 
-            Assert.True(Vector3.Distance(new Vector3(1, 0, 0), a.transform.localPosition) < 0.001f);
-            Assert.True(Vector3.Distance(new Vector3(-1, 0, 0), b.transform.localPosition) < 0.001f);
+            Assert.True((new Vector3(1, 0, 0) - a.transform.localPosition).magnitude < 0.001f);
+            Assert.True((new Vector3(-1, 0, 0) - b.transform.localPosition).magnitude < 0.001f);
             Assert.Contains(((int)ConstPara.smallGame.interchange).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.Equal("talk$0", MainManager.instance().interactPoints["169"].currentCmd);
             Assert.Empty(Engine.Exceptions);

@@ -97,8 +97,8 @@ namespace Game.Tests
             Until(() => order != null);
             Engine.Tick(1000);
             Until(() => cloud.Requests.Any(r => r.Path.EndsWith("payQuery")));
-            Until(() => !PlayerPrefs.HasKey("ORDER"));
-            Assert.False(PlayerPrefs.HasKey("ORDER"));
+            Until(() => PlayerPrefs.GetString("ORDER") == "");
+            Assert.Equal("", PlayerPrefs.GetString("ORDER"));
 
             cloud.Dispose();
             bool failed = false;

@@ -35,7 +35,7 @@ namespace Game.Tests
             foreach (var move in Solution.Split(' '))
             {
                 var from = new Vector3(move[0] - '0' - 3, move[1] - '0' - 3, 0);
-                var way = move[2] == 'R' ? Vector3.right : move[2] == 'L' ? Vector3.left : move[2] == 'U' ? Vector3.up : Vector3.down;
+                var way = move[2] == 'R' ? Vector3.right : move[2] == 'L' ? -Vector3.right : move[2] == 'U' ? Vector3.up : -Vector3.up;
                 Drag(from, from + way * 0.5f);
                 Engine.Tick(30);
             }

@@ -56,7 +56,7 @@ namespace Game.Tests
             Engine.Load<UnityDemo>();
             Engine.Tick();
             Click("BtnEa");
-            Assert.Equal("EaUnityDemoScene", SceneManager.GetActiveScene().name);
+            Assert.Equal("EaUnityDemoScene", Engine.ActiveScene.name);
 
             Scene("BtnOpenActivityDetail", "BtnUseActivityCode", "BtnOpenGiftDetail", "BtnUseGiftCode", "BtnGameHub", "BtnGameDetail",
                 "BtnOperateAction", "BtnShare", "BtnComment", "BtnCloudArchive");
@@ -82,7 +82,7 @@ namespace Game.Tests
             Engine.Tick(2);
             Assert.True(HostSettings.QuitRequested);
             Click("BtnCloudArchive");
-            Assert.Equal("CloudArchiveUnityDemoScene", SceneManager.GetActiveScene().name);
+            Assert.Equal("CloudArchiveUnityDemoScene", Engine.ActiveScene.name);
             Assert.Empty(Engine.Exceptions);
         }
     }

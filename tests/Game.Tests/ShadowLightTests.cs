@@ -36,7 +36,7 @@ namespace Game.Tests
             }
 
             Assert.False(game.Modles[1].activeSelf);
-            Assert.True(Vector3.Distance(new Vector3(20, 0, 20), game.Modles[2].transform.localEulerAngles) < 0.01f);
+            Assert.True((new Vector3(20, 0, 20) - game.Modles[2].transform.localEulerAngles).magnitude < 0.01f);
             Assert.Contains(((int)ConstPara.smallGame.shadowLightModle).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.Contains(Object.FindObjectsOfType<InteractPoint>(), ip => ip.iid == "348");
             Assert.Empty(Engine.Exceptions);

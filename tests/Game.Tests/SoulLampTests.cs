@@ -39,6 +39,8 @@ namespace Game.Tests
             Engine.Tick(5);
             var main = MainManager.instance();
             DataManager.Instance.save.shehunLightCurentPower = 11;
+            HostMedia.TriggerStates["Warning"] = "Warning";
+            HostMedia.TriggerStates["Off"] = "Off";
             var lamp = Engine.Load<TouchJoystick>(j =>   // the soul-lamp room: its lamp, its light, a hidden point, its HUD
             {
                 j.name = "Scene_2_20";
@@ -66,12 +68,12 @@ namespace Game.Tests
             Assert.Equal("InteractPoint", hidden.tag);
             Engine.Tick(1, 1f);
             Assert.Equal(10, DataManager.Instance.save.shehunLightCurentPower);
-            Assert.True(lamp.ControlObject.GetComponent<Animator>().GetBool("Warning"));
+            Assert.True(lamp.ControlObject.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Warning"));
 
             Engine.Tick(10, 1f);
             Assert.Equal(0, DataManager.Instance.save.shehunLightCurentPower);
             Assert.False(main.sheHunLightIsOn);
-            Assert.True(lamp.ControlObject.GetComponent<Animator>().GetBool("Off"));
+            Assert.True(lamp.ControlObject.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Off"));
             Assert.False(hidden.activeSelf);
             Assert.False(lamp.transform.Find("HUD/EntryButton").gameObject.activeSelf);
             Engine.Tick(5, 1f);

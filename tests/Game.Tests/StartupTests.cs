@@ -40,10 +40,12 @@ namespace Game.Tests
             var login = Engine.Load<LoginStart>(l => { l.StartGame = new GameObject("StartGame", typeof(Animator)); l.StartGame.SetActive(false); });
             Engine.Tick();
 
+            HostMedia.TriggerStates["show"] = "show";
             login.LoginEnd();
+            Engine.Tick();
 
             Assert.True(login.StartGame.activeSelf);
-            Assert.True(login.StartGame.GetComponent<Animator>().GetBool("show"));
+            Assert.True(login.StartGame.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("show"));
             Assert.False(login.gameObject.activeSelf);
         }
     }

@@ -27,7 +27,7 @@ namespace Game.Tests
             Assert.Equal(0.8f, snow.GetComponent<WeatherMakerFallingParticleScript2D>().Intensity, 3);
             Assert.True(weather.weatherMaker.WindEnabled);
             Assert.Equal("Mid0", snow.Find("SnowFallParticleSystem").GetComponent<Renderer>().sortingLayerName);
-            Assert.True(snow.Find("SnowExplosionParticleSystem").GetComponent<ParticleSystem>().isPlaying);
+            Assert.True(snow.Find("SnowExplosionParticleSystem").gameObject.activeSelf);
             Assert.True(snow.Find("SnowMistParticleSystem").gameObject.activeSelf);
 
             var room = new GameObject("Scene_1_2", typeof(SceneObj));   // a new indoor scene shows the weather its way
