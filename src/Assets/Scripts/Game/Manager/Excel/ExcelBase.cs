@@ -6,7 +6,6 @@ using ProtoBuf;
 /// 代表一个Excel文件
 /// </summary>
 [Serializable]
-[ProtoContract]
 public class ExcelBase
 {
     public virtual void Init()
