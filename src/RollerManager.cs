@@ -188,7 +188,7 @@ public class RollerManager : MonoBehaviour
     public void BallChangePos(string ColliterName)
     {
         isRot = true;
-        moveAmount = Vector3.zero;   // the ball rests on its point while the drum turns (a release then is not seen)
+        moveAmount = new Vector3(0, 0, 0);
         Ball.position = BallPoints.Find(ColliterName).position;
         Vector3 target = new Vector3(GunTon.rotation.eulerAngles.x, GunTon.rotation.eulerAngles.y, BallPoints.Find(ColliterName).GetComponent<RollerGunTonRot>().GunTonRot);
         GunTon.DOLocalRotate(target, 2).OnComplete(() => 

@@ -65,7 +65,10 @@ public class AdvertisingManager : MonoBehaviour
     public void InitSDK()
     {
         RuntimePlatform platform = Application.platform;
-        if (platform == RuntimePlatform.Android) adUnionClass = new AndroidJavaClass("com.mob4399.adunion.AdUnionSDK");
+        if (platform == RuntimePlatform.Android)
+        {
+            adUnionClass = new AndroidJavaClass("com.mob4399.adunion.AdUnionSDK");
+        }
     }
     public void InitSuccess_4399()
     {

@@ -6,10 +6,10 @@ using System;
 /// </summary>
 public class MazeTimer
 {
-    public float time;          //时长（秒）
-    public float passedTime;    //本轮已过时间
-    public bool isLoop;
-    public bool isRunning;
+    private float time;          //时长（秒）
+    private float passedTime;    //本轮已过时间
+    private bool isLoop;
+    private bool isRunning;
 
     private Action onTimeUp;        //到时
     private Action<float> onUpdate; //每次推进，参数为本轮剩余时间

@@ -10,8 +10,6 @@ public class SceneItem : MonoBehaviour
 {
     public string siid;
 
-    [HideInInspector] public int curentState;
-
     void Start()
     {
         if (MainManager.instance() != null)
@@ -55,7 +53,6 @@ public class SceneItem : MonoBehaviour
         {
             state = modle.itemStates.Count - 1;
         }
-        curentState = state;
 
         for (int i = 0; i < modle.itemStates.Count; i++)
         {

@@ -317,14 +317,14 @@ public class StageManager : MonoBehaviour
     }
 
     /// <summary>
-    /// 手动使用道具(跳过小游戏时把该放的道具记为已使用)，返回是否用掉了
+    /// 手动使用道具(跳过小游戏时把该放的道具记为已使用)
     /// </summary>
-    public bool mauUseTool(string tid)
+    public void mauUseTool(string tid)
     {
         if (!DataManager.Instance.tools.ContainsKey(tid))
         {
             Debug.Log("查无此道具");
-            return false;
+            return;
         }
 
         ToolModle tool = DataManager.Instance.tools[tid];
@@ -345,7 +345,6 @@ public class StageManager : MonoBehaviour
         {
             BackPackManager.Instance.InsProfab();
         }
-        return true;
     }
 
     /// <summary>

@@ -31,8 +31,25 @@ namespace GarlaDex
         {
             get
             {
-                _interface ??= Application.platform == RuntimePlatform.Android ? (SingletonMonoBehaviour<GameSetting>.Instance.IsNoAd() ? new GarlaDexInterfaceNoAd() : new GarlaDexInterfaceAndroid())
-                    : Application.platform == RuntimePlatform.IPhonePlayer ? new GarlaDexInterfaceIOS() : new GarlaDexInterfaceDefault();
+                if (_interface == null)
+                {
+                    if (Application.platform == RuntimePlatform.Android && SingletonMonoBehaviour<GameSetting>.Instance.IsNoAd())
+                    {
+                        _interface = new GarlaDexInterfaceNoAd();
+                    }
+                    else if (Application.platform == RuntimePlatform.Android)
+                    {
+                        _interface = new GarlaDexInterfaceAndroid();
+                    }
+                    else if (Application.platform == RuntimePlatform.IPhonePlayer)
+                    {
+                        _interface = new GarlaDexInterfaceIOS();
+                    }
+                    else
+                    {
+                        _interface = new GarlaDexInterfaceDefault();
+                    }
+                }
                 var ev = _interface;
 
                 Debug.Log("GarlaDexInterface:" + _instance);
