@@ -49,6 +49,8 @@ namespace Game.Tests
             Program.Boot(new string[0]);
             Engine.Tick(2);
             var canvas = Canvas_Main.instance();
+            Assert.NotEmpty(DataManager.Instance.languageModles);
+            Assert.True(SDKManager.instance().InitedSDK);
             Assert.True(canvas.loginPanle.StartGame.activeInHierarchy);
             Assert.False(canvas.ContinueBut.gameObject.activeSelf);
 

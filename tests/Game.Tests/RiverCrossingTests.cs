@@ -19,8 +19,7 @@ namespace Game.Tests
             Engine.Tick(80);
         }
 
-        [Fact]
-        public void AllPiecesFerriedSafelyToTheRightBank_FinishTheGame()
+        void Load()
         {
             LoadSceneWithSave("riverTest", "dropStone", "OpenStoneBoard");
             game = Engine.Load<RiverCrossingManager>(m =>
@@ -42,6 +41,12 @@ namespace Game.Tests
                 }
             });
             Engine.Tick();
+        }
+
+        [Fact]
+        public void AllPiecesFerriedSafelyToTheRightBank_FinishTheGame()
+        {
+            Load();
 
             Sail("D1", "D2"); Sail("D1"); Sail("D1", "D3"); Sail("D1");
             Sail("M1", "M2"); Sail("M1", "D2"); Sail("M1", "M3");
@@ -50,6 +55,21 @@ namespace Game.Tests
             Assert.Equal(6, game.RightBank.childCount);
             Assert.Contains(((int)ConstPara.smallGame.riverCrossing).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.Equal("talk$0", MainManager.instance().interactPoints["120"].currentCmd);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void MonksOutnumberedOnABank_ShowTheGameOver_AndResetPutsEveryPieceBackOnTheLeftBank()
+        {
+            Load();
+
+            Sail("M1", "M2");
+
+            Assert.True(game.GameOverUI.activeSelf);
+            Assert.DoesNotContain(((int)ConstPara.smallGame.riverCrossing).ToString(), DataManager.Instance.player.finishedSmallGame);
+            HostInput.Click(game.ResetBut.gameObject);
+            Assert.False(game.GameOverUI.activeSelf);
+            Assert.Equal(6, game.LeftBank.childCount);
             Assert.Empty(Engine.Exceptions);
         }
     }

@@ -9,18 +9,6 @@ namespace Game.Tests
     public class StartupTests : HostTest
     {
         [Fact]
-        public void Boot_InitialisesTheDataAndShowsTheStartScreen()
-        {
-            Program.Boot(new string[0]);
-            Engine.Tick(2);
-
-            Assert.NotEmpty(DataManager.Instance.languageModles);
-            Assert.True(Canvas_Main.instance().isHome);
-            Assert.True(Canvas_Main.instance().loginPanle.StartGame.activeInHierarchy);
-            Assert.True(SDKManager.instance().InitedSDK);
-        }
-
-        [Fact]
         public void StartGameChange_ShowsTheVideoWhenPrepared()
         {
             var first = (Texture)Engine.Placeholder(null, "still", typeof(RenderTexture));
