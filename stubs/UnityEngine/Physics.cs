@@ -49,10 +49,11 @@ namespace UnityEngine
     {
         Vector3 m_Velocity, m_Accel, m_DeltaV;
         Vector3? m_MoveTo;
+        Vector3 m_Pos; Quaternion m_Rot;   // the pose physics left it in
         int m_StillSteps;
         public Vector3 velocity { get => m_Velocity; set { m_Velocity = value; m_StillSteps = 0; } }
-        // Made kinematic, a body loses its velocity and sleeps (PhysX eKINEMATIC); cleared, it keeps sleeping until woken.
-        public bool isKinematic { get => m_Kinematic; set { if (value && !m_Kinematic) { m_Velocity = Vector3.zero; m_StillSteps = int.MaxValue / 2; } m_Kinematic = value; } }
+        // Made kinematic, a body loses its velocity and sleeps (PhysX eKINEMATIC); cleared, it wakes (as Unity wakes it).
+        public bool isKinematic { get => m_Kinematic; set { if (value && !m_Kinematic) { m_Velocity = Vector3.zero; m_StillSteps = int.MaxValue / 2; } else if (!value && m_Kinematic) m_StillSteps = 0; m_Kinematic = value; } }
         bool m_Kinematic;
         public bool useGravity { get; set; } = true;
         public float mass { get; set; } = 1f;
@@ -79,6 +80,7 @@ namespace UnityEngine
         internal void Contact(Vector3 push)
         {
             transform.position += push;
+            m_Pos = transform.position;
             var n = push.normalized;
             float into = Vector3.Dot(m_Velocity, n);
             if (into < 0) m_Velocity -= n * into;
@@ -87,10 +89,12 @@ namespace UnityEngine
         internal void Step(float dt)
         {
             if (m_MoveTo != null) { transform.position = m_MoveTo.Value; m_MoveTo = null; }
+            if (transform.position != m_Pos || transform.rotation != m_Rot) m_StillSteps = 0;   // its pose set from outside wakes it, as Unity's transform sync does
             if (isKinematic || IsSleeping()) { m_Accel = m_DeltaV = Vector3.zero; return; }
             m_Velocity += (m_Accel + (useGravity ? Physics.gravity : Vector3.zero)) * dt + m_DeltaV;
             m_Accel = m_DeltaV = Vector3.zero;
             if (m_Velocity != Vector3.zero) transform.position += m_Velocity * dt;
+            m_Pos = transform.position; m_Rot = transform.rotation;
             m_StillSteps = 0.5f * m_Velocity.sqrMagnitude < 0.005f ? m_StillSteps + 1 : 0;
         }
     }

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     // M12 Tilt maze: the board is tilted by dragging until the ball rolls into the hole to the lower board,
-    // then the other way until it rolls into the end.
+    // then the other way until it rolls into the end; a ball rolled off the board is put back and plays again.
     public class TiltMazeWinTests : HostTest
     {
         static GameObject Box(string name, Transform parent, Vector3 at, Vector3 size, bool trigger = false)
@@ -67,6 +67,10 @@ namespace Game.Tests
             Object.DestroyImmediate(prefab);   // an asset, not part of the scene
             Engine.Tick(160);                  // the camera moves over the maze
 
+            Drag(-800, 120);                   // tilt left: the ball rolls off the board, is put back at its start, the maze levelled
+            Engine.Tick(100);
+            Assert.Equal(new Vector3(-3, 2.75f, 0), game.Ballance.transform.localPosition);
+            Assert.Equal(Vector3.zero, game.Maze.transform.localRotation.eulerAngles);
             Drag(800, 200);                    // tilt right: the ball rolls into the hole
             Engine.Tick(100);
             Assert.False(game.MazeBedded.GetChild(0).gameObject.activeSelf);
