@@ -149,12 +149,13 @@ public static class Program
         }
     }
 
+    // Only what is there, child by child (a placeholder's Transform.Find would make a missing child for the game).
     static GameObject Find(string path)
     {
-        var parts = path.Split('/', 2);
+        var parts = path.Split('/');
         foreach (var root in Engine.Roots().Where(r => r.name == parts[0]))
         {
-            var t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+            var t = parts.Skip(1).Aggregate(root.transform, (p, n) => p == null ? null : p.Cast<Transform>().FirstOrDefault(c => c.name == n));
             if (t != null) return t.gameObject;
         }
         throw new Exception("no object " + path);
