@@ -84,7 +84,14 @@ public static class Program
             canvas.SetPanle = (Transform)Engine.Placeholder(canvas.transform, "SetPanle", typeof(RectTransform));
             main.weatherManager = made.OfType<WeatherManager>().First().gameObject;
             var bar = (Transform)Engine.Placeholder(canvas.playPanle, "BackPack", typeof(RectTransform));   // the in-game backpack bar
-            Engine.Placeholder(bar, "BackPackManager", typeof(BackPackManager));
+            var bag = (BackPackManager)Engine.Placeholder(bar, "BackPackManager", typeof(BackPackManager));
+            bag.BackPrefab.tag = "Tool"; bag.BackPrefab.layer = LayerMask.NameToLayer("Tool") & 31; bag.BackPrefab.AddComponent<BoxCollider2D>();   // a tool in the bag: dragged out by ToolUIManager
+            foreach (var (page, row) in new[] { (bag.ToolCanUse, bag.ToolcanUse), (bag.ToolFile, bag.Toolfile), (bag.ToolSpecial, bag.Toolspecial) })
+            {   // the bag panel's pages (closed until the BackPack button opens it), each scrolling the row its tools are made in
+                page.transform.SetParent(canvas.BackPackPanle.transform); row.SetParent(page.transform);
+                row.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
+                var change = page.AddComponent<ToolChange>(); change.rectTransform = (RectTransform)row; Engine.Fill(change);
+            }
             var talk = made.OfType<DialogueManager>().First();   // the NPC dialogue's panels: closed, with their scripts
             talk.ChatPanel.GetComponent<DialogueChat>().dialogueProfad.GetComponent<UnityEngine.UI.Text>(); talk.NPCbk.GetComponent<UnityEngine.UI.Image>();
             talk.ShowPanel.GetComponent<DialogueShow>(); talk.ShowPanel.GetComponent<DialogueToolChange>();

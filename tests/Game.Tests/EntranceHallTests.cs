@@ -25,7 +25,7 @@ namespace Game.Tests
             FirstScene.BootWithNewSave("x");
             FirstScene.AddInactivePlayer();
             DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
-            Engine.Load<BackPackManager>();                   // the canvas's backpack panel
+            Canvas_Main.instance().GameUIUpdate(false);                   // the in-game UI: the backpack bar
             FirstScene.GiveTools("77", "78", "97");
             Engine.Load<XuanGuanManager>(m => m.gameObject.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.xuanGuan);
             Engine.Tick();
@@ -39,7 +39,7 @@ namespace Game.Tests
 
             Assert.Contains(((int)ConstPara.smallGame.xuanGuan).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.True(DataManager.Instance.player.finishedInteractPoint.ContainsKey("372"));   // FinishGame starts point 372
-            FirstScene.AssertOnlyToolChangeThrew();
+            Assert.Empty(Engine.Exceptions);
         }
     }
 }

@@ -1,7 +1,5 @@
 // Test helper for the tests that boot the game: the first scene's managers as Program.Boot loads them with a new
-// game's save, the explored scene's player, tools in the backpack, and the exceptions the blank backpack's page bar throws.
-using StandIn;
-using Xunit;
+// game's save, the explored scene's player and tools in the backpack.
 
 namespace Game.Tests
 {
@@ -27,9 +25,5 @@ namespace Game.Tests
         {
             foreach (var t in toolIds) { DataManager.Instance.player.gainedTools.Add(t); DataManager.Instance.player.hasTools.Add(t); }
         }
-
-        /// <summary>Only the blank backpack's page bar (ToolChange) threw.</summary>
-        public static void AssertOnlyToolChangeThrew() =>
-            Assert.All(Engine.Exceptions, e => Assert.Contains("ToolChange.", e.StackTrace));
     }
 }

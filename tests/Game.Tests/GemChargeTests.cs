@@ -22,7 +22,7 @@ namespace Game.Tests
         {
             FirstScene.BootWithNewSave("x");
             FirstScene.AddInactivePlayer();
-            Engine.Load<BackPackManager>();                   // the canvas's backpack panel
+            Canvas_Main.instance().GameUIUpdate(false);                   // the in-game UI: the backpack bar
             FirstScene.GiveTools("19");
             var game = Engine.Load<GemChargeManager>(m =>
             {
@@ -52,7 +52,7 @@ namespace Game.Tests
             Assert.Contains("21", DataManager.Instance.player.hasTools);
             Assert.Equal("", DataManager.Instance.save.curentChargeGem);
             Assert.Equal("InteractPoint", game.InteractPoint.tag);
-            FirstScene.AssertOnlyToolChangeThrew();
+            Assert.Empty(Engine.Exceptions);
         }
     }
 }

@@ -36,10 +36,6 @@ namespace Game.Tests
                     "{\"id\":\"900\",\"type\":0,\"terms\":[{\"term\":\"times*1\"}],\"cmds\":[{\"cmd\":\"gainTool$1\"}],\"desTerms\":\"hasTool*1\"}"));
                 Point(m.Scenes[0], "900", -1);
                 Point(m.Scenes[0], "6", 5);
-                var bag = Canvas_Main.instance().playPanle.GetComponentInChildren<BackPackManager>(true);
-                bag.BackPrefab.tag = "Tool";        // the bag's tool prefab: on the Tool layer, with a collider
-                bag.BackPrefab.layer = LayerMask.NameToLayer("Tool") & 31;
-                bag.BackPrefab.AddComponent<BoxCollider2D>();
             }, "Scene_1_1");
             var player = PlayerManager.Instance;
             var canvas = Canvas_Main.instance();
@@ -68,6 +64,8 @@ namespace Game.Tests
             Assert.Null(StageManager.instance().stage);
             Assert.False(mm.interactPoints.ContainsKey("900"));
 
+            HostInput.Click(canvas.BackPack.gameObject);   // the bag opens on its page of tools
+            Engine.Tick();
             Mouse(tool.position, true);
             Mouse(tool.position + new Vector3(0.3f, 0, 0), true);
             Mouse(mm.interactPoints["6"].transform.position, true);
@@ -78,6 +76,7 @@ namespace Game.Tests
             Assert.Equal(4f, player.transform.position.x, 2);
             Assert.Contains("0", data.player.finishedInteractPoint["6"]);
             Assert.True(canvas.TalkingBoard.gameObject.activeSelf);
+            Assert.DoesNotContain(Engine.Exceptions, e => e.StackTrace.Contains("ToolChange."));   // the bag's page opened cleanly
         }
 
         [Fact]

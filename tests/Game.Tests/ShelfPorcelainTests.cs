@@ -17,7 +17,7 @@ namespace Game.Tests
         {
             FirstScene.BootWithNewSave("x");
             FirstScene.AddInactivePlayer();
-            Engine.Load<BackPackManager>();                   // the canvas's backpack panel
+            Canvas_Main.instance().GameUIUpdate(false);                   // the in-game UI: the backpack bar
             FirstScene.GiveTools(ConstPara.cqOrderAnser_tid);
             var game = Engine.Load<ShuJiaOrderManager>(m =>
             {
@@ -54,7 +54,7 @@ namespace Game.Tests
             Assert.Same(game.ciqiSp[3], grids.GetChild(3).GetChild(0).GetComponent<SpriteRenderer>().sprite);
             Assert.Contains(((int)ConstPara.smallGame.mishiHuojia).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.True(DataManager.Instance.player.finishedInteractPoint.ContainsKey("346"));   // FinishGame starts point 346
-            FirstScene.AssertOnlyToolChangeThrew();
+            Assert.Empty(Engine.Exceptions);
         }
     }
 }

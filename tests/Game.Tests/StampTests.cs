@@ -21,7 +21,7 @@ namespace Game.Tests
         {
             FirstScene.BootWithNewSave("x");
             FirstScene.AddInactivePlayer();
-            Engine.Load<BackPackManager>();   // the canvas's backpack panel
+            Canvas_Main.instance().GameUIUpdate(false);   // the in-game UI: the backpack bar
             var game = Engine.Load<StampManager>(m =>
             {
                 m.firstPersonScene.sgid = ConstPara.smallGame.stamp;
@@ -41,7 +41,7 @@ namespace Game.Tests
             Assert.False(game.Seal.activeSelf);
             Assert.True(game.Interacts.activeSelf);
             Assert.False(game.SkipBut.gameObject.activeSelf);   // GameDecide ran to its end: tool panel, autosave
-            FirstScene.AssertOnlyToolChangeThrew();
+            Assert.Empty(Engine.Exceptions);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Game.Tests
         {
             FirstScene.BootWithNewSave("x");
             FirstScene.AddInactivePlayer();
-            Engine.Load<BackPackManager>();                   // the canvas's backpack panel
+            Canvas_Main.instance().GameUIUpdate(false);                   // the in-game UI: the backpack bar
             FirstScene.GiveTools(ConstPara.spOrderAnser_tid);
             var game = Engine.Load<StonePictureExManager>(m =>
             {
@@ -50,7 +50,7 @@ namespace Game.Tests
             Assert.True(grids.GetChild(1).GetChild(3).gameObject.activeSelf);   // 125's picture
             Assert.Contains(((int)ConstPara.smallGame.pictureEx).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.True(DataManager.Instance.player.finishedInteractPoint.ContainsKey("563"));   // FinishGame starts point 563
-            FirstScene.AssertOnlyToolChangeThrew();
+            Assert.Empty(Engine.Exceptions);
         }
     }
 }
