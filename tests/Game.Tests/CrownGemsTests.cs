@@ -6,14 +6,15 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // M18 Crown and gems: with the crown and the glowing gems used, a clicked gem moves into the crown and lights it.
+    // M18 Crown and gems: with the crown and the glowing gems used on the crown's point (MainManager.UseItem on 375), a clicked gem moves into the crown and lights it.
     public class CrownGemsTests : MiniGameTest
     {
         [Fact]
         public void ClickedGemLightsTheCrown_AndClickingTheCrownGemTakesItOut()
         {
             LoadScene("Emitted");
-            DataManager.Instance.player.usedTools.AddRange(new[] { "0", "24", "25" });
+            Engine.Load<BackPackManager>();
+            DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
             var red = (Sprite)Engine.Placeholder(null, "redShine", typeof(Sprite));
             var game = Engine.Load<CrownGameManager>(m =>
             {
@@ -31,6 +32,9 @@ namespace Game.Tests
                 }).ToArray();
             });
             Engine.Tick();
+            game.InteractPoint.AddComponent<InteractPoint>().iid = "375";
+            foreach (var tid in new[] { "0", "24", "25" }) MainManager.instance().UseItem(tid, "375", game.InteractPoint);
+            Assert.False(game.InteractPoint.activeSelf);   // all used: the game starts
 
             Press(new Vector3(2, -2, 0));
             Engine.Tick(60);

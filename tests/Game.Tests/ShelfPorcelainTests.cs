@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using StandIn;
 using UnityEngine;
@@ -6,11 +5,11 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // M38 Shelf porcelain: porcelain used on the shelf's places (MainManager.useItemDelegate) stands there; a click
+    // M38 Shelf porcelain: porcelain used on the shelf's places (MainManager.UseItem on point 346) stands there; a click
     // takes one back; the order in ConstPara.cqOrderAnser finishes the game.
     public class ShelfPorcelainTests : HostTest
     {
-        static void Use(string tid, Transform grid) => MainManager.instance().useItemDelegate(new List<object> { tid, grid.gameObject });
+        static void Use(string tid, Transform grid) => MainManager.instance().UseItem(tid, "346", grid.gameObject);
 
         [Fact]
         public void PorcelainInTheAnswersOrder_FinishesTheGame()
@@ -19,6 +18,7 @@ namespace Game.Tests
             FirstScene.AddInactivePlayer();
             Engine.Load<BackPackManager>();                   // the canvas's backpack panel
             FirstScene.GiveTools(ConstPara.cqOrderAnser_tid);
+            DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
             var game = Engine.Load<ShuJiaOrderManager>(m =>
             {
                 m.gameObject.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.mishiHuojia;
@@ -32,6 +32,7 @@ namespace Game.Tests
                 {
                     var grid = new GameObject("grid" + i, typeof(BoxCollider2D)) { tag = "InteractPoint" };
                     grid.AddComponent<ShuJiaGrid>().gid = i.ToString();
+                    grid.AddComponent<InteractPoint>().iid = "346";
                     grid.transform.SetParent(m.girdRoot);
                     grid.transform.position = new Vector3(-3 + 2 * i, 0, 0);
                 }

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // M4 Coloured spotlights: each coloured lens used on the lamp, then the beam held on its eye for three seconds;
+    // M4 Coloured spotlights: each coloured lens used on the lamp (MainManager.UseItem on point 313), then the beam held on its eye for three seconds;
     // all three colours on their eyes win.
     public class SpotlightTests : HostTest
     {
@@ -14,6 +14,9 @@ namespace Game.Tests
         public void HoldingEachColourOnItsEye_FinishesTheGame()
         {
             FirstScene.BootWithNewSave("spot");
+            DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
+            var lamp = new GameObject("Lamp").AddComponent<InteractPoint>();
+            lamp.iid = "313";
             Engine.Tick(5);
             var eyes = new List<Vector3> { new Vector3(-2, 0, 2), new Vector3(0, 0, 2), new Vector3(2, 0, 2) };
             var game = Engine.Load<GetInstantResultsManager>(m =>
@@ -35,7 +38,7 @@ namespace Game.Tests
 
             foreach (var (lens, eye) in new[] { ("74", 2), ("76", 0), ("75", 1) })
             {
-                MainManager.instance().useItemDelegate(new List<object> { lens, null });   // what UseItem reports
+                MainManager.instance().UseItem(lens, "313", lamp.gameObject);
                 var at = Camera.main.WorldToScreenPoint(game.Column.TransformPoint(new Vector3(eyes[eye].x, 0.5f, eyes[eye].z)));
                 HostInput.Mouse(at.x, at.y);
                 HostInput.MouseButton(0, true);
@@ -48,7 +51,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "eye2", "eye3", "eye1" }, game.Eyes.Select(e => e.GetComponent<MeshRenderer>().material.name.Replace(" (Instance)", "")));
             Assert.False(game.SkipBut.gameObject.activeSelf);
             Assert.Contains(((int)ConstPara.smallGame.hanhunShu).ToString(), DataManager.Instance.player.finishedSmallGame);
-            Assert.Contains(Object.FindObjectsOfType<InteractPoint>(), ip => ip.iid == "313");
+            Assert.True(DataManager.Instance.player.finishedInteractPoint.ContainsKey("313"));
             Assert.Empty(Engine.Exceptions);
         }
     }

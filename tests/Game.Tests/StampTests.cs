@@ -20,6 +20,7 @@ namespace Game.Tests
         public void StampingTheMiddleOfThePaper_GivesTheSignedPaper()
         {
             FirstScene.BootWithNewSave("x");
+            DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
             FirstScene.AddInactivePlayer();
             Engine.Load<BackPackManager>();   // the canvas's backpack panel
             var game = Engine.Load<StampManager>(m =>
@@ -31,7 +32,9 @@ namespace Game.Tests
             });
             Engine.Tick();
 
-            game.StampPlay("40");   // MainManager.UseItemEffect's answer to tool 40 on the paper
+            game.Interacts.AddComponent<InteractPoint>().iid = "210";   // the red paper's point
+            MainManager.instance().UseItem("40", "210", game.Interacts);   // UseItemEffect hands tool 40 to StampPlay
+            Assert.True(game.Seal.activeSelf);
             ClickWhen(game, d => System.Math.Abs(d) > 2);
             Assert.DoesNotContain("53", DataManager.Instance.player.hasTools);
             Assert.True(game.Seal.activeSelf);

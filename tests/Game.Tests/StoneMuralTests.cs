@@ -1,15 +1,14 @@
-using System.Collections.Generic;
 using StandIn;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    // M39 Stone mural: axe pieces used on the mural's places (MainManager.useItemDelegate) show there; a click takes
+    // M39 Stone mural: axe pieces used on the mural's places (MainManager.UseItem on point 563) show there; a click takes
     // one back; the order in ConstPara.spOrderAnser (GameSkip's) finishes the game.
     public class StoneMuralTests : HostTest
     {
-        static void Use(string tid, Transform grid) => MainManager.instance().useItemDelegate(new List<object> { tid, grid.gameObject });
+        static void Use(string tid, Transform grid) => MainManager.instance().UseItem(tid, "563", grid.gameObject);
 
         [Fact]
         public void PiecesInTheAnswersOrder_FinishTheGame()
@@ -18,6 +17,7 @@ namespace Game.Tests
             FirstScene.AddInactivePlayer();
             Engine.Load<BackPackManager>();                   // the canvas's backpack panel
             FirstScene.GiveTools(ConstPara.spOrderAnser_tid);
+            DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
             var game = Engine.Load<StonePictureExManager>(m =>
             {
                 m.gameObject.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.pictureEx;
@@ -28,6 +28,7 @@ namespace Game.Tests
                 {
                     var grid = new GameObject("grid" + i, typeof(BoxCollider2D)) { tag = "InteractPoint" };
                     grid.AddComponent<StonePictureGrid>().gid = i.ToString();
+                    grid.AddComponent<InteractPoint>().iid = "563";
                     grid.transform.SetParent(m.girdRoot);
                     grid.transform.position = new Vector3(-3 + 2 * i, 0, 0);
                     for (int k = 0; k < 4; k++) new GameObject("piece" + k).transform.SetParent(grid.transform);   // the four pictures
