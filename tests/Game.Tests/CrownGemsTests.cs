@@ -18,13 +18,13 @@ namespace Game.Tests
             var red = (Sprite)Engine.Placeholder(null, "redShine", typeof(Sprite));
             var game = Engine.Load<CrownGameManager>(m =>
             {
-                m.ShineGemID = new List<string> { "24", "25" };
+                m.ShineGemID = new List<string> { "23", "24" };
                 m.GemColors = new List<Color> { Color.green, Color.red };
                 m.ShineSprites = new List<Sprite> { (Sprite)Engine.Placeholder(null, "greenShine", typeof(Sprite)), red };
                 m.EmittedSprites = new List<Sprite> { null, null };
                 m.EmittedPos = new List<Vector2> { new Vector2(0, 1), new Vector2(0, 2) };
                 m.CrownGem.transform.localPosition = new Vector3(0, 2, 0);
-                m.Gems = new[] { "24", "25" }.Select((id, i) =>
+                m.Gems = new[] { "23", "24" }.Select((id, i) =>
                 {
                     var gem = Piece("Gem" + id, m.transform, -2 + 4 * i, -2, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(CrownGem));
                     gem.GetComponent<CrownGem>().GemID = id;
@@ -33,13 +33,13 @@ namespace Game.Tests
             });
             Engine.Tick();
             game.InteractPoint.AddComponent<InteractPoint>().iid = "375";
-            foreach (var tid in new[] { "0", "24", "25" }) MainManager.instance().UseItem(tid, "375", game.InteractPoint);
+            foreach (var tid in new[] { "0", "23", "24" }) MainManager.instance().UseItem(tid, "375", game.InteractPoint);
             Assert.False(game.InteractPoint.activeSelf);   // all used: the game starts
 
             Press(new Vector3(2, -2, 0));
             Engine.Tick(60);
 
-            Assert.Equal("25", DataManager.Instance.save.curentUsedGem);
+            Assert.Equal("24", DataManager.Instance.save.curentUsedGem);
             Assert.Equal(Color.red, game.CrownGem.GetComponent<SpriteRenderer>().color);
             Assert.Same(red, game.Shine.GetComponent<SpriteRenderer>().sprite);
             Assert.Equal(new Vector3(0, 2, 0), game.Emitted.transform.localPosition);
