@@ -85,7 +85,7 @@ public static class Program
             main.weatherManager = made.OfType<WeatherManager>().First().gameObject;
             var bar = (Transform)Engine.Placeholder(canvas.playPanle, "BackPack", typeof(RectTransform));   // the in-game backpack bar
             var bag = (BackPackManager)Engine.Placeholder(bar, "BackPackManager", typeof(BackPackManager));
-            bag.BackPrefab.tag = "Tool"; bag.BackPrefab.layer = LayerMask.NameToLayer("Tool") & 31; bag.BackPrefab.AddComponent<BoxCollider2D>();   // a tool in the bag: dragged out by ToolUIManager
+            bag.BackPrefab.tag = "Tool"; bag.BackPrefab.layer = LayerMask.NameToLayer("Tool") & 31; bag.BackPrefab.AddComponent<BoxCollider2D>();   // a tool in the bag: dragged out by ToolUIManager (no project layers here: NameToLayer gives -1, and the game's 1 << -1 mask is layer 31)
             foreach (var (page, row) in new[] { (bag.ToolCanUse, bag.ToolcanUse), (bag.ToolFile, bag.Toolfile), (bag.ToolSpecial, bag.Toolspecial) })
             {   // the bag panel's pages (closed until the BackPack button opens it), each scrolling the row its tools are made in
                 page.transform.SetParent(canvas.BackPackPanle.transform); row.SetParent(page.transform);
