@@ -22,11 +22,7 @@ namespace Game.Tests
         [Fact]
         public void UsingTheThreeItems_FinishesTheGame()
         {
-            FirstScene.BootWithNewSave("x");
-            FirstScene.AddInactivePlayer();
-            DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
-            Canvas_Main.instance().GameUIUpdate(false);                   // the in-game UI: the backpack bar
-            FirstScene.GiveTools("77", "78", "97");
+            FirstScene.FirstPersonWithTools("77", "78", "97");
             Engine.Load<XuanGuanManager>(m => m.gameObject.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.xuanGuan);
             Engine.Tick();
 

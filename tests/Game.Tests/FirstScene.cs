@@ -20,6 +20,26 @@ namespace Game.Tests
             MainManager.instance().Player.SetActive(false);
         }
 
+        /// <summary>A first-person mini-game's start: a new save, the inactive player, the in-game UI (the backpack bar)
+        /// and the tools in the bag.</summary>
+        public static void FirstPersonWithTools(params string[] toolIds)
+        {
+            BootWithNewSave("x");
+            AddInactivePlayer();
+            DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
+            Canvas_Main.instance().GameUIUpdate(false);
+            GiveTools(toolIds);
+        }
+
+        /// <summary>The left button pressed and released over a world point.</summary>
+        public static void Click(UnityEngine.Vector3 world)
+        {
+            var p = UnityEngine.Camera.main.WorldToScreenPoint(world);
+            StandIn.HostInput.Mouse(p.x, p.y);
+            StandIn.HostInput.MouseButton(0, true); StandIn.Engine.Tick();
+            StandIn.HostInput.MouseButton(0, false); StandIn.Engine.Tick();
+        }
+
         /// <summary>The tools gained and in the backpack, as picked up.</summary>
         public static void GiveTools(params string[] toolIds)
         {

@@ -9,21 +9,12 @@ namespace Game.Tests
     // back as it was, taken off charged it is the shining gem.
     public class GemChargeTests : HostTest
     {
-        static void ClickGem(GemChargeManager game)
-        {
-            var p = Camera.main.WorldToScreenPoint(game.InteractPoint.transform.position);
-            HostInput.Mouse(p.x, p.y);
-            HostInput.MouseButton(0, true); Engine.Tick();
-            HostInput.MouseButton(0, false); Engine.Tick();
-        }
+        static void ClickGem(GemChargeManager game) => FirstScene.Click(game.InteractPoint.transform.position);
 
         [Fact]
         public void TakingOffTheChargedGem_GivesTheShiningGem()
         {
-            FirstScene.BootWithNewSave("x");
-            FirstScene.AddInactivePlayer();
-            Canvas_Main.instance().GameUIUpdate(false);                   // the in-game UI: the backpack bar
-            FirstScene.GiveTools("19");
+            FirstScene.FirstPersonWithTools("19");
             var game = Engine.Load<GemChargeManager>(m =>
             {
                 m.firstPersonScene.sgid = ConstPara.smallGame.none;

@@ -14,11 +14,7 @@ namespace Game.Tests
         [Fact]
         public void PorcelainInTheAnswersOrder_FinishesTheGame()
         {
-            FirstScene.BootWithNewSave("x");
-            FirstScene.AddInactivePlayer();
-            Canvas_Main.instance().GameUIUpdate(false);                   // the in-game UI: the backpack bar
-            FirstScene.GiveTools(ConstPara.cqOrderAnser_tid);
-            DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
+            FirstScene.FirstPersonWithTools(ConstPara.cqOrderAnser_tid);
             var game = Engine.Load<ShuJiaOrderManager>(m =>
             {
                 m.gameObject.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.mishiHuojia;
@@ -42,10 +38,7 @@ namespace Game.Tests
 
             Use("92", grids.GetChild(0));
             Assert.Equal("92", DataManager.Instance.save.setCiQiPos["0"]);
-            var p = Camera.main.WorldToScreenPoint(grids.GetChild(0).position);   // take it back
-            HostInput.Mouse(p.x, p.y);
-            HostInput.MouseButton(0, true); Engine.Tick();
-            HostInput.MouseButton(0, false); Engine.Tick();
+            FirstScene.Click(grids.GetChild(0).position);   // take it back
             Assert.Empty(DataManager.Instance.save.setCiQiPos);
             Assert.Contains("92", DataManager.Instance.player.hasTools);
             Assert.Equal(0, grids.GetChild(0).childCount);

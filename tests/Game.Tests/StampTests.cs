@@ -19,10 +19,7 @@ namespace Game.Tests
         [Fact]
         public void StampingTheMiddleOfThePaper_GivesTheSignedPaper()
         {
-            FirstScene.BootWithNewSave("x");
-            DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
-            FirstScene.AddInactivePlayer();
-            Canvas_Main.instance().GameUIUpdate(false);   // the in-game UI: the backpack bar
+            FirstScene.FirstPersonWithTools();
             var game = Engine.Load<StampManager>(m =>
             {
                 m.firstPersonScene.sgid = ConstPara.smallGame.stamp;

@@ -13,11 +13,7 @@ namespace Game.Tests
         [Fact]
         public void PiecesInTheAnswersOrder_FinishTheGame()
         {
-            FirstScene.BootWithNewSave("x");
-            FirstScene.AddInactivePlayer();
-            Canvas_Main.instance().GameUIUpdate(false);                   // the in-game UI: the backpack bar
-            FirstScene.GiveTools(ConstPara.spOrderAnser_tid);
-            DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
+            FirstScene.FirstPersonWithTools(ConstPara.spOrderAnser_tid);
             var game = Engine.Load<StonePictureExManager>(m =>
             {
                 m.gameObject.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.pictureEx;
@@ -39,10 +35,7 @@ namespace Game.Tests
 
             Use("126", grids.GetChild(0));
             Assert.True(grids.GetChild(0).GetChild(2).gameObject.activeSelf);
-            var p = Camera.main.WorldToScreenPoint(grids.GetChild(0).position);   // take it back
-            HostInput.Mouse(p.x, p.y);
-            HostInput.MouseButton(0, true); Engine.Tick();
-            HostInput.MouseButton(0, false); Engine.Tick();
+            FirstScene.Click(grids.GetChild(0).position);   // take it back
             Assert.Empty(DataManager.Instance.save.setFuZiPos);
             Assert.False(grids.GetChild(0).GetChild(2).gameObject.activeSelf);
 
