@@ -11,8 +11,7 @@
 //   add PATH NAME [TYPE ...]    give the object at PATH a child NAME carrying components TYPE ... (game or stand-in
 //                               types; made as a prefab's blank placeholder child if missing; "/" for a root)
 //   set PATH.member VALUE       set a field or property of a component of the object at PATH
-//   call PATH.Method [args]     call a method of a component of the object at PATH, or of the object (SetActive);
-//                               a Type argument by name: "call PATH.GetComponent Carrier" adds one to a placeholder
+//   call PATH.Method [args]     call a method of a component of the object at PATH, or of the object (SetActive)
 //   show PATH                   print the object's state and its components' public fields
 //   log                         print the Debug lines written since the last `log`
 //   quit
@@ -85,6 +84,7 @@ public static class Program
             main.weatherManager = made.OfType<WeatherManager>().First().gameObject;
             var bar = (Transform)Engine.Placeholder(canvas.playPanle, "BackPack", typeof(RectTransform));   // the in-game backpack bar
             var bag = (BackPackManager)Engine.Placeholder(bar, "BackPackManager", typeof(BackPackManager));
+            UnityEngine.Object.DestroyImmediate(bag.BackPrefab); bag.BackPrefab = Resources.Load<GameObject>("BackPrefab");   // the tool template is a prefab asset, out of the scene
             bag.BackPrefab.tag = "Tool"; bag.BackPrefab.layer = LayerMask.NameToLayer("Tool") & 31; bag.BackPrefab.AddComponent<BoxCollider2D>();   // a tool in the bag: dragged out by ToolUIManager (no project layers here: NameToLayer gives -1, and the game's 1 << -1 mask is layer 31)
             foreach (var (page, row) in new[] { (bag.ToolCanUse, bag.ToolcanUse), (bag.ToolFile, bag.Toolfile), (bag.ToolSpecial, bag.Toolspecial) })
             {   // the bag panel's pages (closed until the BackPack button opens it), each scrolling the row its tools are made in
@@ -249,7 +249,6 @@ public static class Program
         }
         if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))   // "a;b;c"
             return Sequence(type, s.Split(';').Select(x => Parse(x, type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0], context)));
-        if (type == typeof(Type)) return GameCode.GetType(s) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + s, true);
         if (type == typeof(GameObject)) return Find(s);
         if (typeof(Component).IsAssignableFrom(type)) return Find(s).GetComponent(type);
         return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);

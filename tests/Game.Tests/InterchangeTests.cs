@@ -40,7 +40,8 @@ namespace Game.Tests
         [Fact]
         public void StonesDraggedOntoTheirEndCells_FinishTheGame()
         {
-            LoadSceneWithSave("interchangeTest", "moveSmallStoneBoard");
+            FirstScene.BootWithNewSave("interchangeTest");   // the bag's tool template is a prefab, out of the scene
+            cam = Camera.main;
             Flagstone a = null, b = null;
             Engine.Load<InterchangeManager>(m =>
             {
@@ -50,18 +51,18 @@ namespace Game.Tests
                 var grid = m.groovePre.AddComponent<Grid>();
                 grid.gridWidght = grid.girdHeight = 1;
                 m.groovePre.AddComponent<SpriteRenderer>();
-                a = Stone("A", m.Flagstones, 0, 1, 2, 1);
-                b = Stone("B", m.Flagstones, 2, 1, 0, 1);
+                a = Stone("A", m.Flagstones, 0, 0, 2, 0);
+                b = Stone("B", m.Flagstones, 2, 0, 0, 0);
             });
             Engine.Tick();
 
             Drag(b, 0, 1);
             Drag(a, 2, 0);
-            Drag(b, -2, 0);
+            Drag(b, -2, 0);   // through the screen's centre
             Drag(b, 0, -1);
 
-            Assert.True((new Vector3(1, 0, 0) - a.transform.localPosition).magnitude < 0.001f);
-            Assert.True((new Vector3(-1, 0, 0) - b.transform.localPosition).magnitude < 0.001f);
+            Assert.True((new Vector3(1, -1, 0) - a.transform.localPosition).magnitude < 0.001f);
+            Assert.True((new Vector3(-1, -1, 0) - b.transform.localPosition).magnitude < 0.001f);
             Assert.Contains(((int)ConstPara.smallGame.interchange).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.Equal("talk$0", MainManager.instance().interactPoints["169"].currentCmd);
             Assert.Empty(Engine.Exceptions);
