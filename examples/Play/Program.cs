@@ -186,13 +186,19 @@ public static class Program
         bool count = member.EndsWith("#");
         member = member.TrimEnd('#');
         object owner = c;
+        var path = new Stack<(FieldInfo, object)>();
         for (int dot; (dot = member.IndexOf('.')) > 0; member = member.Substring(dot + 1))
-            owner = owner.GetType().GetField(member.Substring(0, dot), all).GetValue(owner);
+        {
+            var outer = owner.GetType().GetField(member.Substring(0, dot), all);
+            path.Push((outer, owner));
+            owner = outer.GetValue(owner);
+        }
         var f = owner.GetType().GetField(member, all);
         var p = f == null ? owner.GetType().GetProperty(member, all) : null;
         var type = f?.FieldType ?? p?.PropertyType ?? throw new Exception(owner.GetType().Name + " has no member " + member);
         object v = count ? Placeholders(c as Component ?? ((GameObject)c).transform, member, type, int.Parse(value)) : Parse(value, type, c);
         if (f != null) f.SetValue(owner, v); else p.SetValue(owner, v);
+        foreach (var (outer, parent) in path) { outer.SetValue(parent, owner); owner = parent; }
     }
 
     static bool Has(Component c, string member) => c.GetType().GetMember(member.Split('.')[0].TrimEnd('#'), BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length > 0;
