@@ -323,6 +323,8 @@ public class AdvertisingManager : MonoBehaviour
         if (Canvas_Main.instance().notebook.bookPages.Count > 0)
         {
             this.isDragBook = false;
+            LeftWarningBut.gameObject.SetActive(false);
+            RightWarningBut.gameObject.SetActive(false);
             if (Canvas_Main.instance().notebook.bookPages[Canvas_Main.instance().notebook.bookPages.Count - 1].name == "UINote_default")
             {
                 if (Canvas_Main.instance().notebook.currentPage <= Canvas_Main.instance().notebook.bookPages.Count - 2)
