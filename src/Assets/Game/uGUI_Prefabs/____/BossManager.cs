@@ -386,7 +386,7 @@ public class BossManager : MonoBehaviour
                         break;
                 }
 
-                while (Mathf.Abs(xtpos - transform.position.x) < minDis)
+                while (Mathf.Abs(xtpos - transform.position.x) < minDis && tempI++ < 100)
                 {
                     xtpos = Random.Range(lMapBorder, rMapBorder);
                 }
@@ -411,13 +411,14 @@ public class BossManager : MonoBehaviour
                         break;
                 }
 
-                while (Mathf.Abs(xtpos - transform.position.x) < minDis)
+                while (Mathf.Abs(xtpos - transform.position.x) < minDis && tempI++ < 100)
                 {
                     xtpos = Random.Range(lMapBorder, rMapBorder);
                 }
             }
         }
-        while (Mathf.Abs(xtpos - transform.position.x) < minDis)
+        int tries = 0;
+        while (Mathf.Abs(xtpos - transform.position.x) < minDis && tries++ < 50)
         {
             xtpos = Random.Range(lMapBorder, rMapBorder);
         }
