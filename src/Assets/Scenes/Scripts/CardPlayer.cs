@@ -23,25 +23,22 @@ public class CardPlayer : MonoBehaviour
 
     void Start()
     {
-        if (PlayerType == PlayerType.player)
+        if (PlayerType == PlayerType.player && Game.Util.Singleton<DataManager>.Instance.save.chacpter == "3")
         {
-            if (Game.Util.Singleton<DataManager>.Instance.save.chacpter == "3")
+            PlayerCurrency = 300;
+            PlayerValue.text = PlayerCurrency.ToString();
+        }
+        else if (PlayerType != PlayerType.player && Game.Util.Singleton<DataManager>.Instance.save.chacpter == "4")
+        {
+            if (!isNpcMax)
             {
-                PlayerCurrency = 300;
-                PlayerValue.text = PlayerCurrency.ToString();
+                RangeMoney();
             }
-            else if(Game.Util.Singleton<DataManager>.Instance.save.chacpter == "4")
+            else
             {
-                if (!isNpcMax)
-                {
-                    RangeMoney();
-                }
-                else
-                {
-                    float Last = Random.Range(1000, 2000);
-                    PlayerCurrency = GoldenFlowerManager.instance().Player.GetComponent<CardPlayer>().PlayerCurrency + Last;
-                    PlayerValue.text = PlayerCurrency.ToString();
-                }
+                float Last = Random.Range(1000, 2000);
+                PlayerCurrency = GoldenFlowerManager.instance().Player.GetComponent<CardPlayer>().PlayerCurrency + Last;
+                PlayerValue.text = PlayerCurrency.ToString();
             }
         }
     }
