@@ -267,6 +267,7 @@ public class FerruleManager : MonoBehaviour
 
                     DeferPlay();
                 });
+                return;
             } 
         }
 
