@@ -321,7 +321,7 @@ namespace GarlaDex
 		public void showBnner(string msg)
 		{
 			Debug.Log(TAG + "showBnner--------->" + this.priority);
-			if (this.bannermaxCloseNum!=0||this.bannerCloseNum > this.bannermaxCloseNum)
+			if (this.bannermaxCloseNum!=0&&this.bannerCloseNum > this.bannermaxCloseNum)
 			{
 				Debug.Log(TAG + "showBnner--------->End:" + this.bannerCloseNum+"=="+ this.bannermaxCloseNum);
 				return;
@@ -342,7 +342,7 @@ namespace GarlaDex
 		public void hideBnner()
 		{
 			Debug.Log(TAG + "hideBnner--------->" + this.priority);
-			if (this.bannerCloseNum > this.bannermaxCloseNum)
+			if (this.bannermaxCloseNum!=0&&this.bannerCloseNum > this.bannermaxCloseNum)
 			{
 				Debug.Log(TAG + "hideBnner--------->End:" + this.bannerCloseNum + "==" + this.bannermaxCloseNum);
 				return;
@@ -425,7 +425,7 @@ namespace GarlaDex
 									this.showIntersVideo();
 									break;
 								case "incentiveVideo":
-									mggManageAd.MggAd(MggAdType.HiddenVideo).show();
+									mggManageAd.MggAd(MggAdType.HiddenVideo)?.show();
 									break;
 								case "splashAdvert":
 									this.showSplash();
