@@ -6,6 +6,7 @@ namespace UnityEngine
 {
     public static class Debug
     {
+        public static bool isDebugBuild => false; // the host runs as a release player
         public static void Log(object message) => Write("", message);
         public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);

@@ -123,7 +123,7 @@ public class CabinetIntoManager : MonoBehaviour
         }
         
         //击杀模式
-        if (Input.GetKeyDown(KeyCode.K))
+        if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.K))
         {
             isSeek = false;
             ReturnBut.SetActive(false);
