@@ -45,7 +45,7 @@ public class Piece : MonoBehaviour
 
     void AddPieceList()
     {
-        if (transform.localRotation.eulerAngles.z == 0)
+        if (Mathf.Abs(Mathf.DeltaAngle(transform.localRotation.eulerAngles.z, 0f)) < 45f)
         {
             ElectricityBoxManager.instance().PieceValue.Add(this.transform.GetSiblingIndex());
         }
