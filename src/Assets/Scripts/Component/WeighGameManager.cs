@@ -62,18 +62,7 @@ public class WeighGameManager : MonoBehaviour
         if (DataManager.Instance.player.finishedSmallGame.Contains(((int)firstPersonScene.sgid).ToString()))
         {
             ResetDown();
-
-            Weight[] endWeight = transform.GetComponentsInChildren<Weight>();
-            for (int i = 0; i < endWeight.Length; i++)
-            {
-                //修改称盘建筑物的父物体为 称盘
-                Weight endWeightKG = endWeight[i];
-                if (endWeightKG.kg != WeightKG)
-                {
-                    endWeightKG.transform.parent = EndWeight;
-                    endWeightKG.transform.position = EndWeight.position;
-                }
-            }
+            StartCoroutine(PlaceEndWeight());
             this.enabled = false;
             SkipBut.gameObject.SetActive(false);
         }
@@ -100,6 +89,23 @@ public class WeighGameManager : MonoBehaviour
     void Update()
     {
         WeightGameManager();
+    }
+
+    private IEnumerator PlaceEndWeight()
+    {
+        yield return new WaitForSeconds(0.1f);
+        yield return null;
+        Weight[] endWeight = transform.GetComponentsInChildren<Weight>();
+        for (int i = 0; i < endWeight.Length; i++)
+        {
+            //修改称盘建筑物的父物体为 称盘
+            Weight endWeightKG = endWeight[i];
+            if (endWeightKG.kg != WeightKG)
+            {
+                endWeightKG.transform.parent = EndWeight;
+                endWeightKG.transform.position = EndWeight.position;
+            }
+        }
     }
 
     public void InsProfab()
