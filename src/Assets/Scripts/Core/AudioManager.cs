@@ -126,6 +126,17 @@ public class AudioManager : MonoBehaviour
         AudioListener.pause = isplay;
     }
     SysLight _sysLight = new SysLight();
+    private volatile bool brightnessReady = false;
+    private float pendingBrightness = -1;
+    void Update()
+    {
+        if (brightnessReady)
+        {
+            brightnessReady = false;
+            Canvas_Main.instance().SetPanle.GetComponent<SetManager>().setLuminance.value = pendingBrightness;
+            Canvas_Main.instance().SetPanle.GetComponent<SetManager>().OnLuminanceValueChange(pendingBrightness);
+        }
+    }
     public void LuminanceChange(float value)
     {
         SetApplicationBrightnessTo_win(value);
@@ -152,8 +163,8 @@ public class AudioManager : MonoBehaviour
             window = Activity.Call<AndroidJavaObject>("getWindow");
             AndroidJavaObject LayoutParams = window.Call<AndroidJavaObject>("getAttributes");
             Brightness = LayoutParams.Get<float>("screenBrightness");
-            Canvas_Main.instance().SetPanle.GetComponent<SetManager>().setLuminance.value = Brightness;
-            Canvas_Main.instance().SetPanle.GetComponent<SetManager>().OnLuminanceValueChange(Brightness);
+            pendingBrightness = Brightness;
+            brightnessReady = true;
         }));
     }
 
@@ -277,7 +288,7 @@ public class AudioManager : MonoBehaviour
         if (Camera.main.transform.Find("BGM") != null)
         {
             var audio_source = Camera.main.transform.Find("BGM").GetComponent<AudioSource>();
-            string clipName = audio_source.clip.name;
+            string clipName = audio_source.clip != null ? audio_source.clip.name : "";
             if (isReduce)
             {
                 //降低
@@ -471,7 +482,7 @@ public class AudioManager : MonoBehaviour
                 break;
             case ConstPara.AudioType.effect_3D:
                 obj.transform.parent = item;
-                obj.transform.position = item.localPosition;
+                obj.transform.position = item.position;
                 soundTip.clip = GetSound(audioname);
                 soundTip.loop = isloop;
                 soundTip.playOnAwake = true;
