@@ -170,7 +170,7 @@ public class CrownGameManager : MonoBehaviour
     /// </summary>
     public void GemOff()
     {
-        isMove = true;
+        isMove = false;
         Shine.SetActive(false);
         Emitted.SetActive(false);
         DataManager.Instance.save.curentUsedGem = "";
