@@ -130,7 +130,7 @@ public class DrawLine : MonoBehaviour
                         string removeKey = "null";
                         foreach (KeyValuePair<string,Line> item in LianXianManager.instance().lines) {
                             foreach(int i in item.Value.containGrid) {
-                                if (i == hit3D.index) {
+                                if (i == hit3D.index && (hit2D.collider.tag == "LineNor" || (hit3D.index != startIndex && hit3D.snType.ToString() == lineColor))) {
                                     Destroy(item.Value.gameObject);
                                     removeKey = item.Key;
                                     break;
