@@ -178,6 +178,8 @@ public class FirstPersonScene : SceneObj
         GameObject gameObject = MainManager.instance().getSceneByName(name);
         if (gameObject == null) {
             Debug.Log("查无此场景");
+            Canvas_Main.instance().fadeCanvasAtr.SetTrigger("Out");
+            yield break;
         }
         FirstPersonScene fp = gameObject.GetComponent<FirstPersonScene>();
         if (fp != null) {
