@@ -292,6 +292,7 @@ public class TutorialsManager : MonoBehaviour
                                         InsProfab(child);
                                         child.GetComponent<Button>().onClick.AddListener(() =>
                                         {
+                                            if (!isTutorials) return;
                                             InsProfab(Canvas_Main.instance().AcquirePanle);
                                             isOpen = true;
                                             Canvas_Main.instance().AcquirePanle.GetComponent<Button>().onClick
@@ -343,6 +344,7 @@ public class TutorialsManager : MonoBehaviour
                                         InsProfab(child);
                                         child.GetComponent<Button>().onClick.AddListener(() =>
                                         {
+                                            if (!isTutorials) return;
                                             InsProfab(Canvas_Main.instance().AcquirePanle.GetComponent<Acquire>().Details
                                                 .transform);
                                             Canvas_Main.instance().AcquirePanle.GetComponent<Button>().onClick
@@ -353,7 +355,7 @@ public class TutorialsManager : MonoBehaviour
                                                 });
                                             Canvas_Main.instance().AcquirePanle.GetComponent<Acquire>().Details
                                                 .onClick
-                                                .AddListener(() => { TutorialsEnd(); });
+                                                .AddListener(() => { if (isTutorials) TutorialsEnd(); });
                                         });
                                     }
                         }
@@ -525,7 +527,7 @@ public class TutorialsManager : MonoBehaviour
                                 hand.transform.parent = Stele.hangUpBtn.transform;
                             hand.transform.localScale = new Vector3(100, 100, 100);
                             hand.GetComponentInChildren<Animator>().SetTrigger("click");
-                            hand.transform.localPosition = Stele.hangUpBtn.transform.position;
+                            hand.transform.position = Stele.hangUpBtn.transform.position;
                         }
                     }
                     break;
