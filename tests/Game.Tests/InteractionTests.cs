@@ -118,9 +118,9 @@ namespace Game.Tests
             Assert.False(ip.isCanInteract(6));
             p.usedToolFromIID["28"] = new System.Collections.Generic.List<string> { "130" };
             Assert.True(ip.isCanInteract(6));
-            Assert.True(ip.isCanInteract(7));
-            data.save.daoCurrency.setValue(10);
             Assert.False(ip.isCanInteract(7));
+            data.save.daoCurrency.setValue(10);
+            Assert.True(ip.isCanInteract(7));
 
             Assert.False(ip.isDesPoint());
             ip.modle.desTerms = "";

@@ -237,22 +237,22 @@ public class InteractPoint : MonoBehaviour
                             switch (int.Parse(termList[1]))
                             {
                                 case (int)ConstPara.currencyType.dao:
-                                    if (DataManager.Instance.save.daoCurrency.getValue() >= float.Parse(termList[2]))
+                                    if (DataManager.Instance.save.daoCurrency.getValue() < float.Parse(termList[2]))
                                         return false;
                                     else
                                         continue;
                                 case (int)ConstPara.currencyType.tong:
-                                    if (DataManager.Instance.save.tongCurrency.getValue() >= float.Parse(termList[2]))
+                                    if (DataManager.Instance.save.tongCurrency.getValue() < float.Parse(termList[2]))
                                         return false;
                                     else
                                         continue;
                                 case (int)ConstPara.currencyType.oldDian:
-                                    if (DataManager.Instance.save.oldDianCurrency.getValue() >= float.Parse(termList[2]))
+                                    if (DataManager.Instance.save.oldDianCurrency.getValue() < float.Parse(termList[2]))
                                         return false;
                                     else
                                         continue;
                                 case (int)ConstPara.currencyType.newDian:
-                                    if (DataManager.Instance.save.newDianCurrency.getValue() >= float.Parse(termList[2]))
+                                    if (DataManager.Instance.save.newDianCurrency.getValue() < float.Parse(termList[2]))
                                         return false;
                                     else
                                         continue;
