@@ -471,6 +471,8 @@ public class MainManager : MonoBehaviour
             {
                 interactPoints.Clear();
 
+                Vector3? prevPlayerPos = Player != null && DataManager.Instance.save.sceneID != sid ? Player.transform.position : (Vector3?)null;
+
                 if (Scene != null)
                 {
                     DestroyImmediate(Scene.gameObject);
@@ -526,7 +528,7 @@ public class MainManager : MonoBehaviour
 
                 //加载前场景要存储的数据
 
-                Vector3 pPos = Player.transform.position;
+                Vector3 pPos = prevPlayerPos ?? Player.transform.position;
 
                 //记录上一场景到达位置
 
