@@ -292,6 +292,8 @@ public class OfferingsManager : MonoBehaviour
                         }
                         else if (hit.collider.tag == "InteractPoint")
                         {
+                            OfferingsPos.Remove(oldObj);
+                            OfferingsPos.Add(hit.collider.gameObject);
                             oldObj.GetComponent<InteractPoint>().enabled = true;
                             oldObj.tag = "InteractPoint";
                             oldObj.GetComponent<Offering>().id = -1;
@@ -427,6 +429,8 @@ public class OfferingsManager : MonoBehaviour
                         }
                         else if (hit.collider.tag == "InteractPoint")
                         {
+                            OfferingsPos.Remove(oldObj);
+                            OfferingsPos.Add(hit.collider.gameObject);
                             oldObj.GetComponent<InteractPoint>().enabled = true;
                             oldObj.tag = "InteractPoint";
                             oldObj.GetComponent<Offering>().id = -1;
