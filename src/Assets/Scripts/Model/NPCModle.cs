@@ -67,6 +67,8 @@ public class NPCModle
             talks.Clear();
         }
 
+        List<int> keptTalks = new List<int>();
+        int talkIndex = 0;
         foreach (JSONObject item in json.GetArray("talks"))
         {
             string[] tsplit = item.GetString("talk", "").Split('*');
@@ -75,8 +77,12 @@ public class NPCModle
             {
                 string talk = Singleton<DataManager>.Instance.languageModles[transID].getContent(Singleton<DataManager>.Instance.language);
                 if(talk!="none")
+                {
                     talks.Add(talk, tsplit[1]);
+                    keptTalks.Add(talkIndex);
+                }
             }
+            talkIndex++;
             
             
         }
@@ -90,9 +96,12 @@ public class NPCModle
             talksTerm.Clear();
         }
 
+        int termIndex = 0;
         foreach (JSONObject item in json.GetArray("talksTerm"))
         {
-            talksTerm.Add(item.GetString("talkTerm", ""));
+            if (keptTalks.Contains(termIndex))
+                talksTerm.Add(item.GetString("talkTerm", ""));
+            termIndex++;
         }
 
 
