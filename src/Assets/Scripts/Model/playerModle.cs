@@ -195,11 +195,12 @@ public class PlayerModle
         foreach (string key in usedToolFromIID.Keys)
         {
             res += key + "%";
-            foreach (string item in usedToolFromIID[key])
+            for (int i = 0; i < usedToolFromIID[key].Count; i++)
             {
+                string item = usedToolFromIID[key][i];
                 res += item;
                 //不是数组的最后一个元素
-                if (item != usedToolFromIID[key].Last())
+                if (i != usedToolFromIID[key].Count - 1)
                 {
                     res += "*";
                 }
