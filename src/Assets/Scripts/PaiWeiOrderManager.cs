@@ -324,6 +324,10 @@ public class PaiWeiOrderManager : MonoBehaviour
             GameObject grid = getGridByGid(item.Key);
             if (grid != null)
             {
+                if (!string.IsNullOrEmpty(grid.GetComponent<PaiWeiGrid>().tid) && grid.transform.childCount > 0)
+                {
+                    Destroy(grid.transform.GetChild(0).gameObject);
+                }
                 GameObject pw = GameObject.Instantiate(paiWeiPrefab, grid.transform);
                 pw.transform.localPosition = Vector3.zero;
                 pw.transform.localScale = paiWeiScale;
