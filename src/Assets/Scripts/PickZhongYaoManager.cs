@@ -566,7 +566,17 @@ public class PickZhongYaoManager: MonoBehaviour
         //手指离开触控屏幕
         else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
         {
-            if (touch.phase != TouchPhase.Canceled)
+            if (touch.phase == TouchPhase.Canceled)
+            {
+                if (tempObj != null)
+                {
+                    oldObj.SetActive(true);
+                    Destroy(tempObj.gameObject);
+                }
+                oldObj = null;
+                moveTocID = -1;
+            }
+            else
             {
                 if (tempObj != null)
                 {

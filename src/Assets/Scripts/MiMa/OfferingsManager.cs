@@ -464,6 +464,16 @@ public class OfferingsManager : MonoBehaviour
                 }
             }
         }
+        else if (touch.phase == TouchPhase.Canceled)
+        {
+            if (tempObj != null)
+            {
+                oldObj.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
+                oldObj = null;
+                Destroy(tempObj.gameObject);
+                moveTocID = -1;
+            }
+        }
     }
     public void PlayDecide()
     {
