@@ -66,10 +66,11 @@ public class LanguageManager : MonoBehaviour
         home.AddField("id", ReadWriteJson.instance().languageModles.Count.ToString());
         home.AddField("chinese", "");
         home.AddField("english", "none");
-        JSONParser.Parsing("Config/LanguageConfig2").GetArray().Add(home);
+        var config = JSONParser.Parsing("Config/LanguageConfig2");
+        config.GetArray().Add(home);
         LanguageModle talk = new LanguageModle(home);
         ReadWriteJson.instance().languageModles.Add( ReadWriteJson.instance().languageModles.Count.ToString(),talk);
-        string json = home.ToString();
+        string json = config.ToString();
         ReadWriteJson.instance().Createfile(path,json);
     }
 }
