@@ -86,6 +86,8 @@ public class ReadWriteJson : MonoBehaviour
             talks.Add(TalkObject.GetString("id", ""), tool);
         }
 
+        tools = new Dictionary<string, ToolModle>();
+
         //交互
         interacts = new Dictionary<string, InteractiveModle>();
         foreach (JSONObject InteractObject in JSONParser.Parsing("Config/InteractiveConfig").GetArray())
