@@ -131,6 +131,7 @@ public class StirManager : MonoBehaviour
                         }
                         if (StirEndIndex >= EndIndex)
                         {
+                            SkipBut.gameObject.SetActive(false);
                             ReturnBut.SetActive(true);
                             Interacts.SetActive(true);
                             isplay = false;
@@ -138,7 +139,7 @@ public class StirManager : MonoBehaviour
                             {
                                 AudioManager.instance().RecycleObj(Stir, "jiaoShui");
                             }                        
-                            GameManager.instance().FinishGame(firstPersonScene.sgid, false);
+                            GameManager.instance().FinishGame(firstPersonScene.sgid, true);
                             Stir.localPosition = new Vector3(0.7f, 0f, 0f);
                             Stir.localRotation = Quaternion.Euler(new Vector3(0f, 0f, -45f));
                         }
