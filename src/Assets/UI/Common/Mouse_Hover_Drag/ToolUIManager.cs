@@ -458,6 +458,10 @@ public class ToolUIManager : MonoBehaviour
             }
 
         }
+        else if (touch.phase == TouchPhase.Canceled)
+        {
+            desBagUI();
+        }
 
     }
     public void desBagUI()
