@@ -168,6 +168,9 @@ namespace DG.Tweening
             tweens.RemoveAll(t => !t.active || t.parent != null);
         }
 
+        internal static bool IsTweening(object target, bool alsoCheckIfIsPlaying) =>
+            tweens.Exists(t => t.active && ReferenceEquals(t.target, target) && (!alsoCheckIfIsPlaying || t.playing));
+
         internal static int Complete(object target)
         {
             int n = 0;
@@ -209,6 +212,8 @@ namespace DG.Tweening
     public static class DOTween
     {
         public static Sequence Sequence() => new Sequence();
+        /// <summary>Whether an active tween has this target (and, if asked, is playing).</summary>
+        public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false) => TweenManager.IsTweening(targetOrId, alsoCheckIfIsPlaying);
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
             new Tweener(null, duration, () => { float s = getter(); return e => setter(s + (endValue - s) * e); });

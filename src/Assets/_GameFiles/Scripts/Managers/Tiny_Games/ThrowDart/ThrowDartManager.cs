@@ -105,7 +105,7 @@ public class ThrowDartManager : MonoBehaviour
             RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(mousePosInRender), Vector2.zero, 1000);
             if (hit.collider != null)
             {
-                if (hit.collider.name == "Dart")
+                if (hit.collider.name == "Dart" && !DOTween.IsTweening(Dart))
                 {
                     DartGame();
                 }
