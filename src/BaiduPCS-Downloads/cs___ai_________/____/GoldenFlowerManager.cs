@@ -619,7 +619,7 @@ public class GoldenFlowerManager : MonoBehaviour//金花场景
         }
         else if (pNum == nNum)// 牌型相同，点数比较      
         {
-            for (int i = 0; i < player.childCount; i++)
+            for (int i = 0; i < player.GetComponent<CardPlayer>().CardTranform.childCount; i++)
             {
                 if (player.GetComponent<CardPlayer>().CardTranform.GetChild(i).GetComponent<Card>().card.number != npc.GetComponent<CardPlayer>().CardTranform.GetChild(i).GetComponent<Card>().card.number)
                 {
