@@ -346,7 +346,10 @@ public class CrossChessManager : MonoBehaviour
             if (CrossTran.GetChild(i).GetComponent<CrossChess>().crossRange == crossRange) {
                 m_grids[(int)crossRange.x, (int)crossRange.y].isHinder = false;
                 m_grids[(int)crossRange.x, (int)crossRange.y].isCross = false;
-                Destroy(CrossTran.GetChild(i).gameObject);
+                Transform piece = CrossTran.GetChild(i);
+                piece.SetParent(null);
+                Destroy(piece.gameObject);
+                break;
             }
         }
         if (CrossTran.childCount <= 6) {
@@ -404,10 +407,10 @@ public class CrossChessManager : MonoBehaviour
         int m_bottom = Mathf.Clamp(y - 1, 0, meshRange.height - 1);
 
 
-        if ((x + 1 <= meshRange.widght - 1) && (MeshGridData[m_right, y].isCross)
-            || ((x - 1 >= 0) && MeshGridData[m_left, y].isCross ||
-             ((y + 1 <= meshRange.height - 1) && MeshGridData[x, m_top].isCross)
-             || ((y - 1 >= 0) && (MeshGridData[x, m_bottom].isCross)))) {
+        if ((x + 2 <= meshRange.widght - 1) && (MeshGridData[m_right, y].isCross) && !MeshGridData[x + 2, y].isHinder
+            || ((x - 2 >= 0) && MeshGridData[m_left, y].isCross && !MeshGridData[x - 2, y].isHinder ||
+             ((y + 2 <= meshRange.height - 1) && MeshGridData[x, m_top].isCross && !MeshGridData[x, y + 2].isHinder)
+             || ((y - 2 >= 0) && (MeshGridData[x, m_bottom].isCross) && !MeshGridData[x, y - 2].isHinder))) {
             return true;
         } else {
             return false;
