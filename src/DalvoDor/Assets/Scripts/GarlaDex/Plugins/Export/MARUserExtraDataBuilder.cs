@@ -107,12 +107,12 @@ public class MARUserExtraDataBuilder : Builder<MARUserExtraData>
     {
         if (roleCreateTime == 0)
         {
-            roleCreateTime = (DateTime.Now.Ticks - new DateTime(1970, 1, 1, 0, 0, 0, 0).Ticks) / 10000;
+            roleCreateTime = (DateTime.UtcNow.Ticks - new DateTime(1970, 1, 1, 0, 0, 0, 0).Ticks) / 10000;
         }
 
         if (roleLevelUpTime == 0)
         {
-            roleLevelUpTime = (DateTime.Now.Ticks - new DateTime(1970, 1, 1, 0, 0, 0, 0).Ticks) / 10000;
+            roleLevelUpTime = (DateTime.UtcNow.Ticks - new DateTime(1970, 1, 1, 0, 0, 0, 0).Ticks) / 10000;
         }
 
 
