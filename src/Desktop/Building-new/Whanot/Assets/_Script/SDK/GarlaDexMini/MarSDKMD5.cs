@@ -12,7 +12,7 @@ namespace GarlaDex
         public static string EncryptMD5_16(string _encryptContent)
         {
             MD5CryptoServiceProvider md5Hasher = new MD5CryptoServiceProvider();
-            byte[] tmpSource = Encoding.Default.GetBytes(_encryptContent);
+            byte[] tmpSource = Encoding.UTF8.GetBytes(_encryptContent);
             byte[] tmpHash = md5Hasher.ComputeHash(tmpSource);
             //重点在于[4,8]返回值是为16位,[0,16]则返回结果为32位
             string _returnValue = BitConverter.ToString(tmpHash, 4, 8).Replace("-", "");
