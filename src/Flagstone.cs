@@ -131,7 +131,7 @@ public class Flagstone : MonoBehaviour
         moveAnim = transform.DOLocalMove(GridTransform(sliderRange.x, sliderRange.y), 0.1f).OnComplete(() =>
         {
             HinderGrid(sliderRange.x, sliderRange.y);
-            var end = new Vector2(sliderRange.x + sliderW - 1, sliderRange.y + sliderH - 1);
+            var end = new Vector2(sliderRange.x, sliderRange.y);
             sliderRange = end;
             if (end == EndRange)
             {
@@ -361,7 +361,7 @@ public class Flagstone : MonoBehaviour
         var y = MainManager.instance().FloatOfIndex(sliderPos.y, 1);
         if (x > sliderRange.x)
         {
-            for (int i = (int)sliderRange.x; i <= Mathf.CeilToInt(x); i++)
+            for (int i = (int)sliderRange.x; i <= Mathf.CeilToInt(x) + sliderW - 1; i++)
             {
                 for (int j = (int)sliderRange.y; j < sliderRange.y + sliderH; j++)
                 {
@@ -414,7 +414,7 @@ public class Flagstone : MonoBehaviour
         }
         else if (y > sliderRange.y)
         {
-            for (int i = (int)sliderRange.y; i <= Mathf.CeilToInt(y); i++)
+            for (int i = (int)sliderRange.y; i <= Mathf.CeilToInt(y) + sliderH - 1; i++)
             {
 
                 for (int j = (int)sliderRange.x; j < sliderRange.x + sliderW; j++)
