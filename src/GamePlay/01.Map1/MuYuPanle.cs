@@ -72,6 +72,7 @@ public class MuYuPanle : MonoBehaviour
         }
         else
         {
+            yield return new WaitForSeconds(2);
             Canvas_Main.instance().OpenHintLine(DataManager.Instance.languageModles["1607"].getContent(DataManager.Instance.language),"");
             isGameOver = true;
             Close();
