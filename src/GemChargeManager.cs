@@ -120,6 +120,7 @@ public class GemChargeManager: MonoBehaviour {
         {
             AudioManager.instance().PlayAudio(ConstPara.AudioType.effect_2D, transform, "gemCharge");
         }
+        if (tweenColor != null) tweenColor.Kill();
         tweenColor = Gem.GetComponent<SpriteRenderer>().DOColor(new Color(GemColor.r,GemColor.g,GemColor.b,0f), ChargeTime).OnComplete(() =>
         {
             ChargeEnd = true;
