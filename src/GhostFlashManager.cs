@@ -104,6 +104,7 @@ public class GhostFlashManager : MonoBehaviour
 
     public void DownSign()
     {
+        if (DOTween.IsTweening(sign.transform)) return;
         Debug.Log("点击了符箓");
         AudioManager.instance().PlayAudio(ConstPara.AudioType.effect_2D, transform, "lightShadowFinish", false, 1);
         sign.transform.DOScale(new Vector3(2.5f, 2.5f, 1), 1f).OnComplete(() =>
