@@ -91,7 +91,7 @@ public string trackActivateMultiApi = trackBaseurl+ "/track/mobile/activateMulti
     {
         using (request)
         {
-            request.timeout = 5000;
+            request.timeout = 5;
             if (MiniSDKConfig.token != null)
             {
                 request.SetRequestHeader("Authorization", MiniSDKConfig.token);
@@ -117,7 +117,7 @@ public string trackActivateMultiApi = trackBaseurl+ "/track/mobile/activateMulti
     {
         using (request)
         {
-            request.timeout = 5000;
+            request.timeout = 5;
             if (MiniSDKConfig.token != null)
             {
                 request.SetRequestHeader("Authorization", MiniSDKConfig.token);
@@ -146,7 +146,7 @@ public string trackActivateMultiApi = trackBaseurl+ "/track/mobile/activateMulti
     {
         using (request)
         {
-            request.timeout = 5000;
+            request.timeout = 5;
             if (MiniSDKConfig.token != null)
             {
                 request.SetRequestHeader("Authorization", MiniSDKConfig.token);
