@@ -83,6 +83,7 @@ public class Hint : MonoBehaviour
                 }
                 else if (advname.Length == 1)
                 {
+                    HintImage.sprite = AdvertisingManager.instance().CurrentWarningbookPages[0];
                     AdvHintBut.gameObject.SetActive(false);
                 }
             }
