@@ -119,6 +119,12 @@ public class TaleRetoldManager : MonoBehaviour
         if (AtlasParent.childCount > MaxAtlasIndex)
         {
             RightBut.SetActive(true);
+            AtlasParent.localPosition = AtlasStartPos;
+            for (int i = 0; i < MaxAtlasIndex; i++)
+            {
+                AtlasParent.GetChild(i).GetComponent<CircleCollider2D>().enabled = true;
+                AtlasParent.GetChild(i).Find("Canvas").gameObject.SetActive(true);
+            }
             for (int i = MaxAtlasIndex; i < AtlasParent.childCount; i++)
             {
                 AtlasParent.GetChild(i).GetComponent<CircleCollider2D>().enabled = false;
