@@ -264,6 +264,10 @@ void Update()
 					{
 						for (int y= (int)sliderRange.y; y < sliderRange.y + sliderH; y++)
 						{
+							if ((int)sliderRange.x - 1 < 0)
+							{
+								return true;
+							}
 							if (HuarongRoadManager.instance().MeshGridData[(int)sliderRange.x-1, y].isHinder == true)
 							{
 								return true;
@@ -293,6 +297,10 @@ void Update()
 					{
 						for (int x=(int)sliderRange.x; x < sliderRange.x + sliderW; x++)
 						{
+							if ((int)sliderRange.y + sliderH >= HuarongRoadManager.instance().meshRange.height)
+							{
+								return true;
+							}
 							if (HuarongRoadManager.instance().MeshGridData[x, (int)sliderRange.y+sliderH].isHinder == true)
 							{
 								return true;
