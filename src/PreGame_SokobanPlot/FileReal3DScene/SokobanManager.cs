@@ -121,7 +121,7 @@ public class SokobanManager : MonoBehaviour
 
         if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer)
         {
-            if ((int)Game.Util.Singleton<DataManager>.Instance.save.difficulty == (int)ConstPara.difficultyMode.juqing)
+            if ((int)Game.Util.Singleton<DataManager>.Instance.save.difficulty != (int)ConstPara.difficultyMode.juqing)
             {
                 SkipBut.gameObject.SetActive(false);
             }

@@ -85,7 +85,7 @@ public class CrossChessManager : MonoBehaviour
             Reset.onClick.AddListener(ResetCross);
             SkipBut.onClick.AddListener(SkipDown);
             if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer) {
-                if (DataManager.Instance.save.difficulty == ConstPara.difficultyMode.juqing) {
+                if (DataManager.Instance.save.difficulty != ConstPara.difficultyMode.juqing) {
                     SkipBut.gameObject.SetActive(false);
                 }
             }
