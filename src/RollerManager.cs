@@ -82,7 +82,7 @@ public class RollerManager : MonoBehaviour
         #region 判断能否进行视屏跳过
         if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer)
         {
-            if (DataManager.Instance.save.difficulty==ConstPara.difficultyMode.juqing)
+            if (DataManager.Instance.save.difficulty!=ConstPara.difficultyMode.juqing)
             {
                 SkipBut.gameObject.SetActive(false );
             }
