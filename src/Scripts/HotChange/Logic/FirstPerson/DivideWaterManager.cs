@@ -89,7 +89,7 @@ public class DivideWaterManager : MonoBehaviour
             SkipBut.onClick.AddListener(SkipDown);
             if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer)
             {
-                if (DataManager.Instance.save.difficulty == (int)ConstPara.difficultyMode.juqing)
+                if (DataManager.Instance.save.difficulty != (int)ConstPara.difficultyMode.juqing)
                 {
                     SkipBut.gameObject.SetActive(false);
                 }
@@ -219,7 +219,7 @@ public class DivideWaterManager : MonoBehaviour
         SkipBut.gameObject.SetActive(true);
         if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer)
         {
-            if (DataManager.Instance.save.difficulty == (int)ConstPara.difficultyMode.juqing)
+            if (DataManager.Instance.save.difficulty != (int)ConstPara.difficultyMode.juqing)
             {
                 SkipBut.gameObject.SetActive(false);
             }
