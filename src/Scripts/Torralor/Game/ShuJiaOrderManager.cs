@@ -45,7 +45,6 @@ public class ShuJiaOrderManager : MonoBehaviour
             {
                 girdRoot.GetChild(i).gameObject.tag = "paiWei";
             }
-            return;
         }
         foreach (var item in Game.Util.Singleton<DataManager>.Instance.save.setCiQiPos)
         {
