@@ -18,7 +18,11 @@ public class Hoodle : MonoBehaviour{
         if (transform.localPosition.z >= 0.5f || transform.localPosition.z <= -1f)
         {
             transform.GetComponent<Rigidbody>().isKinematic = true;
-            StartCoroutine(StartGamePos(-1));
+            if (isend)
+            {
+                isend = false;
+                StartCoroutine(StartGamePos(-1));
+            }
         }
         if (transform.GetComponent<Rigidbody>().velocity.magnitude>0.02f)
         {
