@@ -27,6 +27,10 @@ public class Shop : MonoBehaviour
 
     void ButDown()
     {
+        if (NetherWorldManager.instance().Money < int.Parse(shopModle.price))
+        {
+            return;
+        }
         ShopingManager.instance().buyShops.Add(shopModle);
         ShopingManager.instance().FlushShops.Remove(shopModle);
         if (shopModle.nature==ConstPara.natureType.principal)
