@@ -73,6 +73,8 @@ public class TimeManager : MonoBehaviour
                 }
             }
         }
+        PlayerPrefs.SetString("OffTimePoint", DateTime.Now.ToString());
+        PlayerPrefs.Save();
         focusTime = Time.realtimeSinceStartup;//回到游戏
         isFocus = _focus;//判断游戏是否在后台
     }
@@ -119,6 +121,8 @@ public class TimeManager : MonoBehaviour
         OffTime = TotalSeconds(_webNowTime, OffTimePoint);
         
         YieldManager(OffTime);
+        PlayerPrefs.SetString("OffTimePoint", _webNowTime.ToString());
+        PlayerPrefs.Save();
     }
 
     /// <summary>
