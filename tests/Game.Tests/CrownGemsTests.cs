@@ -53,5 +53,40 @@ namespace Game.Tests
             Assert.True(game.Gems[1].GetComponent<SpriteRenderer>().enabled);
             Assert.Empty(Engine.Exceptions);
         }
+
+        // Clicking the empty crown slot does nothing: a gem clicked afterwards still moves into the crown.
+        [Fact]
+        public void EmptyCrownClicked_ThenAGemStillMovesIn()
+        {
+            LoadScene("Emitted");
+            Engine.Load<BackPackManager>();
+            DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
+            var game = Engine.Load<CrownGameManager>(m =>
+            {
+                m.ShineGemID = new List<string> { "23", "24" };
+                m.GemColors = new List<Color> { Color.green, Color.red };
+                m.ShineSprites = new List<Sprite> { null, null };
+                m.EmittedSprites = new List<Sprite> { null, null };
+                m.EmittedPos = new List<Vector2> { new Vector2(0, 1), new Vector2(0, 2) };
+                m.CrownGem.transform.localPosition = new Vector3(0, 2, 0);
+                m.Gems = new[] { "23", "24" }.Select((id, i) =>
+                {
+                    var gem = Piece("Gem" + id, m.transform, -2 + 4 * i, -2, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(CrownGem));
+                    gem.GetComponent<CrownGem>().GemID = id;
+                    return gem.transform;
+                }).ToArray();
+            });
+            Engine.Tick();
+            game.InteractPoint.AddComponent<InteractPoint>().iid = "375";
+            foreach (var tid in new[] { "0", "23", "24" }) MainManager.instance().UseItem(tid, "375", game.InteractPoint);
+
+            Press(new Vector3(0, 2, 0));
+            Engine.Tick(60);
+            Press(new Vector3(2, -2, 0));
+            Engine.Tick(60);
+
+            Assert.Equal("24", DataManager.Instance.save.curentUsedGem);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
