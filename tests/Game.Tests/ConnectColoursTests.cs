@@ -128,5 +128,21 @@ namespace Game.Tests
             Assert.DoesNotContain(((int)ConstPara.smallGame.lianXian).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.Empty(Engine.Exceptions);
         }
+
+        // A line drawn up to another colour's end stops there: the line already joined at that end stays.
+        [Fact]
+        public void LineDrawnOntoAnotherColoursEnd_LeavesThatLineJoined()
+        {
+            var game = Open(root => Level(root, 3, new Dictionary<(int, int), LianXianGrid.SNType> {
+                    [(0, 0)] = LianXianGrid.SNType.red, [(2, 0)] = LianXianGrid.SNType.red,
+                    [(0, 2)] = LianXianGrid.SNType.blue, [(2, 2)] = LianXianGrid.SNType.blue }));
+
+            Draw((0, 0), (1, 0), (2, 0));
+            Assert.True(game.lines.ContainsKey("red"));
+            Draw((0, 2), (0, 1), (0, 0));   // blue runs onto the red end
+            Assert.True(game.lines.ContainsKey("red"));
+            Assert.False(game.lines.ContainsKey("blue"));
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
