@@ -76,10 +76,29 @@ namespace Game.Tests
 
             Assert.Equal("1_2", save.sceneID);
             Assert.True(save.allSceneLastPos.ContainsKey("1_1"));
+            Assert.Equal(-1f, save.allSceneLastPos["1_1"].x, 1);
             Assert.False(first);
             Assert.Equal("Scene_1_2(Clone)", mm.Scene.name);
             Assert.Equal(-3f, player.transform.position.x);
             Assert.Empty(Engine.Exceptions);
+        }
+
+        // A first-person scene asked to go to a scene that does not exist lifts the fade and stays where it is.
+        [Fact]
+        public void FirstPersonLoadOfAMissingScene_FadesBackWithoutError()
+        {
+            NewGameIn("Scene_1_1");
+            HostMedia.TriggerStates["In"] = "In";
+            HostMedia.TriggerStates["Out"] = "Out";
+            var scene = new GameObject("fp").AddComponent<FirstPersonScene>();
+            Engine.Tick();
+
+            scene.LoadScene("nope");
+            Engine.Tick(60);
+
+            Assert.Empty(Engine.Exceptions);
+            Assert.True(Canvas_Main.instance().fadeCanvasAtr.GetCurrentAnimatorStateInfo(0).IsName("Out"));
+            Assert.Equal("Scene_1_1(Clone)", MainManager.instance().Scene.name);
         }
 
         static void PressX()
