@@ -47,5 +47,44 @@ namespace Game.Tests
             Assert.False(game.transform.Find("bell").GetComponent<BoxCollider2D>().enabled);
             Assert.Empty(Engine.Exceptions);
         }
+
+        // An offering dragged onto an empty plate counts there: setting the last one in the emptied plate completes the order.
+        [Fact]
+        public void OfferingDraggedOntoAnEmptyPlate_ThenTheLastOneSet_FinishesTheGame()
+        {
+            LoadScene();
+            Engine.Load<BackPackManager>();
+            DataManager.Instance.save.sceneType = ConstPara.GameMode.firstPerson;
+            var plates = new List<GameObject>();
+            Engine.Load<OfferingsManager>(m =>
+            {
+                m.firstPersonScene.sgid = ConstPara.smallGame.woodenfishMusic;
+                m.CorrectIndex = new List<int> { 21, 19, 22, 20 };
+                m.PlayerIndex = new List<int> { 0, 0, 0, 0 };
+                m.OfferingSprites = Enumerable.Range(19, 4).Select(i => (Sprite)Engine.Placeholder(null, "offering" + i, typeof(Sprite))).ToArray();
+                for (int i = 0; i < 4; i++)
+                {
+                    var plate = Piece("Plate" + i, m.transform, -3 + 2 * i, 0, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(InteractPoint), typeof(Offering));
+                    plate.GetComponent<InteractPoint>().iid = "107";
+                    plate.GetComponent<Offering>().PlateID = i;
+                    plate.tag = "InteractPoint";
+                    plates.Add(plate);
+                }
+                Piece("bell", m.transform, 0, -3, typeof(BoxCollider2D)).tag = "bell";
+            });
+            Engine.Tick();
+
+            MainManager.instance().UseItem("20", "107", plates[0]);
+            MainManager.instance().UseItem("19", "107", plates[1]);
+            MainManager.instance().UseItem("22", "107", plates[2]);
+            Engine.Tick();
+            Drag(plates[0].transform.position, plates[3].transform.position, 30);
+            MainManager.instance().UseItem("21", "107", plates[0]);
+            Engine.Tick();
+            Press(new Vector3(0, -3, 0));
+
+            Assert.True(Finished(ConstPara.smallGame.woodenfishMusic));
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
