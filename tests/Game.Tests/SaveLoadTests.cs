@@ -41,6 +41,20 @@ namespace Game.Tests
             Assert.Equal(saveBefore, dm.save.saveDatas().ToString());
         }
 
+        // A point's used tools keep their order and repeats through a save and a load.
+        [Fact]
+        public void UsedToolsWithARepeatedId_SurviveASaveAndLoad()
+        {
+            var dm = DataManager.Instance;
+            dm.InitGameData();
+            dm.LoadPlayerData("slot_repeat", true);
+            dm.player.usedToolFromIID.Add("28", new List<string> { "130", "131", "130" });
+
+            var loaded = new PlayerModle(dm.player.savePlayerData());
+
+            Assert.Equal(new[] { "130", "131", "130" }, loaded.usedToolFromIID["28"]);
+        }
+
         // A new game's last save name names a save that exists: restart (game over) before any autosave loads it.
         [Fact]
         public void NewGame_RestartBeforeAnyAutosave_LoadsTheRecordedSave()
