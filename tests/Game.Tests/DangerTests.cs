@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading.Tasks;
 using Spine.Unity;
 using StandIn;
 using UnityEngine;
@@ -62,6 +63,28 @@ namespace Game.Tests
             Assert.Equal("Scene_1_1(Clone)", MainManager.instance().Scene.name);
             Assert.True(MainManager.instance().Boss.activeSelf);
             Assert.False(BossManager.instance().isPlayerDeath);
+            Assert.Empty(Engine.Exceptions);
+        }
+        // The boss's patrol in a map narrower than his least patrol step (also with the player hidden in a refuge
+        // beside him): he still picks a spot and walks to it.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task BossPatrolInANarrowMap_StillPicksATarget(bool playerInRefugeBesideHim)
+        {
+            ExploringTests.NewGameIn(1, null, "Scene_1_1");
+            var boss = BossManager.instance();
+            var player = PlayerManager.Instance;
+            player.LeftConfine.position = new Vector3(0, 0, 0);
+            player.RightConfine.position = new Vector3(30, 0, 0);
+            player.LeftConfine.GetComponent<BoxCollider2D>().size = new Vector2(6, 1);
+            player.RightConfine.GetComponent<BoxCollider2D>().size = new Vector2(6, 1);
+            boss.transform.position = new Vector3(15, 0, 0);
+            if (playerInRefugeBesideHim) boss.setPlayerInOutRefuge(true, 15f);
+
+            var patrol = Task.Run(() => Engine.Tick(250));      // idle for 2 to 4 seconds, then patrols
+            Assert.Same(patrol, await Task.WhenAny(patrol, Task.Delay(5000)));
+            Assert.NotEqual(15f, boss.transform.position.x);     // on his way
             Assert.Empty(Engine.Exceptions);
         }
         // The ghost-flash QTE (the soul lamp out): catching three signs ends it and lights the scene again; a flash
