@@ -9,13 +9,12 @@ namespace Game.Tests
     // M1 Electric wire: clicking each piece until it stands upright closes the three circuits and records the win.
     public class ElectricityBoxTests : HostTest
     {
-        [Fact]
-        public void TurningEveryPieceUpright_LightsTheBoxAndFinishesTheGame()
+        // The box with three pieces in a row, each at a random quarter turn.
+        static ElectricityBoxManager LoadBox(List<Piece> pieces)
         {
             FirstScene.BootWithNewSave("wire");
             Engine.Tick(5);
             Random.InitState(14);   // each piece starts at a random quarter turn
-            var pieces = new List<Piece>();
             var box = Engine.Load<ElectricityBoxManager>(m =>
             {
                 m.firstPersonScene.sgid = ConstPara.smallGame.electricWire;
@@ -34,19 +33,28 @@ namespace Game.Tests
                 }
             });
             Engine.Tick();
+            return box;
+        }
+
+        // A click on the piece, and the quarter turn's tween run out.
+        static void Turn(Piece piece)
+        {
+            var at = Camera.main.WorldToScreenPoint(piece.transform.position);
+            HostInput.Mouse(at.x, at.y);
+            HostInput.MouseButton(0, true);
+            Engine.Tick();
+            HostInput.MouseButton(0, false);
+            Engine.Tick(55);
+        }
+
+        [Fact]
+        public void TurningEveryPieceUpright_LightsTheBoxAndFinishesTheGame()
+        {
+            var pieces = new List<Piece>();
+            var box = LoadBox(pieces);
 
             foreach (var piece in pieces)
-            {
-                var at = Camera.main.WorldToScreenPoint(piece.transform.position);
-                for (int turns = (int)piece.transform.localEulerAngles.z / 90; turns > 0; turns--)
-                {
-                    HostInput.Mouse(at.x, at.y);
-                    HostInput.MouseButton(0, true);
-                    Engine.Tick();
-                    HostInput.MouseButton(0, false);
-                    Engine.Tick(55);
-                }
-            }
+                for (int turns = (int)piece.transform.localEulerAngles.z / 90; turns > 0; turns--) Turn(piece);
 
             Assert.Equal(new List<int> { 0, 1, 2 }, box.PieceValue.OrderBy(v => v));
             Assert.True(box.Circuits[7].activeSelf);
@@ -55,6 +63,19 @@ namespace Game.Tests
             Assert.All(pieces, p => Assert.False(p.GetComponent<BoxCollider2D>().enabled));
             Assert.Contains(((int)ConstPara.smallGame.electricWire).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.Contains(Object.FindObjectsOfType<InteractPoint>(), ip => ip.iid == "27");
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        // A piece whose angle is a hair off a quarter turn still counts as upright once turned there.
+        [Fact]
+        public void PieceAHairOffAQuarterTurn_TurnedUpright_CountsAsPlaced()
+        {
+            var pieces = new List<Piece>();
+            var box = LoadBox(pieces);
+            pieces[1].transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 90.0001f));
+
+            Turn(pieces[1]);
+            Assert.Contains(1, box.PieceValue);
             Assert.Empty(Engine.Exceptions);
         }
     }
