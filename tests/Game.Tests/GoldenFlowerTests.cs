@@ -39,8 +39,8 @@ namespace Game.Tests
             Engine.Tick();
         }
 
-        [Fact]
-        public void ChapterThreeHand_BeatsEveryPlayer_AndFinishesTheGame()
+        // The chapter 3 table: the player's seat, three table players' seats and the buttons, before the ante.
+        static GoldenFlowerManager LoadTable()
         {
             FirstScene.BootWithNewSave("cards");
             DataManager.Instance.save.chacpter = "3";
@@ -71,6 +71,25 @@ namespace Game.Tests
                 m.OpenCardBut = Button("OpenCard", 4);
             });
             Engine.Tick(30);
+            return game;
+        }
+
+        // Three cards (number:suit) put into a holder, and the hand's type read from them.
+        static void Hand(GoldenFlowerManager rules, Transform cards, string hand)
+        {
+            foreach (var c in hand.Split(' ').Select(c => c.Split(':').Select(int.Parse).ToArray()))
+            {
+                var card = new GameObject("Card", typeof(Card)).GetComponent<Card>();
+                card.card = new CardModle(c[1], c[0]);
+                card.transform.SetParent(cards);
+            }
+            rules.SortPlayerByNumber(cards);
+        }
+
+        [Fact]
+        public void ChapterThreeHand_BeatsEveryPlayer_AndFinishesTheGame()
+        {
+            var game = LoadTable();
 
             Click(game.BasicsCardBut);   // ante
             Click(game.GetCardBut);      // the deal
@@ -113,16 +132,27 @@ namespace Game.Tests
                 var seat = new GameObject("NPC", typeof(CardPlayer));
                 var cards = new GameObject("Cards").transform;
                 cards.SetParent(seat.transform);
-                foreach (var c in hand.Split(' ').Select(c => c.Split(':').Select(int.Parse).ToArray()))   // number:suit
-                {
-                    var card = new GameObject("Card", typeof(Card)).GetComponent<Card>();
-                    card.card = new CardModle(c[1], c[0]);
-                    card.transform.SetParent(cards);
-                }
-                rules.SortPlayerByNumber(cards);
+                Hand(rules, cards, hand);
                 Assert.True(type == seat.GetComponent<CardPlayer>().CardType, hand);
                 Object.DestroyImmediate(seat);
             }
+        }
+
+        // Hands of the same type and the same numbers (other suits) are compared card by card without an error.
+        [Fact]
+        public void SameTypeAndNumbers_Compared_RaisesNoError()
+        {
+            var game = LoadTable();
+            var player = game.Player.GetComponent<CardPlayer>();
+            var npc = game.NPCs[0].GetComponent<CardPlayer>();
+            Hand(game, player.CardTranform, "13:3 9:2 4:0");
+            Hand(game, npc.CardTranform, "13:1 9:0 4:3");
+            Assert.Equal(player.CardType, npc.CardType);
+
+            game.ContrastCard(game.Player, game.NPCs[0]);
+            Assert.False(player.isOut);
+            Assert.False(npc.isOut);
+            Assert.Empty(Engine.Exceptions);
         }
     }
 }
