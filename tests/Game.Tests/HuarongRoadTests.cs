@@ -47,8 +47,10 @@ namespace Game.Tests
 
             Drag(player.transform.position, player.transform.position + Vector3.right);   // blocked
             Assert.Equal(new Vector2(0, 0), player.sliderRange);
+            Assert.True(player.isHinderGrid(new Vector2(0, 0.2f)));   // the board's edge hinders a block standing on it
             Drag(blocker.transform.position, blocker.transform.position + Vector3.up);
             Assert.Equal(new Vector2(2, 1), blocker.sliderRange);
+            Assert.True(blocker.isHinderGrid(new Vector2(2, 1.2f)));
             Drag(player.transform.position, player.transform.position + 2 * Vector3.right);
 
             Assert.Equal(new Vector2(3, 0), player.sliderRange);
