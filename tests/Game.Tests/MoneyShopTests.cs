@@ -72,6 +72,16 @@ namespace Game.Tests
 
                 Assert.Equal(5, purse.Money);
                 Assert.Equal(new[] { "1", "2" }, Shown(shops));
+                HostInput.Click(shops.Shoping.GetChild(1).gameObject);   // 8 coins, more than the purse holds
+                Engine.Tick();
+                Assert.Equal(5, purse.Money);
+                Assert.Equal(new[] { "1", "2" }, Shown(shops));
+
+                Engine.Load<TimeManager>(t => t.StageTimes.Add("2023-01-01"));   // the next start, at the same web time
+                Engine.Tick();
+                Assert.True(HostNet.WaitPending());
+                Engine.Tick(3);
+                Assert.Equal(5, purse.Money);
                 Assert.Empty(Engine.Exceptions);
             }
             finally { web.Close(); }
