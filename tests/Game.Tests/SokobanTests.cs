@@ -14,11 +14,8 @@ namespace Game.Tests
             HostInput.MouseButton(0, false); Engine.Tick(20);
         }
 
-        [Fact]
-        public void PushingTheBoxesOntoTheGoals_FinishesBothLevels()
-        {
-            FirstScene.BootWithNewSave("x");
-            var game = Engine.Load<SokobanManager>(m =>   // levels are the *_3 arrays, then the *_2 ones
+        static SokobanManager LoadTwoLevels() =>
+            Engine.Load<SokobanManager>(m =>   // levels are the *_3 arrays, then the *_2 ones
             {
                 m.gameObject.AddComponent<FirstPersonScene>().sgid = ConstPara.smallGame.pushBox;
                 m.meshRange.widght = 5; m.meshRange.height = 3;
@@ -33,6 +30,12 @@ namespace Game.Tests
                 var player = m.SokobanPlayer.gameObject.AddComponent<Sokoban>();
                 player.sliderW = 1; player.sliderH = 1;
             });
+
+        [Fact]
+        public void PushingTheBoxesOntoTheGoals_FinishesBothLevels()
+        {
+            FirstScene.BootWithNewSave("x");
+            var game = LoadTwoLevels();
             Engine.Tick();
             var player = game.SokobanPlayer.GetComponent<Sokoban>();
 
@@ -45,6 +48,22 @@ namespace Game.Tests
 
             Assert.Contains(((int)ConstPara.smallGame.pushBox).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.True(DataManager.Instance.player.finishedInteractPoint.ContainsKey("556"));   // FinishGame starts point 556
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        // In story difficulty on the desktop the skip button shows and finishes the game.
+        [Fact]
+        public void SkipInStoryDifficulty_FinishesTheGame()
+        {
+            FirstScene.BootWithNewSave("x");
+            DataManager.Instance.save.difficulty = ConstPara.difficultyMode.juqing;
+            var game = LoadTwoLevels();
+            Engine.Tick();
+
+            Assert.True(game.SkipBut.gameObject.activeSelf);
+            HostInput.Click(game.SkipBut.gameObject);
+            Engine.Tick(10);
+            Assert.Contains(((int)ConstPara.smallGame.pushBox).ToString(), DataManager.Instance.player.finishedSmallGame);
             Assert.Empty(Engine.Exceptions);
         }
     }
