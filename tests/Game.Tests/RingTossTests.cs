@@ -8,14 +8,14 @@ namespace Game.Tests
     // M5 Ring toss: hold to charge, release to throw along the swinging arrow; in chapter 3 the third throw ends the game.
     public class RingTossTests : HostTest
     {
-        static void Throw(int aimFrames, int chargeFrames)
+        static void Throw(int aimFrames, int chargeFrames, int afterFrames = 170)
         {
             Engine.Tick(aimFrames);   // the arrow swings 0.3 degrees a frame from -60
             HostInput.Mouse(960, 300);
             HostInput.MouseButton(0, true);
             Engine.Tick(chargeFrames);
             HostInput.MouseButton(0, false);
-            Engine.Tick(170);
+            Engine.Tick(afterFrames);
         }
 
         [Fact]
@@ -39,7 +39,10 @@ namespace Game.Tests
             });
             Engine.Tick();
 
-            Throw(199, 200);   // straight up, 6 units
+            Throw(199, 200, 110);   // straight up, 6 units; the ring lands after 100 frames, the gift fades for 50 more
+            Assert.True(game.Awards.GetChild(0).gameObject.activeSelf);
+            Assert.False(game.Arrows.gameObject.activeSelf);   // no new throw until the ringed gift is gone
+            Engine.Tick(60);
             Throw(283, 194);   // 31 degrees left, 5.8 units (the ringed gift reset the arrow 20 frames ago)
             Assert.False(game.BackBut.activeSelf);
             Throw(10, 10);
