@@ -28,6 +28,7 @@ namespace Game.Tests
             {
                 Engine.Tick(5);
                 Press(new Vector3(3, -3, 0));
+                Press(game.Dart.position);   // a click on the flying dart throws nothing
                 Engine.Tick(60);
                 Assert.Equal(dart, game.Disk.childCount);
                 Engine.Tick(340);
