@@ -67,5 +67,32 @@ namespace Game.Tests
             Assert.Equal("talk$0", MainManager.instance().interactPoints["169"].currentCmd);
             Assert.Empty(Engine.Exceptions);
         }
+
+        // A stone's range is its lower-left cell, however wide the stone is.
+        [Fact]
+        public void AWideStoneDraggedOneCellRight_KeepsItsOriginAsItsRange()
+        {
+            FirstScene.BootWithNewSave("interchangeTest");
+            cam = Camera.main;
+            Flagstone wide = null;
+            Engine.Load<InterchangeManager>(m =>
+            {
+                m.firstPersonScene.sgid = ConstPara.smallGame.interchange;
+                m.meshRange.widght = m.meshRange.height = 3;
+                m.startPos = new Vector2(-1, -1);
+                var grid = m.groovePre.AddComponent<Grid>();
+                grid.gridWidght = grid.girdHeight = 1;
+                m.groovePre.AddComponent<SpriteRenderer>();
+                wide = Stone("W", m.Flagstones, 0, 0, 0, 2);
+                wide.sliderW = 2;
+                wide.GetComponent<BoxCollider2D>().size = new Vector2(2, 1);
+            });
+            Engine.Tick();
+
+            Drag(wide, 1, 0);
+
+            Assert.Equal(new Vector2(1, 0), wide.sliderRange);
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
