@@ -146,31 +146,31 @@ public class GarlaDexCallback : MonoBehaviour
 
     public void OnAdStatusResult([NotNull] AdParams adParams)
     {
-        if (adParams.adType == 1)
+        if (adParams.adType == AdParams.AD_TYPE_SPLASH)
         {
             GarlaDexManager._garlaDexInterface?.OnSplashResult?.Invoke(adParams);
         }
-        else if (adParams.adType == 2)
+        else if (adParams.adType == AdParams.AD_TYPE_BANNER)
         {
             GarlaDexManager._garlaDexInterface?.OnBannerResult?.Invoke(adParams);
         }
-        else if (adParams.adType == 3)
+        else if (adParams.adType == AdParams.AD_TYPE_INTERSTITIAL)
         {
             GarlaDexManager._garlaDexInterface?.OnIntersResult?.Invoke(adParams);
         }
-        else if (adParams.adType == 4)
+        else if (adParams.adType == AdParams.AD_TYPE_VIDEO)
         {
             GarlaDexManager._garlaDexInterface?.OnVideoResult?.Invoke(adParams);
         }
-        else if (adParams.adType == 5)
+        else if (adParams.adType == AdParams.AD_TYPE_NATIVEBIG)
         {
             GarlaDexManager._garlaDexInterface?.OnNativeResult?.Invoke(adParams);
         }
-        else if (adParams.adType == 6)
+        else if (adParams.adType == AdParams.AD_TYPE_FLOAT_ICON)
         {
             GarlaDexManager._garlaDexInterface?.OnFloatIconResult?.Invoke(adParams);
         }
-        else if (adParams.adType == 7)
+        else if (adParams.adType == AdParams.AD_TYPE_NATIVE_LUCENCY)
         {
             GarlaDexManager._garlaDexInterface?.OnNativeLucencyResult?.Invoke(adParams);
         }

@@ -315,29 +315,29 @@ namespace GarlaDex
         {
             _garlaDexInterface.OnSplashResult = (adparams) =>
             {
-                if (adparams.adType == 1)
+                if (adparams.adType == AdParams.AD_TYPE_SPLASH)
                 {
-                    if (adparams.adStatus == 502)
+                    if (adparams.adStatus == AdParams.AD_LOAD_FAILED)
                     {
                         onAdShowFailed?.Invoke();
                     }
 
-                    if (adparams.adStatus == 504)
+                    if (adparams.adStatus == AdParams.AD_SHOW_SUCCESS)
                     {
                         onAdShowSuccess?.Invoke();
                     }
 
-                    if (adparams.adStatus == 505)
+                    if (adparams.adStatus == AdParams.AD_SHOW_FAILED)
                     {
                         onAdShowFailed?.Invoke();
                     }
 
-                    if (adparams.adStatus == 506)
+                    if (adparams.adStatus == AdParams.AD_CLICK)
                     {
                         onAdClicked?.Invoke();
                     }
 
-                    if (adparams.adStatus == 507)
+                    if (adparams.adStatus == AdParams.AD_CLOSE)
                     {
                         OnAdClosed?.Invoke();
                     }
@@ -355,29 +355,29 @@ namespace GarlaDex
         {
             _garlaDexInterface.OnBannerResult = (adparams) =>
             {
-                if (adparams.adType == 2)
+                if (adparams.adType == AdParams.AD_TYPE_BANNER)
                 {
-                    if (adparams.adStatus == 502)
+                    if (adparams.adStatus == AdParams.AD_LOAD_FAILED)
                     {
                         onAdShowFailed?.Invoke();
                     }
 
-                    if (adparams.adStatus == 504)
+                    if (adparams.adStatus == AdParams.AD_SHOW_SUCCESS)
                     {
                         onAdShowSuccess?.Invoke();
                     }
 
-                    if (adparams.adStatus == 505)
+                    if (adparams.adStatus == AdParams.AD_SHOW_FAILED)
                     {
                         onAdShowFailed?.Invoke();
                     }
 
-                    if (adparams.adStatus == 506)
+                    if (adparams.adStatus == AdParams.AD_CLICK)
                     {
                         onAdClicked?.Invoke();
                     }
 
-                    if (adparams.adStatus == 507)
+                    if (adparams.adStatus == AdParams.AD_CLOSE)
                     {
                         OnAdClosed?.Invoke();
                     }
@@ -411,24 +411,24 @@ namespace GarlaDex
         {
             _garlaDexInterface.OnIntersResult = (adparams) =>
             {
-                if (adparams.adType == 3)
+                if (adparams.adType == AdParams.AD_TYPE_INTERSTITIAL)
                 {
-                    if (adparams.adStatus == 504)
+                    if (adparams.adStatus == AdParams.AD_SHOW_SUCCESS)
                     {
                         onAdShowSuccess?.Invoke();
                     }
 
-                    if (adparams.adStatus == 505)
+                    if (adparams.adStatus == AdParams.AD_SHOW_FAILED)
                     {
                         onAdShowFailed?.Invoke();
                     }
 
-                    if (adparams.adStatus == 506)
+                    if (adparams.adStatus == AdParams.AD_CLICK)
                     {
                         onAdClicked?.Invoke();
                     }
 
-                    if (adparams.adStatus == 507)
+                    if (adparams.adStatus == AdParams.AD_CLOSE)
                     {
                         OnAdClosed?.Invoke();
                     }
@@ -461,24 +461,24 @@ namespace GarlaDex
         {
             _garlaDexInterface.OnVideoResult = (adparams) =>
             {
-                if (adparams.adType == 4)
+                if (adparams.adType == AdParams.AD_TYPE_VIDEO)
                 {
-                    if (adparams.adStatus == 504)
+                    if (adparams.adStatus == AdParams.AD_SHOW_SUCCESS)
                     {
                         onAdShowSuccess?.Invoke();
                     }
 
-                    if (adparams.adStatus == 505)
+                    if (adparams.adStatus == AdParams.AD_SHOW_FAILED)
                     {
                         onAdShowFailed?.Invoke();
                     }
 
-                    if (adparams.adStatus == 506)
+                    if (adparams.adStatus == AdParams.AD_CLICK)
                     {
                         onAdClicked?.Invoke();
                     }
 
-                    if (adparams.adStatus == 507)
+                    if (adparams.adStatus == AdParams.AD_CLOSE)
                     {
                         OnAdClosed?.Invoke();
                     }
@@ -528,24 +528,24 @@ namespace GarlaDex
         {
             _garlaDexInterface.OnVideoResult = (adparams) =>
             {
-                if (adparams.adType == 4)
+                if (adparams.adType == AdParams.AD_TYPE_VIDEO)
                 {
-                    if (adparams.adStatus == 504)
+                    if (adparams.adStatus == AdParams.AD_SHOW_SUCCESS)
                     {
                         onAdShowSuccess?.Invoke();
                     }
 
-                    if (adparams.adStatus == 505)
+                    if (adparams.adStatus == AdParams.AD_SHOW_FAILED)
                     {
                         onAdShowFailed?.Invoke();
                     }
 
-                    if (adparams.adStatus == 506)
+                    if (adparams.adStatus == AdParams.AD_CLICK)
                     {
                         onAdClicked?.Invoke();
                     }
 
-                    if (adparams.adStatus == 507)
+                    if (adparams.adStatus == AdParams.AD_CLOSE)
                     {
                         OnAdClosed?.Invoke();
                     }
@@ -596,24 +596,24 @@ namespace GarlaDex
         {
             _garlaDexInterface.OnNativeResult = (adparams) =>
             {
-                if (adparams.adType == 5)
+                if (adparams.adType == AdParams.AD_TYPE_NATIVEBIG)
                 {
-                    if (adparams.adStatus == 504)
+                    if (adparams.adStatus == AdParams.AD_SHOW_SUCCESS)
                     {
                         onAdShowSuccess?.Invoke();
                     }
 
-                    if (adparams.adStatus == 505)
+                    if (adparams.adStatus == AdParams.AD_SHOW_FAILED)
                     {
                         onAdShowFailed?.Invoke();
                     }
 
-                    if (adparams.adStatus == 506)
+                    if (adparams.adStatus == AdParams.AD_CLICK)
                     {
                         onAdClicked?.Invoke();
                     }
 
-                    if (adparams.adStatus == 507)
+                    if (adparams.adStatus == AdParams.AD_CLOSE)
                     {
                         OnAdClosed?.Invoke();
                     }
@@ -654,24 +654,24 @@ namespace GarlaDex
         {
             _garlaDexInterface.OnFloatIconResult = (adparams) =>
             {
-                if (adparams.adType == 6)
+                if (adparams.adType == AdParams.AD_TYPE_FLOAT_ICON)
                 {
-                    if (adparams.adStatus == 504)
+                    if (adparams.adStatus == AdParams.AD_SHOW_SUCCESS)
                     {
                         onAdShowSuccess?.Invoke();
                     }
 
-                    if (adparams.adStatus == 505)
+                    if (adparams.adStatus == AdParams.AD_SHOW_FAILED)
                     {
                         onAdShowFailed?.Invoke();
                     }
 
-                    if (adparams.adStatus == 506)
+                    if (adparams.adStatus == AdParams.AD_CLICK)
                     {
                         onAdClicked?.Invoke();
                     }
 
-                    if (adparams.adStatus == 507)
+                    if (adparams.adStatus == AdParams.AD_CLOSE)
                     {
                         OnAdClosed?.Invoke();
                     }
@@ -714,24 +714,24 @@ namespace GarlaDex
         {
             _garlaDexInterface.OnNativeLucencyResult = (adparams) =>
             {
-                if (adparams.adType == 7)
+                if (adparams.adType == AdParams.AD_TYPE_NATIVE_LUCENCY)
                 {
-                    if (adparams.adStatus == 504)
+                    if (adparams.adStatus == AdParams.AD_SHOW_SUCCESS)
                     {
                         onAdShowSuccess?.Invoke();
                     }
 
-                    if (adparams.adStatus == 505)
+                    if (adparams.adStatus == AdParams.AD_SHOW_FAILED)
                     {
                         onAdShowFailed?.Invoke();
                     }
 
-                    if (adparams.adStatus == 506)
+                    if (adparams.adStatus == AdParams.AD_CLICK)
                     {
                         onAdClicked?.Invoke();
                     }
 
-                    if (adparams.adStatus == 507)
+                    if (adparams.adStatus == AdParams.AD_CLOSE)
                     {
                         OnAdClosed?.Invoke();
                     }

@@ -173,29 +173,29 @@ namespace GarlaDex
             adParams.error = "";
             switch (adType)
             {
-                case 1:
+                case AdParams.AD_TYPE_SPLASH:
                     GarlaDexManager._garlaDexInterface.OnSplashResult.Invoke(adParams);
                     break;
-                case 2:
-                    if (adStatus == 507)
+                case AdParams.AD_TYPE_BANNER:
+                    if (adStatus == AdParams.AD_CLOSE)
                     {
                         MggControl.Instance.bannerCloseNum += 1;
                     }
                     GarlaDexManager._garlaDexInterface.OnBannerResult.Invoke(adParams);
                     break;
-                case 3:
+                case AdParams.AD_TYPE_INTERSTITIAL:
                     GarlaDexManager._garlaDexInterface.OnIntersResult.Invoke(adParams);
                     break;
-                case 4:
+                case AdParams.AD_TYPE_VIDEO:
                     GarlaDexManager._garlaDexInterface.OnVideoResult.Invoke(adParams);
                     break;
-                case 5:
+                case AdParams.AD_TYPE_NATIVEBIG:
                     GarlaDexManager._garlaDexInterface.OnNativeResult.Invoke(adParams);
                     break;
-                case 6:
+                case AdParams.AD_TYPE_FLOAT_ICON:
                     GarlaDexManager._garlaDexInterface.OnFloatIconResult.Invoke(adParams);
                     break;
-                case 7:
+                case AdParams.AD_TYPE_NATIVE_LUCENCY:
                     GarlaDexManager._garlaDexInterface.OnNativeLucencyResult.Invoke(adParams);
                     break;
             }
