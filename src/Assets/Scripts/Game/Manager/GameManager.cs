@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Game.Util;
-using Math = ExcludeMath.Math;
+using Math = System.Math;
 using Random = System.Random;
 using DG.Tweening;
 
