@@ -109,10 +109,10 @@ public class Flagstone : MonoBehaviour
     public Vector2 GridTransform(float row, float column)
     {
         var position = InterchangeManager.instance().GridTransform(row, column);
-        var k = sliderWidght + position.x;
-        var j = sliderHeight + position.y;
+        var x = sliderWidght + position.x;
+        var y = sliderHeight + position.y;
 
-        return new Vector2(k, j);
+        return new Vector2(x, y);
     }
     /// <summary>
     /// 移动动画

@@ -1132,8 +1132,7 @@ public class GoldenFlowerManager : MonoBehaviour//金花场景
                 {
                     case "Player":
                         GameObject Cards = Instantiate(Card, player);
-                        int P = 14;
-                        Cards.GetComponent<Card>().card = getCardImageByName(P);
+                        Cards.GetComponent<Card>().card = getCardImageByName(14);
                         this.Cards.Remove(Cards.GetComponent<Card>().card);
                         Cards.transform.localPosition += new Vector3(2 * i, 0, 0);
                         Cards.transform.localScale = new Vector3(0.6f, 0.6f, 1);

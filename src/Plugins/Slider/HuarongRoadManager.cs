@@ -193,18 +193,17 @@ public class HuarongRoadManager : MonoBehaviour {
     /// </summary>
     public Vector2 V3OFGrid(Vector2 hand)
     {
-        float  _A = 0;
-        float _B = 0;
+        float x = 0;
+        float y = 0;
         if (!MainManager.instance().FloatEquality(hand.x, startPos.x))
         {
-            _A = MainManager.instance().EqualityZero((hand.x - startPos.x) / gridPre.GetComponent<Grid>().gridWidght);
+            x = MainManager.instance().EqualityZero((hand.x - startPos.x) / gridPre.GetComponent<Grid>().gridWidght);
         }
         if (!MainManager.instance().FloatEquality(hand.y, startPos.y))
         {
-            _B = MainManager.instance().EqualityZero((hand.y - startPos.y) / gridPre.GetComponent<Grid>().girdHeight);
+            y = MainManager.instance().EqualityZero((hand.y - startPos.y) / gridPre.GetComponent<Grid>().girdHeight);
         }
-        Vector2 theV3 = new Vector2(_A, _B);
-        return theV3;
+        return new Vector2(x, y);
     }
 
     public Vector2 GridTransform(float row, float column)
@@ -213,8 +212,7 @@ public class HuarongRoadManager : MonoBehaviour {
         float gridPositionX = startPos.x + gridPre.GetComponent<Grid>().gridWidght * row;
         //起始grid生成位置
         float gridPositionY = startPos.y + gridPre.GetComponent<Grid>().girdHeight * column;
-        Vector2 girdV2 = new Vector2(gridPositionX, gridPositionY);
-        return girdV2;
+        return new Vector2(gridPositionX, gridPositionY);
     }
 
 

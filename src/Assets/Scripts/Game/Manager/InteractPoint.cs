@@ -139,8 +139,8 @@ public class InteractPoint : MonoBehaviour
                         {
                             for (int c = 0; c < IIDList.Length; c++)
                             {
-                                string IList = IIDList[c];
-                                if (DataManager.Instance.player.finishedInteractPoint[termList[1]].Contains(IList))
+                                string option = IIDList[c];
+                                if (DataManager.Instance.player.finishedInteractPoint[termList[1]].Contains(option))
                                 {
                                     continue;
                                 }
@@ -164,8 +164,8 @@ public class InteractPoint : MonoBehaviour
                         {
                             for (int c = 0; c < IIDList.Length; c++)
                             {
-                                string IList = IIDList[c];
-                                if (DataManager.Instance.player.finishedInteractPoint[termList[1]].Contains(IList))
+                                string option = IIDList[c];
+                                if (DataManager.Instance.player.finishedInteractPoint[termList[1]].Contains(option))
                                 {
                                     return false;
                                 }
@@ -328,8 +328,8 @@ public class InteractPoint : MonoBehaviour
                                     {
                                         for (int c = 0; c < IIDList.Length; c++)
                                         {
-                                            string IList = IIDList[c];
-                                            if (DataManager.Instance.player.finishedInteractPoint[desList[1]].Contains(IList))
+                                            string option = IIDList[c];
+                                            if (DataManager.Instance.player.finishedInteractPoint[desList[1]].Contains(option))
                                             {
                                                 continue;
                                             }

@@ -215,9 +215,9 @@ public class CrossChessManager : MonoBehaviour
         //如果有存在的十字棋 清空
         if (CrossTran.childCount > 0) {
             for (int i = 0; i < CrossTran.childCount; i++) {
-                Vector2 aa = CrossTran.GetChild(i).GetComponent<CrossChess>().crossRange;
-                m_grids[(int)aa.x, (int)aa.y].isHinder = false;
-                m_grids[(int)aa.x, (int)aa.y].isCross = false;
+                Vector2 range = CrossTran.GetChild(i).GetComponent<CrossChess>().crossRange;
+                m_grids[(int)range.x, (int)range.y].isHinder = false;
+                m_grids[(int)range.x, (int)range.y].isCross = false;
                 Destroy(CrossTran.GetChild(i).gameObject);
             }
         }
