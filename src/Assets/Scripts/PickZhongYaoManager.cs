@@ -230,7 +230,7 @@ public class PickZhongYaoManager: MonoBehaviour
             {
                 Vector3 objpos = Camera.main.WorldToScreenPoint(transform.position);
                 Vector3 mousepos = Input.mousePosition;
-                mousepos.z = (float)objpos.z;
+                mousepos.z = objpos.z;
                 Vector3 Position_Touch = Input.mousePosition;
                 Position_Touch.z = Mathf.Abs(Camera.main.transform.position.z);
                 RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Position_Touch), Vector2.zero, 1000);
@@ -319,7 +319,7 @@ public class PickZhongYaoManager: MonoBehaviour
                         curScreenPos.z = Mathf.Abs(Camera.main.transform.position.z);
                         RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(curScreenPos), Vector2.zero, 1000);
                         Vector3 mousepos = Input.mousePosition;
-                        mousepos.z = (float)objpos.z;
+                        mousepos.z = objpos.z;
                         tempObj.transform.position = Camera.main.ScreenToWorldPoint(mousepos);
                         if (hit.collider != null && tempObj != null)
                         {
@@ -460,7 +460,7 @@ public class PickZhongYaoManager: MonoBehaviour
         {
             Vector3 objpos = Camera.main.WorldToScreenPoint(transform.position);
             Vector3 mousepos = Input.mousePosition;
-            mousepos.z = (float)objpos.z;
+            mousepos.z = objpos.z;
             Vector3 Position_Touch = Input.mousePosition;
             Position_Touch.z = Mathf.Abs(Camera.main.transform.position.z);
             RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Position_Touch), Vector2.zero, 1000);

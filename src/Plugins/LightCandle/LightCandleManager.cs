@@ -24,7 +24,7 @@ public class LightCandleManager : MonoBehaviour
     }
     void Start()
     {
-        if (Singleton<DataManager>.Instance.player.finishedSmallGame.Contains(((int)(firstPersonScene.sgid)).ToString()))
+        if (Singleton<DataManager>.Instance.player.finishedSmallGame.Contains(((int)firstPersonScene.sgid).ToString()))
         {
             LightPlayer = LightOrder;
             for (int i = 0; i < LightPlayer.Count; i++)

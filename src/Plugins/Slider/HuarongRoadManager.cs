@@ -53,7 +53,7 @@ public class HuarongRoadManager : MonoBehaviour {
 
     void Start()
     {
-        if (Singleton<DataManager>.Instance.player.finishedSmallGame.Contains(((int)(firstPersonScene.sgid)).ToString()))
+        if (Singleton<DataManager>.Instance.player.finishedSmallGame.Contains(((int)firstPersonScene.sgid).ToString()))
         {
             SkipBut.gameObject.SetActive(false);
         }
@@ -251,7 +251,7 @@ public class HuarongRoadManager : MonoBehaviour {
                                 break;
                             case Direction.Horizontal:
                                 Vector2 targetPos = new Vector2(InputWorldPos.x, hitObj.transform.position.y);
-                                bool IsChangePosH = hitObj.GetComponent<slideBlock>().ChessBoard((hitObj.transform.parent.InverseTransformPoint(targetPos)));
+                                bool IsChangePosH = hitObj.GetComponent<slideBlock>().ChessBoard(hitObj.transform.parent.InverseTransformPoint(targetPos));
                                 if (IsChangePosH)
                                 {
                                     hitObj.transform.position = targetPos;
@@ -259,7 +259,7 @@ public class HuarongRoadManager : MonoBehaviour {
                                 break;
                             case Direction.Vertical:
                                 Vector2 targetPosY = new Vector2(hitObj.transform.position.x, InputWorldPos.y);
-                                bool IsChangePosY = hitObj.GetComponent<slideBlock>().ChessBoard((hitObj.transform.parent.InverseTransformPoint(targetPosY)));
+                                bool IsChangePosY = hitObj.GetComponent<slideBlock>().ChessBoard(hitObj.transform.parent.InverseTransformPoint(targetPosY));
                                 if (IsChangePosY)
                                 {
                                     hitObj.transform.position = targetPosY;
@@ -269,7 +269,7 @@ public class HuarongRoadManager : MonoBehaviour {
                                 if (Mathf.Abs(Input.mousePosition.x - InputStartPOS.x) > 25.0f && Mathf.Abs(Input.mousePosition.y - InputStartPOS.y) < 25.0f)
                                 {
                                     Vector2 targetPosB = new Vector2(InputWorldPos.x, hitObj.transform.position.y);
-                                    bool _IsChangePosB = hitObj.GetComponent<slideBlock>().ChessBoard((hitObj.transform.parent.InverseTransformPoint(targetPosB)));
+                                    bool _IsChangePosB = hitObj.GetComponent<slideBlock>().ChessBoard(hitObj.transform.parent.InverseTransformPoint(targetPosB));
                                     if (_IsChangePosB)
                                     {
                                         hitObj.transform.position = targetPosB;
@@ -278,7 +278,7 @@ public class HuarongRoadManager : MonoBehaviour {
                                 if (Mathf.Abs(Input.mousePosition.y - InputStartPOS.y) > 25.0f && Mathf.Abs(Input.mousePosition.x - InputStartPOS.x) < 25.0f)
                                 {
                                     Vector2 targetPosYB = new Vector2(hitObj.transform.position.x, InputWorldPos.y);
-                                    bool _IsChangePosY = hitObj.GetComponent<slideBlock>().ChessBoard((hitObj.transform.parent.InverseTransformPoint(targetPosYB)));
+                                    bool _IsChangePosY = hitObj.GetComponent<slideBlock>().ChessBoard(hitObj.transform.parent.InverseTransformPoint(targetPosYB));
                                     if (_IsChangePosY)
                                     {
                                         hitObj.transform.position = targetPosYB;
@@ -330,7 +330,7 @@ public class HuarongRoadManager : MonoBehaviour {
                             break;
                         case Direction.Horizontal:
                             Vector2 targetPos = new Vector2(InputWorldPos.x, hitObj.transform.position.y);
-                            bool IsChangePosH = hitObj.GetComponent<slideBlock>().ChessBoard((hitObj.transform.parent.InverseTransformPoint(targetPos)));
+                            bool IsChangePosH = hitObj.GetComponent<slideBlock>().ChessBoard(hitObj.transform.parent.InverseTransformPoint(targetPos));
                             if (IsChangePosH)
                             {
                                 hitObj.transform.position = targetPos;
@@ -338,7 +338,7 @@ public class HuarongRoadManager : MonoBehaviour {
                             break;
                         case Direction.Vertical:
                             Vector2 targetPosY = new Vector2(hitObj.transform.position.x, InputWorldPos.y);
-                            bool IsChangePosY = hitObj.GetComponent<slideBlock>().ChessBoard((hitObj.transform.parent.InverseTransformPoint(targetPosY)));
+                            bool IsChangePosY = hitObj.GetComponent<slideBlock>().ChessBoard(hitObj.transform.parent.InverseTransformPoint(targetPosY));
                             if (IsChangePosY)
                             {
                                 hitObj.transform.position = targetPosY;
@@ -348,7 +348,7 @@ public class HuarongRoadManager : MonoBehaviour {
                             if (Mathf.Abs(Input.mousePosition.x - InputStartPOS.x) > 25.0f && Mathf.Abs(Input.mousePosition.y - InputStartPOS.y) < 25.0f)
                             {
                                 Vector2 targetPosB = new Vector2(InputWorldPos.x, hitObj.transform.position.y);
-                                bool _IsChangePosB = hitObj.GetComponent<slideBlock>().ChessBoard((hitObj.transform.parent.InverseTransformPoint(targetPosB)));
+                                bool _IsChangePosB = hitObj.GetComponent<slideBlock>().ChessBoard(hitObj.transform.parent.InverseTransformPoint(targetPosB));
                                 if (_IsChangePosB)
                                 {
                                     hitObj.transform.position = targetPosB;
@@ -357,7 +357,7 @@ public class HuarongRoadManager : MonoBehaviour {
                             if (Mathf.Abs(Input.mousePosition.y - InputStartPOS.y) > 25.0f && Mathf.Abs(Input.mousePosition.x - InputStartPOS.x) < 25.0f)
                             {
                                 Vector2 targetPosYB = new Vector2(hitObj.transform.position.x, InputWorldPos.y);
-                                bool _IsChangePosY = hitObj.GetComponent<slideBlock>().ChessBoard((hitObj.transform.parent.InverseTransformPoint(targetPosYB)));
+                                bool _IsChangePosY = hitObj.GetComponent<slideBlock>().ChessBoard(hitObj.transform.parent.InverseTransformPoint(targetPosYB));
                                 if (_IsChangePosY)
                                 {
                                     hitObj.transform.position = targetPosYB;

@@ -64,7 +64,7 @@ public class OfferingsManager : MonoBehaviour
             }
             else if (Singleton<DataManager>.Instance.save.difficulty == ConstPara.difficultyMode.juqing)
             {
-                if (Singleton<DataManager>.Instance.player.gainedTools.Contains((19).ToString()) && Singleton<DataManager>.Instance.player.gainedTools.Contains((20).ToString()) && Singleton<DataManager>.Instance.player.gainedTools.Contains((21).ToString()) && Singleton<DataManager>.Instance.player.gainedTools.Contains((22).ToString()))//根据难度确认是否显视skip
+                if (Singleton<DataManager>.Instance.player.gainedTools.Contains("19") && Singleton<DataManager>.Instance.player.gainedTools.Contains("20") && Singleton<DataManager>.Instance.player.gainedTools.Contains("21") && Singleton<DataManager>.Instance.player.gainedTools.Contains("22"))//根据难度确认是否显视skip
                 {
                     SkipBut.gameObject.SetActive(true);
                 }
@@ -76,7 +76,7 @@ public class OfferingsManager : MonoBehaviour
         }
         else if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            if (Singleton<DataManager>.Instance.player.gainedTools.Contains((19).ToString()) && Singleton<DataManager>.Instance.player.gainedTools.Contains((20).ToString()) && Singleton<DataManager>.Instance.player.gainedTools.Contains((21).ToString()) && Singleton<DataManager>.Instance.player.gainedTools.Contains((22).ToString()))
+            if (Singleton<DataManager>.Instance.player.gainedTools.Contains("19") && Singleton<DataManager>.Instance.player.gainedTools.Contains("20") && Singleton<DataManager>.Instance.player.gainedTools.Contains("21") && Singleton<DataManager>.Instance.player.gainedTools.Contains("22"))
             {
                 SkipBut.gameObject.SetActive(true);
             }

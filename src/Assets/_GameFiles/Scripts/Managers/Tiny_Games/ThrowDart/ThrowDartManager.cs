@@ -204,12 +204,12 @@ public class ThrowDartManager : MonoBehaviour
     {
         Playindex++;
         AudioManager.instance().PlayAudio(ConstPara.AudioType.effect_2D, transform, "Dart");
-        Dart.DOLocalMoveY(-2, ((1))).OnComplete(() =>
+        Dart.DOLocalMoveY(-2, 1).OnComplete(() =>
         {
             Dart.gameObject.SetActive(false);
             Dart.localPosition = DartStartPos;
             InsDartMark();
-            DOTween.To(() => DiskRotZSpeed, x => DiskRotZSpeed = x, ((0)), 5).OnComplete(() =>
+            DOTween.To(() => DiskRotZSpeed, x => DiskRotZSpeed = x, 0, 5).OnComplete(() =>
             {
                 if (Util.Singleton<DataManager>.Instance.save.chacpter == "4")
                 {
