@@ -204,7 +204,7 @@ public class MainManager : MonoBehaviour
 
             if (hit.transform != null)
             {
-                if ((int)DataManager.Instance.save.sceneType == 0)
+                if (DataManager.Instance.save.sceneType == ConstPara.GameMode.thirdPerson)
                 {
                     if (hit.collider.tag == "InteractUI")
                     {
@@ -481,7 +481,7 @@ public class MainManager : MonoBehaviour
                 Scene = Instantiate(scenePrefab);
                 SceneObj so = Scene.GetComponent<SceneObj>();
 
-                if ((int)so.mode == 0)
+                if (so.mode == ConstPara.GameMode.thirdPerson)
                 {
                     //只有在第三位置的情况下才会刷新玩家
                     if (Player == null)
@@ -561,7 +561,7 @@ public class MainManager : MonoBehaviour
 
             if (!isExtend)
             {
-                if ((int)gameMode == 0)
+                if (gameMode == ConstPara.GameMode.thirdPerson)
                 {
                     if (Boss == null)
                     {
@@ -1049,7 +1049,7 @@ public class MainManager : MonoBehaviour
                     tool.checkToolIsStillCanUse();
                 }
 
-                if ((int)DataManager.Instance.save.sceneType == 0)
+                if (DataManager.Instance.save.sceneType == ConstPara.GameMode.thirdPerson)
                 {
                     Canvas_Main.instance().isDown = false;
                     Canvas_Main.instance().BackPackDown(false);
