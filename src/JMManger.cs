@@ -1,5 +1,5 @@
-using System. Collections;
-using System. Collections. Generic;
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class JMManger : MonoBehaviour
