@@ -155,7 +155,7 @@ public class AdvertisingManager : MonoBehaviour
     public void OnClickRewardVideoAD(List<object> p)
     {
         adParm = p;
-        if (Application.platform == RuntimePlatform.Android)
+        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
             ShowRewardVideo();
         }
